@@ -1,0 +1,11 @@
+using SQLite;
+namespace SolveTro.Database
+{
+    public interface ISqlConnection
+    {
+        /// <summary>
+        /// Returns the synchronous SQLite-net SQLiteConnection, not the async connection type.
+        /// </summary>
+        SQLiteConnection GetConnection();
+    }
+}

@@ -1,0 +1,24 @@
+using SolveTro.Database.Servcies;
+using SolveTro.Defination;
+using SolveTro.HelperFunctions;
+using SolveTro.Utility;
+using SolveTro.ViewModels;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+
+namespace SolveTro.Models
+{
+    /// <summary>
+    /// Values number from zero in declaration order, so reordering changes their numeric values.
+    /// </summary>
+    public enum ElementType
+    {
+        SWITCHBUTTON,
+        DROPDOWN,
+        LABEL,
+        INPUT,
+        INPUTEDITOR,
+        POPUP,
+        LISTVIEW
+    }
+}

@@ -1,0 +1,13 @@
+namespace SolveTro.SocialMedia
+{
+    public class AuthNetwork
+    {
+        public string Name { get; set; }
+
+        public string Icon { get; set; }
+
+        public string Background { get; set; }
+
+        public string Foreground { get; set; }
+    }
+}

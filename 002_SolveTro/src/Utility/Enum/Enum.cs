@@ -1,0 +1,123 @@
+using System;
+
+namespace SolveTro.Utility.Enum
+{
+    public enum eConnection
+    {
+        ERROR
+    }
+
+    public enum eMenuMain
+    {
+        LogOut
+    }
+
+    /// <summary>
+    /// None is last, so its value is 4, not 0.
+    /// </summary>
+    public enum eMessage
+    {
+        Information = 0,
+        Warning,
+        Error,
+        Success,
+        None
+    }
+    /// <summary>
+    /// PickUp is 0, Delivery 1 and Order_From_My_Table 2; add new members only at the end to keep
+    /// these values.
+    /// </summary>
+    public enum eOrderType
+    {
+        PickUp = 0,
+        Delivery,
+        Order_From_My_Table
+    }
+    public enum ePaymentMethods
+    {
+        CREDIT_CARD,
+        GOOGLE_PAY,
+        APPLE_PAY
+    }
+
+    public enum eStatusOrderError
+    {
+        Open = 0,
+        Closed
+    }
+    public enum eStores
+    {
+        BrarolioSystems,
+        SolleFen,
+        BrabeVex,
+        TaldeTix,
+        DravoVo,
+        JalnoLin,
+        GaldaVik,
+        LordaTro_E_Tea,
+        StockPot,
+        Garbeto,
+        TickTock,
+        DrataTor,
+        PelnoTo,
+        DalvaBex
+    }
+    /// <summary>
+    /// None sits mid-list at 11 and later names count on from 12, so new members belong at the end.
+    /// </summary>
+    public enum eTable
+    {
+        SittingAreas,
+        Departments,
+        Items,
+        Tables,
+        TaxCodes,
+        TaxCodeDetails,
+        TaxAuthorities,
+        ItemDepartmentModifiers,
+        ForceModifierTemplates,
+        Configurations,
+        Employees,
+        None,
+        AutoGetMenuAllTablet,
+        TimeItems,
+        TimeItemDetails,
+        TimeCategories,
+        TimeCategoryDetails,
+        StoreOpenTime,
+        StoreOpenTimeDetail,
+        StoreDeliveryTime,
+        StoreDeliveryTimeDetail
+    }
+
+    public enum eTenderType
+    {
+        CreditCard,
+        ApplePay
+    }
+    /// <summary>
+    /// None is 0, the four suggestions are 1 to 4, and SuggestionOther is 5.
+    /// </summary>
+    public enum eTipSuggestionType
+    {
+        None = 0,
+        Suggestion1,
+        Suggestion2,
+        Suggestion3,
+        Suggestion4,
+        SuggestionOther
+    }
+    public enum eTranStatus
+    {
+        ACTIVE, ERROR
+    }
+
+    public enum eTranType
+    {
+        Sale, VoidSale
+    }
+    public enum eTypeOrder
+    {
+        PICKUP, DELIVERY, ORDER_TABLE
+    }
+}

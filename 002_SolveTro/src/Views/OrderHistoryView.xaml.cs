@@ -1,0 +1,74 @@
+using System;
+using SolveTro.Contracts.Data;
+using SolveTro.Utility.Logs;
+using FormsControls.Base;
+using NLog;
+using Xamarin.Forms.PlatformConfiguration;
+using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Xamarin.Essentials;
+
+namespace SolveTro.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class OrderHistoryView : ContentPage, IAnimationPage
+    {
+       
+        protected bool visibaleAnimatedLoading;
+      
+        public IPageAnimation PageAnimation
+        {
+            get
+            {
+                // A new slide animation is built on each read, with default duration and subtype.
+                return new SlidePageAnimation
+                {
+                    Duration = default(AnimationDuration),
+                    Subtype = AnimationSubtype.Default
+                };
+            }
+        }
+
+        public void OnAnimationFinished(bool isPopAnimation)
+        {
+        }
+
+        public void OnAnimationStarted(bool isPopAnimation)
+        {
+        }
+
+        public OrderHistoryView()
+        {
+            InitializeComponent();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // A missing IAppService registration or a platform failure is logged and swallowed, so
+            // the page still appears.
+            try
+            {
+                DependencyService.Get<IAppService>().StatusbarVisiblity(true);
+                if (Device.RuntimePlatform == Device.iOS) {
+                    On<iOS>().SetUseSafeArea(true);
+                }
+                }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("OnAppearing On OrderHistoryView", ex);
+            }
+
+        }
+                
+        protected override bool OnBackButtonPressed()
+        {
+            // Returning true marks the hardware back press as handled, so it never leaves this
+            // page.
+            return true;
+        }
+
+      
+    }
+}
