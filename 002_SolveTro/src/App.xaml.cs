@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Syncfusion.Licensing;
 using Microsoft.AppCenter;
@@ -24,6 +26,14 @@ namespace SolveTro
     {
         protected bool visibaleAnimatedLoading;
         protected INavigation Navigation;
+        public static bool isloading;
+        public static Dictionary<string, View> PageIndex = new Dictionary<string, View>();
+
+        public static void CentralExceptionCall(Exception ex)
+        {
+            BraroLioQOderLogger.Error("CentralExceptionCall On Application", ex);
+        }
+
         public Application(IOAuth2Service oAuth2Service)
         {
             // Registered before InitializeComponent creates any control.

@@ -1,5 +1,6 @@
 using SolveTro.Utility;
 using SolveTro.Utility.Common;
+using Const = SolveTro.Utility.Const;
 using SolveTro.Utility.Enum;
 using SolveTro.Utility.Logs;
 using Syncfusion.SfPicker.XForms;

@@ -1,6 +1,7 @@
 using SolveTro.ObjectStatic;
 using SolveTro.Utility;
 using SolveTro.Utility.Common;
+using Const = SolveTro.Utility.Const;
 using SolveTro.Utility.Enum;
 using SolveTro.Utility.Logs;
 using Syncfusion.SfPicker.XForms;

@@ -1,6 +1,4 @@
 using SolveTro.Database.Servcies;
-using SolveTro.Defination;
-using SolveTro.HelperFunctions;
 using SolveTro.Utility;
 using SolveTro.ViewModels;
 using Xamarin.Essentials;

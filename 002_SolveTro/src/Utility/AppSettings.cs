@@ -904,10 +904,10 @@ namespace SolveTro.Utility
         /// Direct connection web for each store
         /// </summary>
 
-        public static readonly string BrarolioLicenseAPI = "http://lic1.license-server.example:23001/BraroLioLicenseAPI/api/";
-        public static string BaseUrl = "http://lic1.license-server.example:23001/BraroLioLicenseApi";
-        public static readonly string StoreServiceAddress = "http://lic1.license-server.example:23001/BraroLioLicenseAPI/api/";
-        public static readonly string UrlUserImage = "http://lic1.license-server.example:23001/BraroLioLicenseAPI/Images/Avatar/";
+        public static string BrarolioLicenseAPI => Settings.GetValueOrDefault(nameof(BrarolioLicenseAPI), "http://lic1.license-server.example:23001/BraroLioLicenseAPI/api/");
+        public static string BaseUrl => Settings.GetValueOrDefault(nameof(BaseUrl), "http://lic1.license-server.example:23001/BraroLioLicenseApi");
+        public static string StoreServiceAddress => Settings.GetValueOrDefault(nameof(StoreServiceAddress), "http://lic1.license-server.example:23001/BraroLioLicenseAPI/api/");
+        public static string UrlUserImage => Settings.GetValueOrDefault(nameof(UrlUserImage), "http://lic1.license-server.example:23001/BraroLioLicenseAPI/Images/Avatar/");
 
         /// <summary>
         /// List stores show to choose store

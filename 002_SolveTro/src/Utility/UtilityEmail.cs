@@ -132,7 +132,7 @@ namespace SolveTro.Utility
             title = $"{title}<h2 style=\" font-weight: 500; font-size: 22px; line-height: 1.4; margin: 0; \">Ticket #{rootPayment.saleReceipts.SaleReceiptNumber}</h2>";
             title = $"{title}<h6 class='sub' style=\"font-weight: 300; font-size: 12px; line-height: 1.5; margin: 5px 0; color: gray; \">{date}</h6>";
             title = $"{title}<h6 class='sub' style=\"font-weight: 300; font-size: 12px; line-height: 1.5; margin: 5px 0; color: gray; \">Order Type: {orderType}</h6>";
-            if (eOrderType == eOrderType.Pick_Up)
+            if (eOrderType == eOrderType.PickUp)
             {
                 // A null pickup time prints as 01/01/0001 12:00 AM rather than being left out.
                 var pickUpDateTime = rootPayment.saleReceipts.PickUpDateTime.GetValueOrDefault();
@@ -269,7 +269,7 @@ namespace SolveTro.Utility
                 total += "<table class='bill' style=\"width: 100%; border-collapse: collapse; margin-top: 10px; \" cellpadding=\"0\" cellspacing=\"0\" border=\"0\" > <tr class='paid' style=\"line-height: 20px; \" > <td><h6 class='sub bold' style=\"color: black; margin: 0; font-size: 12px; font-weight: 700; \">Paid</h6></td></tr>" +
                     $"<tr class='credit-text' style=\"line-height: 20px; \"> <td><h6 class='sub' style=\"font-weight: 300; font-size: 12px; line-height: 1.5; color: black; margin: 0; \">{$"{transactionDetailEntity.TenderType} ({transactionDetailEntity.CardNumber})"}</h6></td><td><h6 class='sub' style=\"font-weight: 300; font-size: 12px; line-height: 1.5; color: black; margin: 0; \">{$"Auth Code: {transactionDetailEntity.AuthCode}"}</h6></td><td><h6 style=\"margin: 0; text-align: right; font-size: 12px; font-weight: 700; \">{transactionDetailEntity.Total.ToString("C", System.Globalization.CultureInfo.CurrentCulture)}</h6></td></tr></table>";
             }
-            if (!string.IsNullOrEmpty(AppSettings.PickUpInstructions) && eOrderType == eOrderType.Pick_Up)
+            if (!string.IsNullOrEmpty(AppSettings.PickUpInstructions) && eOrderType == eOrderType.PickUp)
             {
                 // Pickup instructions and their label are inserted without encoding, so any markup
                 // in the settings is rendered as HTML.

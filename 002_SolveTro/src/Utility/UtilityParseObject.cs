@@ -3,13 +3,13 @@ using System;
 
 namespace SolveTro.Utility
 {
-    public class UtilityParseObject
+    public static class UtilityParseObject
     {
         /// <summary>
         /// Returns 0 for null or unparsable input, so 0 cannot be told apart from a failed parse.
         /// Parsing uses the current culture.
         /// </summary>
-        public static double ParseDouble(object value)
+        public static double ParseDouble(this object value)
         {
             try
             {
@@ -43,7 +43,7 @@ namespace SolveTro.Utility
         /// A null value gives an empty string. An exception thrown by an object's ToString is also
         /// turned into an empty string.
         /// </summary>
-        public static string ParseString(object value)
+        public static string ParseString(this object value)
         {
             try
             {

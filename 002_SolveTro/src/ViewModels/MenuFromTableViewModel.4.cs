@@ -5,9 +5,9 @@ using SolveTro.Model.RootObject;
 using SolveTro.Models;
 using SolveTro.ObjectStatic;
 using SolveTro.Utility;
+using Const = SolveTro.Utility.Const;
 using SolveTro.Utility.Common;
 using SolveTro.Utility.Logs;
-using SolveTro.Utility.Services;
 using SolveTro.ViewModels.Base;
 using System;
 using System.Collections.Generic;
@@ -332,7 +332,7 @@ namespace SolveTro.ViewModels
                 {
                     return;
                 }
-                var isConfirm = await _dialogService.ShowConfirmAsync($"Are you sure you want to delete this item ({item.ItemName})?");
+                var isConfirm = await _dialogService.ShowConfirmAsync($"Are you sure you want to delete this item ({item.ItemName})?", "Warning", "OK", "Cancel", Utility.Enum.eMessage.Warning);
                 if (!isConfirm)
                 {
                     return;

@@ -3,15 +3,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using SolveTro.Contracts.General;
 using SolveTro.Model;
 using SolveTro.Model.CustomObject;
+using SolveTro.Model.RootObject;
+using RootObject = SolveTro.Model.RootObject;
 using SolveTro.Models;
 using SolveTro.ObjectStatic;
-using SolveTro.SyncData;
 using SolveTro.Utility;
+using Const = SolveTro.Utility.Const;
 using SolveTro.Utility.Enum;
-using SolveTro.Utility.ExtensionMethod;
 using SolveTro.Utility.Logs;
 using SolveTro.ViewModels.Base;
 using Newtonsoft.Json;
@@ -51,6 +53,126 @@ namespace SolveTro.ViewModels
         private string _TipSuggest3FontColor = UtilityResource.TipFontColorDefault;
         private string _TipSuggest4FontColor = UtilityResource.TipFontColorDefault;
         private string _TipSuggestOtherFontColor = UtilityResource.TipFontColorDefault;
+        private string _bag_black = "ic_bag_black.png";
+        private string _bag_white = "ic_bag_white.png";
+        private string _bag_black_color = "#B3F8F8FF";
+        private string _bag_white_color = "#22B573";
+        private string _SendOrder = "Send order";
+        private string _SendNotes = "Send notes";
+        private bool _waitRefresh = false;
+        bool _IsCustomTip = false;
+        decimal _SVCTipCurrent = 0;
+        decimal _SVCFeeTip1 = 0;
+        decimal _SVCFeeTip2 = 0;
+        decimal _SVCFeeTip3 = 0;
+        decimal _SVCFeeTip4 = 0;
+        eTipSuggestionType eTipSuggestionCurrent = eTipSuggestionType.None;
+        decimal TotalMoneyAmount = 0;
+        private RootFindReceipt findReceiptFromRecall;
+        private RootPayment rootCurrent;
+        private TableModel TableOld;
+
+        public string TicketName { get { return _TicketName; } set { _TicketName = value; OnPropertyChanged(); } }
+        public string TicketNote { get { return _TicketNote; } set { _TicketNote = value; OnPropertyChanged(); } }
+        public string TotalMoney { get { return _TotalMoney; } set { _TotalMoney = value; OnPropertyChanged(); } }
+        public string FinalTotal_Label { get { return _FinalTotal_Label; } set { _FinalTotal_Label = value; OnPropertyChanged(); } }
+        public string FinalTotalText { get { return _FinalTotalText; } set { _FinalTotalText = value; OnPropertyChanged(); } }
+        public string SVCFeeLable { get { return _SVCFeeLable; } set { _SVCFeeLable = value; OnPropertyChanged(); } }
+        public string NameButtonSend { get { return _NameButtonSend; } set { _NameButtonSend = value; OnPropertyChanged(); } }
+        public string BagImage { get { return _BagImage; } set { _BagImage = value; OnPropertyChanged(); } }
+        public string BagColor { get { return _BagColor; } set { _BagColor = value; OnPropertyChanged(); } }
+        public string TipSuggest1BackgroundColor { get { return _TipSuggest1BackgroundColor; } set { _TipSuggest1BackgroundColor = value; OnPropertyChanged(); } }
+        public string TipSuggest2BackgroundColor { get { return _TipSuggest2BackgroundColor; } set { _TipSuggest2BackgroundColor = value; OnPropertyChanged(); } }
+        public string TipSuggest3BackgroundColor { get { return _TipSuggest3BackgroundColor; } set { _TipSuggest3BackgroundColor = value; OnPropertyChanged(); } }
+        public string TipSuggest4BackgroundColor { get { return _TipSuggest4BackgroundColor; } set { _TipSuggest4BackgroundColor = value; OnPropertyChanged(); } }
+        public string TipSuggestOtherBackgroundColor { get { return _TipSuggestOtherBackgroundColor; } set { _TipSuggestOtherBackgroundColor = value; OnPropertyChanged(); } }
+        public string TipSuggest1FontColor { get { return _TipSuggest1FontColor; } set { _TipSuggest1FontColor = value; OnPropertyChanged(); } }
+        public string TipSuggest2FontColor { get { return _TipSuggest2FontColor; } set { _TipSuggest2FontColor = value; OnPropertyChanged(); } }
+        public string TipSuggest3FontColor { get { return _TipSuggest3FontColor; } set { _TipSuggest3FontColor = value; OnPropertyChanged(); } }
+        public string TipSuggest4FontColor { get { return _TipSuggest4FontColor; } set { _TipSuggest4FontColor = value; OnPropertyChanged(); } }
+        public string TipSuggestOtherFontColor { get { return _TipSuggestOtherFontColor; } set { _TipSuggestOtherFontColor = value; OnPropertyChanged(); } }
+        public ObservableCollection<ItemViewModel> ListSaleReceiptDetails { get { return _ListSaleReceiptDetails; } set { _ListSaleReceiptDetails = value; OnPropertyChanged(); } }
+        public TableModel TableCurrent { get; set; }
+        public List<CategoryViewModel> ListCategory { get; set; }
+        public List<ItemViewModel> ListItem { get; set; }
+        public ItemViewModel SaleReceiptSelectedItem { get; set; }
+        public string CategoryNameSelected { get; set; }
+        public string ErrorInventory { get; set; }
+        public string MessageInforAwaiting { get; set; }
+        public string PartyGratuityLable { get; set; }
+        public string AreaGratuityLable { get; set; }
+        public string AutoGratuityLable { get; set; }
+        public bool ShowListItemVisible { get; set; }
+        public bool ConfirmTheDishesVisible { get; set; }
+        public bool SaleReceiptVisible { get; set; }
+        public bool RefreshTicketVisible { get; set; }
+        public bool StartOrverVisible { get; set; }
+        public bool ErrorInventoryVisible { get; set; }
+        public bool ButtonSendVisible { get; set; }
+        public bool ButtonPAYVisible { get; set; }
+        public bool ChangeTicketNote { get; set; }
+        public bool TipSuggestsPercentVisible { get; set; }
+        public bool TipSuggest1Visible { get; set; }
+        public bool TipSuggest2Visible { get; set; }
+        public bool TipSuggest3Visible { get; set; }
+        public bool TipSuggest4Visible { get; set; }
+        public int NumberOfGuestsValue { get; set; }
+        public int NumberOfGuestsString { get; set; }
+        public decimal HeightListViewSaleReceipt { get; set; }
+        public decimal TotalQuantity { get; set; }
+        public decimal TotalAmount { get; set; }
+        public decimal TotalDiscount { get; set; }
+        public decimal TotalTax { get; set; }
+        public decimal TotalServiceCharge { get; set; }
+        public decimal TotalAmountForServiceCharge { get; set; }
+        public decimal TotalSVCFee { get; set; }
+        public decimal TotalPAID { get; set; }
+        public decimal FinalTotal { get; set; }
+        public decimal PAID { get; set; }
+        public decimal ServiceFee { get; set; }
+        public decimal ServiceFeePercent { get; set; }
+        public decimal ServiceFeeTax { get; set; }
+        public decimal AreaFee { get; set; }
+        public decimal AreaFeePercent { get; set; }
+        public decimal AreaFeeTax { get; set; }
+        public decimal Party_Gratuity { get; set; }
+        public decimal Party_GratuityPercent { get; set; }
+        public decimal Party_GratuityTax { get; set; }
+        public decimal AutoGratuityAmount { get; set; }
+        public decimal AutoGratuityTax { get; set; }
+        public decimal ExtraFeeAmount { get; set; }
+        public decimal ExtraFeeTaxAmount { get; set; }
+        public decimal ServiceChargeTaxRate { get; set; }
+        public decimal TipAmount { get; set; }
+        public decimal TipSuggest1 { get; set; }
+        public decimal TipSuggest2 { get; set; }
+        public decimal TipSuggest3 { get; set; }
+        public decimal TipSuggest4 { get; set; }
+        public decimal TipSuggest1Value { get; set; }
+        public decimal TipSuggest2Value { get; set; }
+        public decimal TipSuggest3Value { get; set; }
+        public decimal TipSuggest4Value { get; set; }
+        public decimal TipSuggestOtherValue { get; set; }
+
+        public ICommand BackCommand => new Command(Back);
+        public ICommand BackItemCommand => new Command(BackItem);
+        public ICommand SelectedCategoryCommand => new Command(SelectedCategory);
+        public ICommand SelectedItemCommand => new Command(SelectedItem);
+        public ICommand ConfirmTheDishesCommand => new Command(ConfirmTheDishes);
+        public ICommand RemoveAllCommand => new Command(RemoveAll);
+        public ICommand NavigateToPaymentSaleCommand => new Command(NavigateToPaymentSale);
+        public ICommand DeleteSaleReceiptCommand => new Command(DeleteSaleReceipt);
+        public ICommand EditSubForceModifierCommand => new Command(EditSubForceModifier);
+        public ICommand SendOrdersCommand => new Command(SendOrders);
+        public ICommand RefreshTicketCommand => new Command(RefreshTicket);
+        public ICommand Suggest1Command => new Command(Suggest1);
+        public ICommand Suggest2Command => new Command(Suggest2);
+        public ICommand Suggest3Command => new Command(Suggest3);
+        public ICommand Suggest4Command => new Command(Suggest4);
+        public ICommand SuggestOtherCommand => new Command(SuggestOther);
+        public ICommand LabelQuantityCommand => new Command(LabelQuantity);
+        public ICommand PlusItemCommand => new Command(PlusItem);
+        public ICommand MinusItemCommand => new Command(MinusItem);
         #region Sendmessage
         public MenuFromTableViewModel(INavigationService navigationService, IDialogService dialogService) : base(navigationService, dialogService)
         {

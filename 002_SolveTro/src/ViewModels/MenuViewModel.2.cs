@@ -1,14 +1,12 @@
 using SolveTro.Model;
-using SolveTro.Model.Mapper;
+using SolveTro.Model.CustomObject;
 using SolveTro.ObjectStatic;
 using SolveTro.Services;
 using SolveTro.Utility;
-using SolveTro.Utility.Action;
 using SolveTro.Utility.Common;
 using SolveTro.Utility.Const;
 using SolveTro.Utility.Enum;
 using SolveTro.Utility.Logs;
-using SolveTro.Utility.Resources;
 using SolveTro.ViewModels.Base;
 using SolveTro.Views;
 using Prism.Commands;
@@ -34,18 +32,18 @@ namespace SolveTro.ViewModels
 
         #region Properties Item default when load App
 
-        public string TotalMoney { get; set; }
+        public string TotalMoney { get { return _TotalMoney; } set { _TotalMoney = value; OnPropertyChanged(); } }
         decimal TotalMoneyAmount = 0;
         public decimal TotalPAID { get; set; }
         public decimal TotalAmount { get; set; }
         public decimal TotalServiceCharge { get; set; }
         public decimal TotalDiscount { get; set; }
         public decimal TotalTax { get; set; }
-        public string SVCFeeLable { get; set; }
+        public string SVCFeeLable { get { return _SVCFeeLable; } set { _SVCFeeLable = value; OnPropertyChanged(); } }
         public decimal TotalSVCFee { get; set; }
-        public string FinalTotal_Label { get; set; }
+        public string FinalTotal_Label { get { return _FinalTotal_Label; } set { _FinalTotal_Label = value; OnPropertyChanged(); } }
         public decimal FinalTotal { get; set; }
-        public string FinalTotalText { get; set; }
+        public string FinalTotalText { get { return _FinalTotalText; } set { _FinalTotalText = value; OnPropertyChanged(); } }
         public string PartyGratuityLable { get; set; }
         public decimal ServiceChargeTaxRate { get; set; }
         public decimal Party_GratuityPercent { get; set; }
@@ -55,9 +53,9 @@ namespace SolveTro.ViewModels
 
         #region Properties config for AboutMeApp
 
-        public string ReceivedDateString { get; set; }
+        public string ReceivedDateString { get { return _ReceivedDateString; } set { _ReceivedDateString = value; OnPropertyChanged(); } }
         public bool ReloadDataSourcePickupTime = false;
-        public DateTime ReceivedDate { get; set; }
+        public DateTime ReceivedDate { get { return _ReceivedDate; } set { _ReceivedDate = value; OnPropertyChanged(); } }
         public decimal TipAmount { get; set; }
         public bool TipSuggest1Visible { get; set; }
         public bool TipSuggest2Visible { get; set; }
@@ -72,16 +70,16 @@ namespace SolveTro.ViewModels
         public decimal TipSuggest3Value { get; set; }
         public decimal TipSuggest4Value { get; set; }
         public decimal TipSuggestOtherValue { get; set; }
-        public string TipSuggest1BackgroundColor { get; set; }
-        public string TipSuggest2BackgroundColor { get; set; }
-        public string TipSuggest3BackgroundColor { get; set; }
-        public string TipSuggest4BackgroundColor { get; set; }
-        public string TipSuggestOtherBackgroundColor { get; set; }
-        public string TipSuggest1FontColor { get; set; }
-        public string TipSuggest2FontColor { get; set; }
-        public string TipSuggest3FontColor { get; set; }
-        public string TipSuggest4FontColor { get; set; }
-        public string TipSuggestOtherFontColor { get; set; }
+        public string TipSuggest1BackgroundColor { get { return _TipSuggest1BackgroundColor; } set { _TipSuggest1BackgroundColor = value; OnPropertyChanged(); } }
+        public string TipSuggest2BackgroundColor { get { return _TipSuggest2BackgroundColor; } set { _TipSuggest2BackgroundColor = value; OnPropertyChanged(); } }
+        public string TipSuggest3BackgroundColor { get { return _TipSuggest3BackgroundColor; } set { _TipSuggest3BackgroundColor = value; OnPropertyChanged(); } }
+        public string TipSuggest4BackgroundColor { get { return _TipSuggest4BackgroundColor; } set { _TipSuggest4BackgroundColor = value; OnPropertyChanged(); } }
+        public string TipSuggestOtherBackgroundColor { get { return _TipSuggestOtherBackgroundColor; } set { _TipSuggestOtherBackgroundColor = value; OnPropertyChanged(); } }
+        public string TipSuggest1FontColor { get { return _TipSuggest1FontColor; } set { _TipSuggest1FontColor = value; OnPropertyChanged(); } }
+        public string TipSuggest2FontColor { get { return _TipSuggest2FontColor; } set { _TipSuggest2FontColor = value; OnPropertyChanged(); } }
+        public string TipSuggest3FontColor { get { return _TipSuggest3FontColor; } set { _TipSuggest3FontColor = value; OnPropertyChanged(); } }
+        public string TipSuggest4FontColor { get { return _TipSuggest4FontColor; } set { _TipSuggest4FontColor = value; OnPropertyChanged(); } }
+        public string TipSuggestOtherFontColor { get { return _TipSuggestOtherFontColor; } set { _TipSuggestOtherFontColor = value; OnPropertyChanged(); } }
 
         /// <summary>
         /// Moves a requested pickup time onto a 5-minute slot that respects the server clock plus

@@ -5,12 +5,13 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using SolveTro.Contracts.General;
 using SolveTro.Model;
 using SolveTro.Model.Class;
-using SolveTro.Model.Class.Menu;
 using SolveTro.Model.Class.OrderOnline;
 using SolveTro.Model.Class.Payment;
+using SolveTro.Model.CustomObject;
 using SolveTro.Model.RootObject;
 using Newtonsoft.Json;
 using Syncfusion.SfNumericTextBox.XForms;
@@ -18,28 +19,20 @@ using Syncfusion.SfPicker.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using SolveTro.Views;
-using SolveTro.Views.Start;
 using SolveTro.ViewModels;
 using SolveTro.ViewModels.Base;
 using SolveTro.Utility;
 using Enum = SolveTro.Utility.Enum;
 using Const = SolveTro.Utility.Const;
 using SolveTro.Utility.Logs;
-using SolveTro.Model.Class.VAS;
 using SolveTro.Contracts.Base;
 using SolveTro.Services.OrderOnline;
-using SolveTro.Model.Class.Popup;
-using SolveTro.Model.RootObject.QCloud;
-using SolveTro.Utility.Styles;
 using SolveTro.Services.Data;
 using FFImageLoading;
-using SolveTro.Services.Auth;
 using Plugin.Settings;
-using SolveTro.Contracts.Authentication;
 using Plugin.Settings.Abstractions;
 using SolveTro.Utility.Common;
-using SolveTro.Utility.CustomWallet;
-using SolveTro.Services.Other;
+using SolveTro.ObjectStatic;
 using Syncfusion.DataSource.Extensions;
 using static SQLite.SQLite3;
 
@@ -101,7 +94,35 @@ namespace SolveTro.ViewModels
         private string RefNo = string.Empty;
         private string RefNumUSAePay = string.Empty;
         private string IDTransactionDetail = string.Empty;
+        private RootPayment rootCurrent;
+        private TransactionDetailEntity transactionDetailCurrent;
         #endregion
+
+        public bool AlReady_AutoGetMenu { get; set; }
+        public bool CurbsideInstructionsVisible { get; set; }
+        public string CurbsideInstructionsLabel { get { return _CurbsideInstructionsLabel; } set { _CurbsideInstructionsLabel = value; OnPropertyChanged(); } }
+        public bool TipSuggestsPercentVisible { get; set; }
+        public string ErrorInventory { get; set; }
+        public bool ErrorInventoryVisible { get; set; }
+        public bool ShowListItemVisible { get; set; }
+        public string CategoryNameSelected { get; set; }
+        public List<CategoryViewModel> ListCategory { get; set; }
+        public List<ItemViewModel> ListItem { get; set; }
+        public ObservableCollection<ItemViewModel> ListSaleReceiptDetails { get { return _ListSaleReceiptDetails; } set { _ListSaleReceiptDetails = value; OnPropertyChanged(); } }
+        public ObservableCollection<object> StartDate { get; set; }
+
+        public ICommand BackCommand => new Command(Back);
+        public ICommand BackItemCommand => new Command(BackItem);
+        public ICommand SelectedCategoryCommand => new Command(SelectedCategory);
+        public ICommand CurbsideInstructionsCommand => new Command(CurbsideInstructions);
+        public ICommand Suggest1Command => new Command(Suggest1);
+        public ICommand Suggest2Command => new Command(Suggest2);
+        public ICommand Suggest3Command => new Command(Suggest3);
+        public ICommand Suggest4Command => new Command(Suggest4);
+        public ICommand SuggestOtherCommand => new Command(SuggestOther);
+        public ICommand LabelQuantityCommand => new Command(LabelQuantity);
+        public ICommand PlusItemCommand => new Command(PlusItem);
+        public ICommand MinusItemCommand => new Command(MinusItem);
 
         /// <summary>
         /// Menu model.
@@ -283,6 +304,120 @@ namespace SolveTro.ViewModels
         private void BackItem(Object obj)
         {
             ShowListItemVisible = false;
+        }
+
+        private void SelectedCategory(object obj)
+        {
+            var item = obj as CategoryViewModel;
+            if (item == null)
+            {
+                return;
+            }
+            CategoryNameSelected = item.name;
+            ListItem = item.ListItems;
+            ShowListItemVisible = true;
+        }
+
+        void InitDataCategory()
+        {
+            try
+            {
+                Utility_Common.InitDateTimeFromServer();
+                ListCategory = QOrderDBStatic.ListAllCategoryViewModelForSelfOrder?
+                    .Where(o => (o.IsShowQRCodeOnPhoneApp ?? false) && o.CountItem > 0 && Utility_Common.CheckCategoryVisibleWithDayHour(o))
+                    .ToList();
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error($"InitDataCategory On MenuViewModel", ex);
+            }
+        }
+
+        void InitDataEmpty()
+        {
+            try
+            {
+                InitDataCategory();
+                ShowListItemVisible = false;
+                ErrorInventoryVisible = false;
+                ListSaleReceiptDetails = new ObservableCollection<ItemViewModel>();
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error($"InitDataEmpty On MenuViewModel", ex);
+            }
+        }
+
+        private void SetAgainSaleReceipt(List<SaleReceiptDetails> saleReceiptDetails)
+        {
+        }
+
+        private void UpdateSaleReceiptDetails(ItemViewModel item, bool PlusQuantity)
+        {
+        }
+
+        private void AddItemForceModifier(ItemViewModel itemView, bool IsAddItem = false)
+        {
+        }
+
+        private void UpdateListItemAll(ItemViewModel item)
+        {
+        }
+
+        async void DeleteSaleReceipt(object obj)
+        {
+            try
+            {
+                ItemViewModel item = obj as ItemViewModel;
+                if (item == null)
+                {
+                    return;
+                }
+                var isConfirm = await _dialogService.ShowConfirmAsync($"Are you sure you want to delete this item ({item.ItemName})?", "Warning", "OK", "Cancel", Enum.eMessage.Warning);
+                if (!isConfirm)
+                {
+                    return;
+                }
+                item.Quantity = 0;
+                item.VisibleImageMinus = false;
+                item.VisibleQuantity = false;
+                item.SubItemViewModels = new ObservableCollection<Model.CustomObject.SubItemViewModel>();
+                UpdateSaleReceiptDetails(item, false);
+                UpdateListItemAll(item);
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error($"DeleteSaleReceipt On MenuViewModel", ex);
+            }
+        }
+
+        public void SetPickupTimeCustom()
+        {
+            try
+            {
+                if (this.StartDate == null || StartDate.Count == 0)
+                {
+                    ObservableCollection<object> temp = new ObservableCollection<object>();
+                    temp.Add(ReceivedDate.ToString(Const.constFormat.GetFormatDatePicker()));
+                    temp.Add(ReceivedDate.ToString(Const.constFormat.GetFormatTimePicker()));
+                    StartDate = temp;
+                }
+                else
+                {
+                    StartDate[0] = ReceivedDate.ToString(Const.constFormat.GetFormatDatePicker());
+                    StartDate[1] = ReceivedDate.ToString(Const.constFormat.GetFormatTimePicker());
+                    OnPropertyChanged("StartDate");
+                }
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("SetPickupTimeCustom On MenuViewModel", ex);
+            }
+        }
+
+        private void ButtonInforBackHome()
+        {
+            _navigationService.PopToRootAsync();
         }
         private void InitDatasetForSaveOrUpdateForQConnect(DataSet dataSet)
         {

@@ -13,7 +13,6 @@ using SolveTro.Model.Class.Payment;
 using SolveTro.Utility.Logs;
 using SolveTro.Utility.Common;
 using SolveTro.ObjectStatic;
-using SolveTro.RequestProvider;
 using SolveTro.Utility.Enum;
 using SolveTro.Model.RootObject;
 using SolveTro.Contracts.Base;

@@ -24,26 +24,19 @@ namespace SolveTro.ViewModels
     using System.Linq;
     using System.Threading.Tasks;
 
-    public class PaymentDeliveryViewModel : ViewModelBase
+    public partial class PaymentDeliveryViewModel : ViewModelBase
     {
         bool IsCreateReceiptOnPayment = false;
         bool _paySuccess = false;
         TransactionDetailEntity transactionDetailCurrent;
-        RootPayment rootCurrent;
         string SaleReceiptID;
         string SaleReceiptNumber;
-        string RefNo;
         string RefNumUSAePay;
-        public decimal TotalFinalAmount { get; set; }
-        public decimal Total { get; set; }
         public string TitleInforError { get; set; }
         public string DescriptionInforError { get; set; }
         public string MessageInforAwaiting { get; set; }
-        public string TableName { get; set; }
-        public string ZipCode { get; set; }
         public DateTime ReceivedDate { get; set; }
         public string ReceivedDateString { get; set; }
-        public string Email { get; set; }
         async Task SavePayment_OrderOnlineAsync()
         {
             #region QOrderStaff

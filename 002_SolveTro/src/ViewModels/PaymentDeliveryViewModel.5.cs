@@ -8,7 +8,6 @@ using SolveTro.Model.RootObject.Printer;
 using SolveTro.Models;
 using SolveTro.ObjectStatic;
 using SolveTro.Services.Data;
-using SolveTro.Services.Language;
 using SolveTro.Services.OrderOnline;
 using SolveTro.Utility;
 using SolveTro.Utility.Common;
@@ -21,7 +20,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static SolveTro.Utility.Enum;
+using SolveTro.Utility.Enum;
 
 namespace SolveTro.ViewModels
 {

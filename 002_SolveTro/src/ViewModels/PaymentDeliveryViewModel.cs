@@ -1,28 +1,25 @@
-using SolveTro.Common;
 using SolveTro.Contracts.Base;
+using SolveTro.Contracts.General;
 using SolveTro.Model;
-using SolveTro.Model.Base;
 using SolveTro.Model.Class;
-using SolveTro.Model.Class.Location;
 using SolveTro.Model.Class.Payment;
 using SolveTro.Model.Class.Payment.PaymentMethods;
 using SolveTro.Model.RootObject;
 using SolveTro.Models;
-using SolveTro.Resources;
+using SolveTro.Services.Data;
 using SolveTro.Utility;
-using SolveTro.Utility.Constants;
 using SolveTro.Utility.Enum;
-using SolveTro.Utility.Extensions;
 using SolveTro.Utility.Logs;
 using SolveTro.Views;
 using SolveTro.ViewModels.Base;
-using SolveTro.ViewModels.Navgation;
 using Newtonsoft.Json;
 using Plugin.LatestVersion;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Data;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -37,6 +34,13 @@ namespace SolveTro.ViewModels
         private string sTargetAction ;
         private string dsParamsNew;
         private string RefNo ;
+        private string IDTransactionDetail = string.Empty;
+        private string SaleReceiptPaymentID = string.Empty;
+        private RootResultReceipt rootResultReceipt;
+        private RootFindReceipt resultReceiptCurrent;
+        private ReceiptService receiptService = new ReceiptService();
+        private bool _IsGetForPrint = false;
+        public bool ReloadDataSourcePickupTime = false;
         #endregion
 
         #region // Properties
@@ -84,7 +88,68 @@ namespace SolveTro.ViewModels
         public string ExpDate { get; set; }
         public string CVV { get; set; }
         public string Email { get; set; }
+        public string Street { get; set; }
+        public string City { get; set; }
+        public string State { get; set; }
+        public ObservableCollection<object> StartDate { get; set; }
+
+        public decimal TotalSubTotal { get; set; }
+        public decimal TotalTax { get; set; }
+        public decimal TotalDiscount { get; set; }
+        public decimal TotalParty { get; set; }
+        public decimal TotalServiceFee { get; set; }
+        public decimal TotalArea { get; set; }
+        public decimal TotalAutoGratuity { get; set; }
+        public decimal TotalSVCFee { get; set; }
+
+        public bool HasErrorCardName { get; set; }
+        public bool HasErrorCardNumber { get; set; }
+        public bool HasErrorCVV { get; set; }
+        public string StrErrorCVV { get; set; }
+        public bool HasErrorExpDate { get; set; }
+        public bool HasErrorPhone { get; set; }
+        public bool HasErrorStreet { get; set; }
+        public bool HasErrorState { get; set; }
+        public bool HasErrorCity { get; set; }
+        public bool HasErrorZipCode { get; set; }
+
+        public ICommand BackCommand => new Command(Back);
+        public ICommand PaymentCommand => new Command(Payment);
+        public ICommand PayWithApplePayCommand => new Command(PayWithApplePay);
+        public ICommand PayWithGooglePayCommand => new Command(PayWithGooglePay);
         #endregion
+
+        public PaymentDeliveryViewModel(INavigationService navigationService, IDialogService dialogService) : base(navigationService, dialogService)
+        {
+        }
+
+        public override Task InitializeAsync(object data)
+        {
+            rootCurrent = data as RootPayment;
+            return base.InitializeAsync(data);
+        }
+
+        private void Back(object obj)
+        {
+            _navigationService.NavigateBackAsync();
+        }
+
+        /// <summary>
+        /// Command click Close
+        /// </summary>
+        private void ButtonInforBackHome(object obj)
+        {
+            try
+            {
+                MessagingCenter.Send<object>(this._paySuccess, "PaymentOrdering");
+                MessagingCenter.Unsubscribe<AutoSendMesssage>(this, "AutoGetMenu");
+                _navigationService.PopAsync();
+            }
+            catch (Exception)
+            {
+                _navigationService.PopToRootAsync();
+            }
+        }
 
         #region "Method"
         /// <summary>

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
@@ -8,6 +11,8 @@ using SolveTro.Model.RootObject;
 using SolveTro.ObjectStatic;
 using SolveTro.Utility;
 using SolveTro.Utility.Common;
+using SolveTro.Utility.Const;
+using Const = SolveTro.Utility.Const;
 using SolveTro.Utility.Enum;
 using SolveTro.Utility.Logs;
 using SolveTro.ViewModels.Base;
@@ -640,5 +645,245 @@ namespace SolveTro.ViewModels
         }
         #endregion Validate Input
         #endregion Payment
+
+        private DateTime GetPickupTimeValid(DateTime value)
+        {
+            try
+            {
+                int _MinuteFromSection = 0;
+                int _MinuteFromMod = 0;
+                DateTime _CurrentTimeServer = Utility_Common.DateTimeServer;
+                DateTime timetmp;
+
+                if (value.Date == Utility_Common.DateTimeServer.Date)
+                {
+                    _CurrentTimeServer = Utility_Common.DateTimeServer.AddMinutes(AppSettings.TimeForPickUpFromCurrentTime);
+
+                    if (value.TimeOfDay < _CurrentTimeServer.TimeOfDay)
+                    {
+                        _MinuteFromSection = _CurrentTimeServer.Minute / 5;
+                        _MinuteFromMod = _CurrentTimeServer.Minute % 5;
+
+                        timetmp = new DateTime(_CurrentTimeServer.Year, _CurrentTimeServer.Month, _CurrentTimeServer.Day, _CurrentTimeServer.Hour, 0, 0);
+                        value = timetmp.AddMinutes(_MinuteFromSection * 5 + (_MinuteFromMod > 0 ? 5 : 0));
+
+                        ReloadDataSourcePickupTime = true;
+                    }
+                }
+
+                List<StoreTimeOpenAndDetail> list_storeTime = Utility_Common.GetList_OpenTime_ByDayOfWeek(value.DayOfWeek);
+                if (list_storeTime != null && list_storeTime.Count > 0)
+                {
+                    if (list_storeTime.Count == 1)
+                    {
+                        StoreTimeOpenAndDetail storeTime = list_storeTime[0];
+                        DateTime timeFrom = (value.Date.AddHours(storeTime.FromHour.GetValueOrDefault())).AddMinutes(storeTime.FromMinute.GetValueOrDefault());
+                        DateTime timeTo = (value.Date.AddHours(storeTime.ToHour.GetValueOrDefault())).AddMinutes(storeTime.ToMinute.GetValueOrDefault());
+
+                        if (value.TimeOfDay <= timeFrom.TimeOfDay)
+                        {
+                            _MinuteFromSection = timeFrom.Minute / 5;
+                            _MinuteFromMod = timeFrom.Minute % 5;
+
+                            timetmp = new DateTime(timeFrom.Year, timeFrom.Month, timeFrom.Day, timeFrom.Hour, 0, 0);
+                            value = timetmp.AddMinutes(_MinuteFromSection * 5 + (_MinuteFromMod > 0 ? 5 : 0));
+
+                            ReloadDataSourcePickupTime = true;
+                        }
+                        else if (value.TimeOfDay >= timeTo.TimeOfDay)
+                        {
+                            _MinuteFromSection = timeTo.Minute / 5;
+                            _MinuteFromMod = 0;
+
+                            timetmp = new DateTime(timeTo.Year, timeTo.Month, timeTo.Day, timeTo.Hour, 0, 0);
+                            value = timetmp.AddMinutes(_MinuteFromSection * 5 + (_MinuteFromMod > 0 ? 5 : 0));
+
+                            ReloadDataSourcePickupTime = true;
+                        }
+                    }
+                    else
+                    {
+                        DateTime timeFrom = DateTime.MinValue;
+                        DateTime timeTo = DateTime.MinValue;
+                        DateTime timeFrom_Final = DateTime.MinValue;
+                        DateTime timeTo_Final = DateTime.MinValue;
+
+                        foreach (StoreTimeOpenAndDetail storeTime in list_storeTime)
+                        {
+                            timeFrom = (value.Date.AddHours(storeTime.FromHour.GetValueOrDefault())).AddMinutes(storeTime.FromMinute.GetValueOrDefault());
+                            timeTo = (value.Date.AddHours(storeTime.ToHour.GetValueOrDefault())).AddMinutes(storeTime.ToMinute.GetValueOrDefault());
+
+                            if (timeFrom_Final == DateTime.MinValue || timeFrom_Final > timeFrom)
+                            {
+                                timeFrom_Final = timeFrom;
+                            }
+
+                            if (timeTo_Final == DateTime.MinValue || timeTo_Final < timeTo)
+                            {
+                                timeTo_Final = timeTo;
+                            }
+                        }
+
+                        if (value.Date == Utility_Common.DateTimeServer.Date)
+                        {
+                            _CurrentTimeServer = Utility_Common.DateTimeServer.AddMinutes(AppSettings.TimeForPickUpFromCurrentTime);
+
+                            if (value.TimeOfDay < _CurrentTimeServer.TimeOfDay)
+                            {
+                                _MinuteFromSection = _CurrentTimeServer.Minute / 5;
+                                _MinuteFromMod = _CurrentTimeServer.Minute % 5;
+
+                                timetmp = new DateTime(_CurrentTimeServer.Year, _CurrentTimeServer.Month, _CurrentTimeServer.Day, _CurrentTimeServer.Hour, 0, 0);
+                                value = timetmp.AddMinutes(_MinuteFromSection * 5 + (_MinuteFromMod > 0 ? 5 : 0));
+
+                                ReloadDataSourcePickupTime = true;
+                            }
+                        }
+
+                        if (value.TimeOfDay <= timeFrom_Final.TimeOfDay)
+                        {
+                            _MinuteFromSection = timeFrom_Final.Minute / 5;
+                            _MinuteFromMod = timeFrom_Final.Minute % 5;
+
+                            timetmp = new DateTime(timeFrom_Final.Year, timeFrom_Final.Month, timeFrom_Final.Day, timeFrom_Final.Hour, 0, 0);
+                            value = timetmp.AddMinutes(_MinuteFromSection * 5 + (_MinuteFromMod > 0 ? 5 : 0));
+
+                            ReloadDataSourcePickupTime = true;
+                        }
+                        else if (value.TimeOfDay >= timeTo_Final.TimeOfDay)
+                        {
+                            _MinuteFromSection = timeTo_Final.Minute / 5;
+                            _MinuteFromMod = 0;
+
+                            timetmp = new DateTime(timeTo_Final.Year, timeTo_Final.Month, timeTo_Final.Day, timeTo_Final.Hour, 0, 0);
+                            value = timetmp.AddMinutes(_MinuteFromSection * 5 + (_MinuteFromMod > 0 ? 5 : 0));
+
+                            ReloadDataSourcePickupTime = true;
+                        }
+                    }
+
+                    if (value.Date == Utility_Common.DateTimeServer.Date)
+                    {
+                        _CurrentTimeServer = Utility_Common.DateTimeServer.AddMinutes(AppSettings.TimeForPickUpFromCurrentTime);
+
+                        if (value.TimeOfDay < _CurrentTimeServer.TimeOfDay)
+                        {
+                            _MinuteFromSection = _CurrentTimeServer.Minute / 5;
+                            _MinuteFromMod = _CurrentTimeServer.Minute % 5;
+
+                            timetmp = new DateTime(_CurrentTimeServer.Year, _CurrentTimeServer.Month, _CurrentTimeServer.Day, _CurrentTimeServer.Hour, 0, 0);
+                            value = timetmp.AddMinutes(_MinuteFromSection * 5 + (_MinuteFromMod > 0 ? 5 : 0));
+
+                            ReloadDataSourcePickupTime = true;
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("ReceivedDate On PaymentViewModel", ex);
+            }
+
+            return value;
+        }
+
+        public void SetPickupTimeDefault()
+        {
+            Utility_Common.InitDateTimeFromServer();
+            ReceivedDate = GetPickupTimeValid(Utility_Common.DateTimeServer);
+            RefreshPickupTime();
+        }
+
+        public void RefreshPickupTime()
+        {
+            try
+            {
+                Utility_Common.InitDateTimeFromServer();
+
+                if (!Utility_Common.CheckOpenCloseWithDay(ReceivedDate.DayOfWeek))
+                {
+                    ReceivedDateString = "Closed";
+                }
+                else
+                {
+                    List<StoreTimeOpenAndDetail> listStoreTime = Utility_Common.GetList_OpenTime_ByDayOfWeek(ReceivedDate.DayOfWeek);
+                    if (listStoreTime != null)
+                    {
+                        listStoreTime.OrderBy(o => o.SortStoreOpenTime.GetValueOrDefault());
+                    }
+
+                    if (!Utility_Common.CheckOpenCloseWithHour(listStoreTime, ReceivedDate, true))
+                    {
+                        ReceivedDateString = "Closed";
+                    }
+                    else if (ReceivedDate.Date == Utility_Common.DateTimeServer.Date)
+                    {
+                        ReceivedDateString = "Ready to pickup today at " + ReceivedDate.ToString(constFormat.GetFormatTimePickerNoSpace());
+                    }
+                    else if (ReceivedDate.Date == Utility_Common.DateTimeServer.Date.AddDays(1).Date)
+                    {
+                        ReceivedDateString = "Ready to pickup tomorrow at " + ReceivedDate.ToString(constFormat.GetFormatTimePickerNoSpace());
+                    }
+                    else
+                    {
+                        ReceivedDateString = "Ready to pickup " + ReceivedDate.ToString(constFormat.GetFormatDatePicker()) + " at " + ReceivedDate.ToString(constFormat.GetFormatTimePickerNoSpace());
+                    }
+                }
+
+                SetPickupTimeCustom();
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        public void SetPickupTimeCustom()
+        {
+            try
+            {
+                if (this.StartDate == null || StartDate.Count == 0)
+                {
+                    ObservableCollection<object> temp = new ObservableCollection<object>();
+                    temp = new ObservableCollection<object>();
+                    temp.Add(ReceivedDate.ToString(Const.constFormat.GetFormatDatePicker()));
+                    temp.Add(ReceivedDate.ToString(Const.constFormat.GetFormatTimePicker()));
+                    StartDate = temp;
+                }
+                else
+                {
+                    StartDate[0] = ReceivedDate.ToString(Const.constFormat.GetFormatDatePicker());
+                    StartDate[1] = ReceivedDate.ToString(Const.constFormat.GetFormatTimePicker());
+                    OnPropertyChanged("StartDate");
+                }
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("SetPickupTimeCustom On PaymentViewModel", ex);
+            }
+        }
+
+        public DateTime GetDateTimeCustom()
+        {
+            try
+            {
+                if (StartDate == null)
+                {
+                    return DateTime.Now;
+                }
+
+                DateTime pickupDate = DateTime.Today;
+                TimeSpan pickupTime = DateTime.Now.TimeOfDay;
+
+                DateTime.TryParse(StartDate[0].ToString(), out pickupDate);
+                pickupTime = DateTime.ParseExact(StartDate[1].ToString(), Const.constFormat.GetFormatTimePicker(), CultureInfo.InvariantCulture).TimeOfDay;
+
+                return GetPickupTimeValid(pickupDate.Add(pickupTime));
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("GetDateTimeCustom On PaymentViewModel", ex);
+                return DateTime.Now;
+            }
+        }
     }
 }

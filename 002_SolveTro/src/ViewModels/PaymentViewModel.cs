@@ -2,15 +2,17 @@ namespace SolveTro.ViewModels
 {
     using System;
     using System.Collections.Generic;
+    using System.Collections.ObjectModel;
     using System.Data;
     using System.Threading.Tasks;
+    using System.Windows.Input;
     using SolveTro.Contracts.Base;
-    using SolveTro.Contracts.ServiceRepository;
+    using SolveTro.Contracts.General;
     using SolveTro.Model;
+    using SolveTro.Model.Class.Payment;
+    using SolveTro.Model.RootObject;
     using SolveTro.Utility;
-    using SolveTro.Utility.Hash;
     using SolveTro.Utility.Logs;
-    using SolveTro.Utility.Thread;
     using SolveTro.ViewModels.Base;
     using global::FormsControls.Base;
     using Newtonsoft.Json;
@@ -20,6 +22,100 @@ namespace SolveTro.ViewModels
 
     public partial class PaymentViewModel : ViewModelBase
     {
+        string sTargetFacade = string.Empty;
+        string sTargetAction = string.Empty;
+        string dsParamsNew = string.Empty;
+        private RootPayment rootCurrent;
+        private TransactionDetailEntity transactionDetailCurrent;
+        private bool _paySuccess = false;
+        private string RefNo = string.Empty;
+        private string RefNumUSAePay = string.Empty;
+        private string IDTransactionDetail = string.Empty;
+        private string SaleReceiptPaymentID = string.Empty;
+        private string _Selected_BackgroundColor = UtilityResource.TipBackgroundColorSelected;
+        private string _Selected_TextColor = UtilityResource.TipFontColorSelected;
+        private string _Default_BackgroundColor = UtilityResource.TipBackgroundColorDefault;
+        private string _Default_TextColor = UtilityResource.TipFontColorDefault;
+
+        public bool AlReady_AutoGetMenu { get; set; }
+        public bool ReloadDataSourcePickupTime = false;
+        public DateTime ReceivedDate { get; set; }
+        public string ReceivedDateString { get; set; }
+        public ObservableCollection<object> StartDate { get; set; }
+
+        public bool IsPaymentMethod { get; set; }
+        public string CreditCardBg { get; set; }
+        public string CreditCardTextColor { get; set; }
+        public string GooglePayBg { get; set; }
+        public string GooglePayTextColor { get; set; }
+        public string ApplePayBg { get; set; }
+        public string ApplePayTextColor { get; set; }
+        public bool Visible_CreditCardPayment { get; set; }
+        public bool Visible_ApplePayment { get; set; }
+        public bool Visible_GooglePayment { get; set; }
+        public bool VisiblePaymentOption { get; set; } = true;
+        public bool VisiblePayment { get; set; }
+
+        public decimal TotalFinalAmount { get; set; }
+        public decimal Total { get; set; }
+        public decimal TotalCashDiscount { get; set; }
+        public decimal BlanceDueByCredit { get; set; }
+        public decimal BlanceDueByCash { get; set; }
+        public decimal PAID { get; set; }
+        public decimal TipAmount { get; set; }
+        public decimal TotalSubTotal { get; set; }
+        public decimal TotalTax { get; set; }
+        public decimal TotalDiscount { get; set; }
+        public decimal TotalParty { get; set; }
+        public decimal TotalServiceFee { get; set; }
+        public decimal TotalArea { get; set; }
+        public decimal TotalAutoGratuity { get; set; }
+        public decimal TotalSVCFee { get; set; }
+
+        public string CardName { get; set; }
+        public string Phone { get; set; }
+        public string Street { get; set; }
+        public string ZipCode { get; set; }
+        public string CardNumber { get; set; }
+        public string ExpDate { get; set; }
+        public string CVV { get; set; }
+        public bool HasErrorCardName { get; set; }
+        public bool HasErrorCardNumber { get; set; }
+        public bool HasErrorCVV { get; set; }
+        public string StrErrorCVV { get; set; }
+        public bool HasErrorExpDate { get; set; }
+        public bool HasErrorPhone { get; set; }
+        public bool HasErrorZipCode { get; set; }
+
+        public ICommand ContinueProcessPaymentCommand => new Command(ContinueProcessPayment);
+        public ICommand ButtonInforBackHomeCommand => new Command(ButtonInforBackHome);
+        public ICommand PayWithApplePayCommand => new Command(PayWithApplePay);
+        public ICommand PaymentCommand => new Command(Payment);
+
+        public PaymentViewModel(INavigationService navigationService, IDialogService dialogService) : base(navigationService, dialogService)
+        {
+            MessagingCenter.Subscribe<AutoSendMesssage>(this, "AutoGetMenu", (value) =>
+            {
+                AlReady_AutoGetMenu = true;
+            });
+        }
+
+        public override Task InitializeAsync(object data)
+        {
+            rootCurrent = data as RootPayment;
+            return base.InitializeAsync(data);
+        }
+
+        private async Task SavePayment_OrderOnlineAsync()
+        {
+            await Task.CompletedTask;
+        }
+
+        private async Task SavePayment_ApplePayAsync()
+        {
+            await Task.CompletedTask;
+        }
+
         public void SelectPaymentMethod(object obj)
         {
             // A null argument leaves the current selection and colours unchanged.

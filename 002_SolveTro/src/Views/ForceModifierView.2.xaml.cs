@@ -8,9 +8,20 @@ namespace SolveTro.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ForceModifierView : ContentPage, IAnimationPage
 	{
+		public IPageAnimation PageAnimation { get; } = new EmptyPageAnimation();
+
 		public ForceModifierView()
 		{
 			InitializeComponent ();
+			listLevel.ItemTemplate = new DataTemplate(new ModifierLevelTemplate { root = this }.LoadDataTemplate);
+		}
+
+		public void OnAnimationStarted(bool isPopAnimation)
+		{
+		}
+
+		public void OnAnimationFinished(bool isPopAnimation)
+		{
 		}
 
 		/// <summary>

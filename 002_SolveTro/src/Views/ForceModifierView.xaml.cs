@@ -10,6 +10,8 @@ namespace SolveTro.Views
 	{
 		private sealed partial class ModifierLevelTemplate
 		{
+			internal ForceModifierView root;
+
 			/// <summary>
 			/// The cast is unboxing, so each resource key must hold a boxed double; a missing key
 			/// or an int or string value throws when the template loads.
@@ -145,11 +147,9 @@ namespace SolveTro.Views
 				listViewModifier.SetBinding(SfListView.ItemsSourceProperty, ".ListItemModifier");
 				listViewModifier.SetBinding(VisualElement.HeightRequestProperty, ".HeightListModifier");
 
-				var itemTemplate = new ModifierItemTemplate();
 				// root must be set before the item template's load method runs, because the list
 				// calls it once for each option row.
-				itemTemplate.root = root;
-				listViewModifier.ItemTemplate = new DataTemplate(itemTemplate.LoadDataTemplate);
+				listViewModifier.ItemTemplate = new DataTemplate(() => new ViewCell { View = root.CreateForceModifierItem() });
 				grid.Children.Add(listViewModifier);
 
 				viewCell.View = grid;

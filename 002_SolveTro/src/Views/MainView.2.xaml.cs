@@ -1,10 +1,8 @@
-using SolveTro.Controls;
 using SolveTro.ControlUI;
 using SolveTro.Converters;
 using SolveTro.Models;
 using SolveTro.Services;
 using SolveTro.Utility;
-using SolveTro.Utility.Models.Report;
 using FormsControls.Base;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
@@ -108,6 +106,17 @@ namespace SolveTro.Views
             mainGrid.Children.Add(labelPhone);
             mainGrid.Children.Add(labelTimeopen);
             return mainGrid;
+        }
+
+        private sealed class StoreItemTemplateLoader
+        {
+            internal object[] parentValues;
+            internal MainView root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.LoadDataTemplate();
+            }
         }
     }
 }

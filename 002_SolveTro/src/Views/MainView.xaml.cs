@@ -21,7 +21,7 @@ namespace SolveTro.Views
         /// <summary>
         /// View-model of main view
         /// </summary>
-        private MainPageViewModel _viewModel;
+        private MainViewModel _viewModel;
 
         /// <summary>
         /// The page itself, registered by name
@@ -57,7 +57,7 @@ namespace SolveTro.Views
             InitializeComponent();
             // The view-model comes from the BindingContext set during InitializeComponent, through
             // ViewModelLocator auto-wiring. It must be read after that call, or it will be null.
-            this._viewModel = (MainPageViewModel)this.BindingContext;
+            this._viewModel = (MainViewModel)this.BindingContext;
         }
 
         /// <summary>

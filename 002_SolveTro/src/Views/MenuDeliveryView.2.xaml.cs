@@ -9,6 +9,8 @@ namespace SolveTro.Views
     {
         private sealed partial class s
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one order-line cell. Commands bind to the page's BindingContext, while the
             /// display properties bind to the line item the cell is given.

@@ -1,6 +1,5 @@
 using SolveTro.ControlUI;
 using SolveTro.Models;
-using SolveTro.ModelResponses;
 using SolveTro.Utility;
 using FormsControls.Base;
 using Newtonsoft.Json;
@@ -16,6 +15,23 @@ namespace SolveTro.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MenuDeliveryView : ContentPage, IAnimationPage
     {
+        public IPageAnimation PageAnimation { get; } = new EmptyPageAnimation();
+
+        public MenuDeliveryView()
+        {
+            InitializeComponent();
+            listItem.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            listOrder.ItemTemplate = new DataTemplate(new s { parentValues = new object[] { this } }.LoadDataTemplate);
+        }
+
+        public void OnAnimationStarted(bool isPopAnimation)
+        {
+        }
+
+        public void OnAnimationFinished(bool isPopAnimation)
+        {
+        }
+
         /// <summary>
         /// Called once per item, so each item gets its own grid, gesture and bindings; it returns
         /// object to match the factory signature a DataTemplate expects.

@@ -1,5 +1,3 @@
-using SolveTro.Common;
-using SolveTro.Constant;
 using SolveTro.Model;
 using SolveTro.Utility;
 using SolveTro.ViewModels;
@@ -7,7 +5,6 @@ using SolveTro.ViewModels.Base;
 
 using FormsControls.Base;
 using FFImageLoading.Forms;
-using SolveTro.ApiServices;
 using SolveTro.ControlUI;
 using Xamarin.Forms;
 
@@ -15,5 +12,19 @@ namespace SolveTro.Views
 {
     public partial class MenuFromTableView : ContentPage, IAnimationPage
     {
+        public IPageAnimation PageAnimation { get; } = new EmptyPageAnimation();
+
+        public MenuFromTableView()
+        {
+            InitializeComponent();
+        }
+
+        public void OnAnimationStarted(bool isPopAnimation)
+        {
+        }
+
+        public void OnAnimationFinished(bool isPopAnimation)
+        {
+        }
     }
 }

@@ -98,6 +98,9 @@ namespace SolveTro.Views
                 grid.GestureRecognizers.Add(tapGestureRecognizer);
                 return grid;
             });
+            listItem.ItemTemplate = dataTemplate;
+            listCategory.ItemTemplate = CreateCategoryTemplate();
+            listOrder.ItemTemplate = new DataTemplate(new OrderItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
         }
     }
 }

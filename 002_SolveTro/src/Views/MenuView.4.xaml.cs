@@ -10,6 +10,8 @@ namespace SolveTro.Views
     {
         private sealed partial class OrderItemTemplate
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds the visual tree for one order line in code and returns it wrapped in a
             /// ViewCell, so the list can use it as a cell template. Every binding without an

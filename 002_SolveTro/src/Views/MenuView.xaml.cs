@@ -1,17 +1,12 @@
 using Xamarin.Forms;
-using SolveTro.Entity;
-using SolveTro.Bussiness;
 using SolveTro.Utility;
 using Xamarin.Auth;
 using NLog;
-using SolveTro.HubClient;
 using UserDialogs = Acr.UserDialogs;
 using ZXing;
 using ZXing.Net.Mobile.Forms;
 using Rg.Plugins.Popup.Services;
 using Syncfusion.ListView.XForms;
-using SolveTro.HubServices;
-using SolveTro.Localize;
 using Syncfusion.DataSource.Extensions;
 using FFImageLoading.Forms;
 using Syncfusion.XForms.Border;
@@ -24,11 +19,14 @@ namespace SolveTro.Views
 {
     public partial class MenuView : ContentPage, IAnimationPage
     {
-        
-        
-        public MenuView()
+        public IPageAnimation PageAnimation { get; } = new EmptyPageAnimation();
+
+        public void OnAnimationStarted(bool isPopAnimation)
         {
-			InitializeComponent();
+        }
+
+        public void OnAnimationFinished(bool isPopAnimation)
+        {
         }
 
         /// <summary>

@@ -8,24 +8,9 @@ using System.Threading.Tasks;
 
 namespace SolveTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrderHistoryView : ContentPage, IAnimationPage
     {
         private OrderHistoryViewModel viewModel;
-
-        public OrderHistoryView()
-        {
-            try
-            {
-                InitializeComponent();
-                Expander1.ExpandedChanged += OrderheaderExpander;
-                Expander2.ExpandedChanged += OrderItemExpander;
-            }
-            catch (Exception ex)
-            {
-                throw ex;
-            }
-        }
 
         public OrderHistoryView(string typeui)
         {
@@ -97,25 +82,6 @@ namespace SolveTro.Views
                 label.SetBinding(VisualElement.BackgroundColorProperty, new Binding("BackgroundColorItem"));
                 return label;
             });
-        }
-
-        protected override void OnAppearing()
-        {
-            try
-            {
-                base.OnAppearing();
-                App.isloading = false;
-
-              
-                // The task is not awaited, so OnAppearing returns before the slide-in finishes and
-                // exceptions from the animation are not caught by this try block.
-                Task OrderAnimation = OrderHistoryAnimation();
-            }
-            catch (Exception e)
-            {
-                App.CentralExceptionCall(e);
-            }
-
         }
 
         protected override void OnDisappearing()

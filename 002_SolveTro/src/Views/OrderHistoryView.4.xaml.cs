@@ -1,4 +1,3 @@
-using SolveTro.Helpers;
 using SolveTro.Services;
 using SolveTro.Styles;
 using SolveTro.Utility;

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using SolveTro.Contracts.Data;
 using SolveTro.Utility.Logs;
 using FormsControls.Base;
@@ -38,11 +39,6 @@ namespace SolveTro.Views
         {
         }
 
-        public OrderHistoryView()
-        {
-            InitializeComponent();
-        }
-
         protected override void OnAppearing()
         {
             base.OnAppearing();
@@ -58,6 +54,19 @@ namespace SolveTro.Views
             catch (Exception ex)
             {
                 BraroLioQOderLogger.Error("OnAppearing On OrderHistoryView", ex);
+            }
+            try
+            {
+                Application.isloading = false;
+
+              
+                // The task is not awaited, so OnAppearing returns before the slide-in finishes and
+                // exceptions from the animation are not caught by this try block.
+                Task OrderAnimation = OrderHistoryAnimation();
+            }
+            catch (Exception e)
+            {
+                Application.CentralExceptionCall(e);
             }
 
         }

@@ -1,5 +1,3 @@
-using SolveTro.Common;
-
 using SolveTro.ControlUI;
 using SolveTro.ViewModels;
 

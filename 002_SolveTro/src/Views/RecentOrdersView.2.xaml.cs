@@ -11,9 +11,14 @@ using ListSelectionMode = Syncfusion.ListView.XForms.SelectionMode;
 
 namespace SolveTro.Views {
 
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Views/RecentOrdersView.xaml")]
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class RecentOrdersView : global::Xamarin.Forms.ContentPage, global::FormsControls.Base.IAnimationPage {
+
+        private RecentOrdersView RecentOrdersPage;
+        private SfListView ListReceipts;
+        private SfRadioGroup radioGroup;
+        private SfRadioButton rdPickUp;
+        private SfRadioButton rdDelivery;
+        private StackLayout viewPreventMulitiClick;
 
         /// <summary>
         /// Builds the page in code: the list, then the detail and QR overlays, then the busy
@@ -122,7 +127,7 @@ namespace SolveTro.Views {
             };
             Grid.SetRow(detailList, 2);
             detailList.SetBinding(SfListView.ItemsSourceProperty, "ListOrderDetail");
-            detailList.SetValue(Layout.PaddingProperty, new Thickness(10, 0, 10, 0));
+            detailList.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(10, 0, 10, 0));
             var detailTemplateInflator = new RecentOrdersView_Resources_DataTemplate_SfListView_1();
             var detailTemplate = new DataTemplate(detailTemplateInflator.LoadDataTemplate);
             detailTemplateInflator.parentValues = new object[] { detailTemplate, detailList, detailGrid, detailOverlay, rootLayout, this };
@@ -392,6 +397,87 @@ namespace SolveTro.Views {
             AbsoluteLayout.SetLayoutFlags(overlay, AbsoluteLayoutFlags.All);
             overlay.SetBinding(VisualElement.IsVisibleProperty, visibilityPath);
             return overlay;
+        }
+
+        private sealed class RecentOrdersView_Resources_DataTemplate_SfListView {
+            internal object[] parentValues;
+            internal RecentOrdersView root;
+
+            internal object LoadDataTemplate() {
+                return root.LoadReceiptTemplate();
+            }
+        }
+
+        /// <summary>
+        /// The order-line row of the detail list: check box (dish lines only), name, quantity and
+        /// amount; a tap runs OnClickItemViewOrderCommand with the line.
+        /// </summary>
+        private sealed class RecentOrdersView_Resources_DataTemplate_SfListView_1 {
+            internal object[] parentValues;
+            internal RecentOrdersView root;
+
+            internal object LoadDataTemplate() {
+                var grid = new Grid { ColumnSpacing = 0, RowSpacing = 0, Padding = new Thickness(5, 3, 0, 3) };
+                var tap = new TapGestureRecognizer();
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.OnClickItemViewOrderCommand", source: root));
+                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+                grid.GestureRecognizers.Add(tap);
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(40) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(30) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(60) });
+
+                var checkBox = new SfCheckBox {
+                    CheckedColor = Color.FromHex("#22B573"),
+                    CornerRadius = 30,
+                    UncheckedColor = Color.Gray,
+                    TickColor = Color.White,
+                    Padding = new Thickness(0, 5, 0, 5),
+                    Margin = new Thickness(0)
+                };
+                checkBox.SetBinding(SfCheckBox.IsCheckedProperty, "IsCheck", BindingMode.OneWay);
+                checkBox.SetBinding(VisualElement.IsVisibleProperty, "IsItemGroup");
+                checkBox.StateChanged += root.SfCheckBox_StateChanged;
+                grid.Children.Add(checkBox, 0, 0);
+                grid.Children.Add(new BoxView { HeightRequest = 10 }, 0, 0);
+
+                var nameLabel = new Label {
+                    FontSize = root.FindResource<double>("FontSmall"),
+                    VerticalOptions = LayoutOptions.FillAndExpand,
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    VerticalTextAlignment = TextAlignment.Center,
+                    TextColor = Color.Black
+                };
+                nameLabel.SetBinding(Label.TextProperty, "ItemNameModifyView");
+                nameLabel.SetBinding(Label.FontAttributesProperty, new Binding(".", converter: new ViewOrder_SubItemToFontAttributeConverter()));
+                grid.Children.Add(nameLabel, 1, 0);
+
+                var quantityLabel = new Label {
+                    FontSize = root.FindResource<double>("FontSmall"),
+                    VerticalOptions = LayoutOptions.CenterAndExpand,
+                    HorizontalOptions = LayoutOptions.CenterAndExpand,
+                    VerticalTextAlignment = TextAlignment.Center,
+                    HorizontalTextAlignment = TextAlignment.Center,
+                    TextColor = Color.Gray
+                };
+                quantityLabel.SetBinding(Label.TextProperty, new Binding("Quantity", stringFormat: "x{0:#,##0.##}"));
+                grid.Children.Add(quantityLabel, 2, 0);
+
+                var amountLabel = new Label {
+                    FontSize = root.FindResource<double>("FontSmall"),
+                    VerticalOptions = LayoutOptions.FillAndExpand,
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    VerticalTextAlignment = TextAlignment.Center,
+                    HorizontalTextAlignment = TextAlignment.End,
+                    TextColor = Color.Gray
+                };
+                amountLabel.SetBinding(Label.TextProperty, new Binding("TotalAmount", stringFormat: "{0:C}"));
+                amountLabel.SetBinding(VisualElement.IsVisibleProperty, "VisibleTotalAmount");
+                grid.Children.Add(amountLabel, 3, 0);
+
+                return new ViewCell { View = grid };
+            }
         }
     }
 }

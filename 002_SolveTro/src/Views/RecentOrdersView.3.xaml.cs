@@ -1,10 +1,6 @@
-using SolveTro.Delegates;
-using SolveTro.Infrastructure;
 using SolveTro.Models;
 using SolveTro.Services;
 using SolveTro.ViewModels;
-using SolveTro.ViewModels.Entities;
-using SolveTro.ViewModels.Sync;
 using FormsControls.Base;
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
@@ -13,33 +9,8 @@ using Xamarin.Forms.Xaml;
 
 namespace SolveTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RecentOrdersView : ContentPage, IAnimationPage
     {
-        public RecentOrdersView()
-        {
-            InitializeComponent();
-            // The template is built in code, so each receipt card gets its own grid, gesture and
-            // nested list; changing it means editing LoadReceiptTemplate, not XAML.
-            ListReceipts.ItemTemplate = new DataTemplate(LoadReceiptTemplate);
-        }
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            var viewmodel = this.BindingContext as RecentOrdersViewModel;
-            if (viewmodel != null)
-            {
-                viewmodel.PrefixesRefreshOrderInfo();
-                // Any DeliveryType other than exactly "Delivery" selects index 0.
-                radioGroup.SelectedIndex = viewmodel.DeliveryType == "Delivery" ? 1 : 0;
-                // Input and the delivery choice are re-enabled each time the page appears, and
-                // only when the binding context is a RecentOrdersViewModel.
-                viewPreventMulitiClick.InputTransparent = false;
-                rdDelivery.IsEnabled = true;
-                rdPickUp.IsEnabled = true;
-            }
-        }
-
         protected override void OnDisappearing()
         {
             base.OnDisappearing();

@@ -5,26 +5,11 @@ using Xamarin.Forms.Xaml;
 
 namespace SolveTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RecentOrdersView : ContentPage, IAnimationPage
     {
-        public RecentOrdersView()
+        private object LoadReceiptDetailTemplate()
         {
-            InitializeComponent();
-        }
-
-        private double FontMedium
-        {
-            get
-            {
-                object value;
-                // Page resources win; otherwise falls back to the application's. If neither
-                // defines "FontMedium", the indexer throws, and the cast throws unless the value
-                // is a double.
-                if (!Resources.TryGetValue("FontMedium", out value))
-                    value = Application.Current.Resources["FontMedium"];
-                return (double)value;
-            }
+            return CreateOrderLineTemplate().CreateContent();
         }
 
         private DataTemplate CreateOrderLineTemplate()

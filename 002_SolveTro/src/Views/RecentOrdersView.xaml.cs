@@ -34,6 +34,9 @@ namespace SolveTro.Views
             // context is not a RecentOrdersViewModel, model stays null and every handler below
             // does nothing.
             model = BindingContext as RecentOrdersViewModel;
+            // The template is built in code, so each receipt card gets its own grid, gesture and
+            // nested list; changing it means editing LoadReceiptTemplate, not XAML.
+            ListReceipts.ItemTemplate = new DataTemplate(LoadReceiptTemplate);
         }
         protected override void OnAppearing()
         {
@@ -51,6 +54,18 @@ namespace SolveTro.Views
             {
 
                 SolveTro.Utility.Logs.BraroLioQOderLogger.Error("OnAppearing On ResetPasswordView", ex);
+            }
+            var viewmodel = this.BindingContext as RecentOrdersViewModel;
+            if (viewmodel != null)
+            {
+                viewmodel.PrefixesRefreshOrderInfo();
+                // Any DeliveryType other than exactly "Delivery" selects index 0.
+                radioGroup.SelectedIndex = viewmodel.DeliveryType == "Delivery" ? 1 : 0;
+                // Input and the delivery choice are re-enabled each time the page appears, and
+                // only when the binding context is a RecentOrdersViewModel.
+                viewPreventMulitiClick.InputTransparent = false;
+                rdDelivery.IsEnabled = true;
+                rdPickUp.IsEnabled = true;
             }
         }
         protected override bool OnBackButtonPressed()

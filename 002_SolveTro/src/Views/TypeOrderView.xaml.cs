@@ -2,6 +2,7 @@ using System;
 using SolveTro.Contracts.Data;
 using SolveTro.Utility.Logs;
 using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 

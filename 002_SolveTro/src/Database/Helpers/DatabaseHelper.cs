@@ -12,7 +12,6 @@ namespace SolveTro.Database.Helpers
     using SolveTro.Utility.Logs;
     using SolveTro.ObjectStatic;
     using SolveTro.Model;
-    using SolveTro.Model.Class.SaleType;
     using SQLite;
     using Xamarin.Forms;
     using Newtonsoft.Json;
@@ -124,6 +123,8 @@ namespace SolveTro.Database.Helpers
                     Quantity = 0,
                     ChangePrice = item.ChangePrice,
                     Taxable = item.Taxable,
+                    TaxCodeIDGoTo = item.TaxCodeID,
+                    TaxCodeIDFullService = item.TaxCodeIDFullService,
                     UrlImage = string.IsNullOrEmpty(item.Image) ? string.Empty : AppSettings.Path_Folder_ItemImages + item.Image,
                     UrlDetailImage = string.IsNullOrEmpty(item.DetailImage) ? string.Empty : AppSettings.Path_Folder_ItemImages + item.DetailImage,
                     DetailDescription = item.DetailDescription,

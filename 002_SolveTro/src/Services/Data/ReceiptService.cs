@@ -169,6 +169,11 @@ namespace SolveTro.Services.Data
             }
         }
         
+        public string GetSaleReceiptByID(string ReceiptID)
+        {
+            return FindReceiptById(ReceiptID);
+        }
+
         public string GetOnlySaleReceiptByID(string ReceiptID)
         {
             try

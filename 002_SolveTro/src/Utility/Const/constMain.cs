@@ -112,6 +112,8 @@ namespace SolveTro.Utility.Const
         public static readonly string Message_CheckVersionApp = "An update to " + AppSettings.NameAppStore + " is required to continue.";
 
         public static readonly string SMS_API_Phone_Number_Default = "15555550100";
+
+        public static readonly string Common_Message_Title_Error = "Error";
     }
 
 

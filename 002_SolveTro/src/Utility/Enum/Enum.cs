@@ -4,7 +4,18 @@ namespace SolveTro.Utility.Enum
 {
     public enum eConnection
     {
-        ERROR
+        ERROR,
+        NETWORK_ERROR
+    }
+
+    public enum eErrorCode
+    {
+        SYS0097
+    }
+
+    public enum eGateWay_Provider
+    {
+        USAePay = 0
     }
 
     public enum eMenuMain
@@ -33,6 +44,16 @@ namespace SolveTro.Utility.Enum
         Delivery,
         Order_From_My_Table
     }
+    /// <summary>
+    /// PaymentMethodID of a payment line; a card payment is 2, as the Apple Pay flow sends it.
+    /// </summary>
+    public enum ePaymentMethod
+    {
+        CASH = 1,
+        CREDIT_CARD = 2,
+        CONSUMER_CLIP = 3
+    }
+
     public enum ePaymentMethods
     {
         CREDIT_CARD,
@@ -60,7 +81,18 @@ namespace SolveTro.Utility.Enum
         TickTock,
         DrataTor,
         PelnoTo,
-        DalvaBex
+        DalvaBex,
+        GooglePlay
+    }
+
+    public static class eStoreModule
+    {
+        public const int STOREONLINE = (int)ePaymentMethod.CREDIT_CARD;
+    }
+
+    public enum eSVCMode
+    {
+        SVCFlat = 1
     }
     /// <summary>
     /// None sits mid-list at 11 and later names count on from 12, so new members belong at the end.
@@ -116,6 +148,11 @@ namespace SolveTro.Utility.Enum
     {
         Sale, VoidSale
     }
+    public enum UserStatus
+    {
+        Active = 1
+    }
+
     public enum eTypeOrder
     {
         PICKUP, DELIVERY, ORDER_TABLE

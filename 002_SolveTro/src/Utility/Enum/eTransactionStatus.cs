@@ -7,7 +7,7 @@ namespace SolveTro.Utility.Enum
     public class eTransactionStatus
     {
         public static readonly string OPER = "OPER";
-        public static readonly string FIN = "FIN";
+        public const string FIN = "FIN";
         public static readonly string CLO = "CLO";
         public static readonly string SLIPT = "SLIPT";
         public static readonly string CANR = "CANR";

@@ -5,7 +5,6 @@ using NLog;
 using NLog.Config;
 using NLog.Layouts;
 using NLog.Targets;
-using Xamarin.Forms;
 
 namespace SolveTro.Utility.Logs
 {

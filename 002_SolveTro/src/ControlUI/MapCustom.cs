@@ -1,0 +1,8 @@
+using Xamarin.Forms.Maps;
+
+namespace SolveTro.ControlUI
+{
+    public class MapCustom : Map
+    {
+    }
+}

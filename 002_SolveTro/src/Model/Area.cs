@@ -1,0 +1,11 @@
+using SQLite;
+
+namespace SolveTro.Model
+{
+    public class Area
+    {
+        [PrimaryKey]
+        public string AreaID { get; set; }
+        public decimal AreaFeePercent { get; set; }
+    }
+}

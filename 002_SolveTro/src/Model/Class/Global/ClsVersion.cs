@@ -1,0 +1,7 @@
+namespace SolveTro.Model.Class.Global
+{
+    public class ClsVersion
+    {
+        public int Version { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace SolveTro.Model.Class.OrderOnline
+{
+    public class ConfigurationAPI
+    {
+        public string Name { get; set; }
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace SolveTro.Model.Class.Payment.Printer
+{
+    public class TransactionDetailPrinter : TransactionDetailEntity
+    {
+    }
+}

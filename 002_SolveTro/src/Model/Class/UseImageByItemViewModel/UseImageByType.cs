@@ -1,0 +1,6 @@
+namespace SolveTro.Model.Class.UseImageByItemViewModel
+{
+    public class UseImageByType
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace SolveTro.Model.Class
+{
+    public class Waiters
+    {
+        public string EmployeeID { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace SolveTro.Model.RootObject
+{
+    public class ErrorTable
+    {
+        public string ErrorCode { get; set; }
+        public bool Retry { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using SolveTro.Model.Class.Payment;
+using System.Collections.Generic;
+
+namespace SolveTro.Model.RootObject.Payment
+{
+    public class RootResultMerchant
+    {
+        public List<TransactionDetail> TransactionDetails { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SolveTro.Model.RootObject
+{
+    public class ResultSuccess
+    {
+        public bool? IsSuccess { get; set; }
+    }
+}

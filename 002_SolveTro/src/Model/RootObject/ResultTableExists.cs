@@ -1,0 +1,7 @@
+namespace SolveTro.Model.RootObject
+{
+    public class ResultTableExists
+    {
+        public string Result { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SolveTro.Models.DTO
+{
+    public class MessageDto
+    {
+        public int StatusCode { get; set; }
+    }
+}

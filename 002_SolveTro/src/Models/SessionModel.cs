@@ -1,0 +1,7 @@
+namespace SolveTro.Models
+{
+    public class SessionModel
+    {
+        public string SessionID { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace SolveTro.Models
+{
+    public class UserInfoModel
+    {
+    }
+}

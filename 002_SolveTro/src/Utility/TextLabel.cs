@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace SolveTro.Utility
+{
+    public class TextLabel : Label
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SolveTro.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class GetMenuView : ContentPage
+    {
+        public GetMenuView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,123 @@
+// Stand-in for Rg.Plugins.Popup (shared part): popup pages and the stack of popups shown above the current page.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Rg.Plugins.Popup.Contracts;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+
+namespace Rg.Plugins.Popup.Pages
+{
+    public class PopupPage : ContentPage
+    {
+        public static readonly BindableProperty CloseWhenBackgroundIsClickedProperty = BindableProperty.Create(nameof(CloseWhenBackgroundIsClicked), typeof(bool), typeof(PopupPage), true);
+
+        public bool CloseWhenBackgroundIsClicked { get => (bool)GetValue(CloseWhenBackgroundIsClickedProperty); set => SetValue(CloseWhenBackgroundIsClickedProperty, value); }
+
+        protected override bool OnBackButtonPressed()
+        {
+            return false;
+        }
+    }
+}
+
+namespace Rg.Plugins.Popup.Contracts
+{
+    public interface IPopupNavigation
+    {
+        IReadOnlyList<PopupPage> PopupStack { get; }
+
+        Task PushAsync(PopupPage page, bool animate = true);
+
+        Task PopAsync(bool animate = true);
+
+        Task PopAllAsync(bool animate = true);
+
+        Task RemovePageAsync(PopupPage page, bool animate = true);
+    }
+}
+
+namespace Rg.Plugins.Popup.Services
+{
+    public static class PopupNavigation
+    {
+        public static IPopupNavigation Instance { get; } = new PopupNavigationImpl();
+    }
+
+    internal class PopupNavigationImpl : IPopupNavigation
+    {
+        private readonly List<PopupPage> popupStack = new List<PopupPage>();
+
+        public IReadOnlyList<PopupPage> PopupStack
+        {
+            get { lock (popupStack) return popupStack.ToList(); }
+        }
+
+        public Task PushAsync(PopupPage page, bool animate = true)
+        {
+            lock (popupStack)
+            {
+                if (popupStack.Contains(page))
+                {
+                    throw new InvalidOperationException("The page has been pushed already. Pop or remove the page before to push it again");
+                }
+                popupStack.Add(page);
+            }
+            return Device.InvokeOnMainThreadAsync(() =>
+            {
+                page.Parent = Application.Current?.MainPage;
+                page.SendAppearing();
+            });
+        }
+
+        public Task PopAsync(bool animate = true)
+        {
+            return RemovePageAsync(PopupStack.LastOrDefault() ?? throw new InvalidOperationException("No Page in PopupStack"), animate);
+        }
+
+        public Task PopAllAsync(bool animate = true)
+        {
+            var pages = PopupStack;
+            if (pages.Count == 0)
+            {
+                throw new InvalidOperationException("No Page in PopupStack");
+            }
+            return Task.WhenAll(pages.Select(page => RemovePageAsync(page, animate)));
+        }
+
+        public Task RemovePageAsync(PopupPage page, bool animate = true)
+        {
+            lock (popupStack)
+            {
+                if (!popupStack.Remove(page))
+                {
+                    throw new InvalidOperationException("The page has not been pushed yet or has been removed already");
+                }
+            }
+            return Device.InvokeOnMainThreadAsync(() =>
+            {
+                page.SendDisappearing();
+                page.Parent = null;
+            });
+        }
+    }
+}
+
+namespace Rg.Plugins.Popup.Extensions
+{
+    public static class NavigationExtension
+    {
+        public static Task PushPopupAsync(this INavigation sender, PopupPage page, bool animate = true) => PopupNavigation.Instance.PushAsync(page, animate);
+
+        public static Task PopPopupAsync(this INavigation sender, bool animate = true) => PopupNavigation.Instance.PopAsync(animate);
+    }
+}
+
+namespace Rg.Plugins.Popup.Animations
+{
+    public class ScaleAnimation
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the namespace Syncfusion.SfListView.XForms, which the code imports and uses nothing from.
+namespace Syncfusion.SfListView.XForms
+{
+    public class ListViewNamespace
+    {
+    }
+}
