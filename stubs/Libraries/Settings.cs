@@ -30,7 +30,7 @@ namespace Plugin.Settings
 
     internal class SettingsImplementation : ISettings
     {
-        private static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "settings.json");
+        private static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), "settings.json");
 
         public string GetValueOrDefault(string key, string defaultValue, string fileName = null)
         {
@@ -86,7 +86,6 @@ namespace Plugin.Settings
 
         private static void Write(Dictionary<string, string> values)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(values, Formatting.Indented));
         }
     }

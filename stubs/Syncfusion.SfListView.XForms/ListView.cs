@@ -105,8 +105,7 @@ namespace Syncfusion.ListView.XForms
 
         private View CreateRow(object item)
         {
-            var template = ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, this) : ItemTemplate;
-            var content = template.CreateContent();
+            var content = ItemTemplate.CreateContent();
             var row = content as View ?? ((ViewCell)content).View;
             row.BindingContext = item;
             row.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => OnRowTapped(item)) });

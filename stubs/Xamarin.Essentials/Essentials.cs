@@ -16,7 +16,7 @@ namespace Xamarin.Essentials
             this.fileName = fileName;
         }
 
-        private string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), fileName);
+        private string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), fileName);
 
         public string Get(string key)
         {
@@ -40,7 +40,6 @@ namespace Xamarin.Essentials
                 {
                     values[key] = value;
                 }
-                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
                 File.WriteAllText(FilePath, JsonConvert.SerializeObject(values, Formatting.Indented));
                 return found;
             }

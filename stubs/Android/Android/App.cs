@@ -21,8 +21,7 @@ namespace Android.App
     public enum Result
     {
         Canceled = 0,
-        Ok = -1,
-        FirstUser = 1
+        Ok = -1
     }
 
     public class Application : Context
@@ -33,6 +32,7 @@ namespace Android.App
     public class Activity : Context
     {
         bool _finishing;
+        bool _stopped;
 
         public Window Window { get; } = new Window();
 
@@ -47,6 +47,10 @@ namespace Android.App
         }
 
         protected virtual void OnResume()
+        {
+        }
+
+        protected virtual void OnRestart()
         {
         }
 
@@ -99,8 +103,7 @@ namespace Android.App
             _finishing = true;
             Looper.Post(() =>
             {
-                OnPause();
-                OnStop();
+                SendStop();
                 OnDestroy();
                 TextScreen.End("the app is closed", 0);
             });
@@ -118,9 +121,28 @@ namespace Android.App
             OnWindowFocusChanged(true);
         }
 
+        // Another activity covers this one.
+        internal void SendStop()
+        {
+            if (!_stopped)
+            {
+                _stopped = true;
+                OnPause();
+                OnStop();
+            }
+        }
+
+        // Back from the other activity: its result comes before OnResume.
         internal void SendActivityResult(int requestCode, Result resultCode, Intent data)
         {
+            if (_stopped)
+            {
+                _stopped = false;
+                OnRestart();
+                OnStart();
+            }
             OnActivityResult(requestCode, resultCode, data);
+            OnResume();
         }
     }
 }

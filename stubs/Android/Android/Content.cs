@@ -62,14 +62,11 @@ namespace Android.Content.PM
 {
     public enum Permission
     {
-        Granted = 0,
-        Denied = -1
+        Granted = 0
     }
 
     public enum ScreenOrientation
     {
-        Unspecified = -1,
-        Landscape = 0,
         Portrait = 1
     }
 
@@ -102,7 +99,6 @@ namespace Android.Content.PM
         {
             return new PackageInfo
             {
-                PackageName = packageName,
                 VersionCode = int.Parse(Get(Manifest, "versionCode") ?? "1"),
                 VersionName = Get(Manifest, "versionName")
             };
@@ -111,8 +107,6 @@ namespace Android.Content.PM
 
     public class PackageInfo
     {
-        public string PackageName { get; internal set; }
-
         public int VersionCode { get; internal set; }
 
         public string VersionName { get; internal set; }

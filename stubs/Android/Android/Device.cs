@@ -70,10 +70,5 @@ namespace Android.Net
         {
             return new Uri(uriString);
         }
-
-        public override string ToString()
-        {
-            return _uri;
-        }
     }
 }

@@ -6,7 +6,6 @@ namespace Android.Views
 {
     public enum SystemUiFlags
     {
-        Visible = 0,
         HideNavigation = 2,
         Fullscreen = 4,
         LayoutStable = 256,
@@ -17,8 +16,7 @@ namespace Android.Views
 
     public enum StatusBarVisibility
     {
-        Visible = 0,
-        Hidden = 1
+        Visible = 0
     }
 
     [System.Flags]
@@ -88,16 +86,13 @@ namespace Android.Views.InputMethods
 {
     public enum ShowFlags
     {
-        Implicit = 1,
         Forced = 2
     }
 
     [System.Flags]
     public enum HideSoftInputFlags
     {
-        None = 0,
-        ImplicitOnly = 1,
-        NotAlways = 2
+        ImplicitOnly = 1
     }
 
     // One soft keyboard per phone: it records whether it is shown.
@@ -150,7 +145,6 @@ namespace Android.Text
 {
     public enum InputTypes
     {
-        Null = 0,
-        ClassText = 1
+        Null = 0
     }
 }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -158,7 +157,7 @@ namespace Xamarin.Forms
             // Nothing is drawn: a text takes about half its font size per character, one line high.
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
             {
-                string text = view.GetType().GetProperty("Text")?.GetValue(view) as string ?? "";
+                string text = (view as Label)?.Text ?? (view as Button)?.Text ?? (view as InputView)?.Text ?? "";
                 double width = Math.Min(text.Length * 7 + 16, double.IsInfinity(widthConstraint) ? 360 : widthConstraint);
                 return new SizeRequest(new Size(width, 40));
             }

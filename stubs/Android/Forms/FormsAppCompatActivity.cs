@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms.Platform.Android's FormsAppCompatActivity: lifecycle into the Application's start and sleep, LoadApplication shows the app on the text screen, back goes to the pages.
+// Stand-in for Xamarin.Forms.Platform.Android's FormsAppCompatActivity: lifecycle into the Application's start, sleep and resume, LoadApplication shows the app on the text screen, back goes to the pages.
 using System;
 using Android.OS;
 
@@ -30,6 +30,12 @@ namespace Xamarin.Forms.Platform.Android
                 _justCreated = false;
                 _application?.SendStart();
             }
+        }
+
+        protected override void OnRestart()
+        {
+            base.OnRestart();
+            _application?.SendResume();
         }
 
         protected override async void OnStop()

@@ -1,6 +1,5 @@
 // Stand-in for the phone's screen and touch (part of Xamarin.Forms.Platform.Android): prints the top of the app's stacks as a numbered text tree and plays the commands read from standard input.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
@@ -24,7 +23,7 @@ namespace Xamarin.Forms.Platform.Android
 {
     internal sealed class TextScreen : INavigation
     {
-        const int QuietMs = 400;
+        const int QuietMs = 600;
         const int MaxWaitMs = 30000;
 
         sealed class Target
@@ -119,6 +118,7 @@ namespace Xamarin.Forms.Platform.Android
             {
                 s_current._pickActivity = activity;
                 s_current._pickRequest = requestCode;
+                Looper.Post(activity.SendStop);
             }
             else
             {
@@ -129,6 +129,11 @@ namespace Xamarin.Forms.Platform.Android
         internal static bool SendBackButtonPressed()
         {
             Page root = s_current._modals.LastOrDefault() ?? s_current._app.MainPage;
+            if (root is FlyoutPage flyout && flyout.IsPresented && flyout.CanChangeIsPresented)
+            {
+                flyout.IsPresented = false;
+                return true;
+            }
             return root != null && root.SendBackButtonPressed();
         }
 
@@ -454,10 +459,12 @@ namespace Xamarin.Forms.Platform.Android
             else if (_dialogs.Count > 0)
             {
                 object dialog = _dialogs[_dialogs.Count - 1];
-                _dialogs.Remove(dialog);
-                (dialog as AlertArguments)?.SetResult(false);
-                (dialog as ActionSheetArguments)?.SetResult(null);
-                (dialog as PromptArguments)?.SetResult(null);
+                Answer(dialog, () =>
+                {
+                    (dialog as AlertArguments)?.SetResult(false);
+                    (dialog as ActionSheetArguments)?.SetResult(null);
+                    (dialog as PromptArguments)?.SetResult(null);
+                });
             }
             else
             {
@@ -482,8 +489,13 @@ namespace Xamarin.Forms.Platform.Android
             SetFocused(input, false);
         }
 
-        static void Pick(VisualElement picker, Action set)
+        static void Pick(VisualElement picker, bool valid, Action set)
         {
+            if (!valid)
+            {
+                Note("no such option");
+                return;
+            }
             SetFocused(picker, true);
             set();
             SetFocused(picker, false);
@@ -699,7 +711,7 @@ namespace Xamarin.Forms.Platform.Android
                     int index = i;
                     Cell cell = rows[i];
                     bool selected = list.SelectedItem != null && Equals(list.SelectedItem, cell.BindingContext);
-                    Add("Row" + (selected ? " (selected)" : ""), touchable && list.IsEnabled ? new Target { Label = Text(cell), Tap = () => list.NotifyRowTapped(group, index, cell) } : null, depth);
+                    Add("Row" + (selected ? " (selected)" : ""), touchable && list.IsEnabled ? new Target { Label = FirstText(cell), Tap = () => list.NotifyRowTapped(group, index, cell) } : null, depth);
                     WalkCell(cell, depth + 1, touchable);
                 }
             }
@@ -725,7 +737,7 @@ namespace Xamarin.Forms.Platform.Android
                 if (items is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
                 {
                     bool selected = Equals(selectable.SelectedItem, item) || selectable.SelectedItems?.Contains(item) == true;
-                    Add("Row" + (selected ? " (selected)" : ""), touchable && items.IsEnabled ? new Target { Label = Text(view), Tap = () => SelectRow(selectable, item) } : null, depth);
+                    Add("Row" + (selected ? " (selected)" : ""), touchable && items.IsEnabled ? new Target { Label = FirstText(view), Tap = () => SelectRow(selectable, item) } : null, depth);
                     Walk(view, depth + 1, touchable);
                 }
                 else
@@ -802,15 +814,15 @@ namespace Xamarin.Forms.Platform.Android
                     label = picker.Title;
                     line.Append(Quoted(label)).Append(" = ").Append(Quote(picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : ""));
                     line.Append(" options=[").Append(string.Join("|", picker.Items)).Append("]");
-                    target = new Target { Select = s => Pick(picker, () => picker.SelectedIndex = IndexOf(picker.Items, s)) };
+                    target = new Target { Select = s => Pick(picker, IndexOf(picker.Items, s) >= 0, () => picker.SelectedIndex = IndexOf(picker.Items, s)) };
                     break;
                 case DatePicker datePicker:
                     line.Append(" = ").Append(datePicker.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
-                    target = new Target { Select = s => Pick(datePicker, () => datePicker.Date = DateTime.Parse(s, CultureInfo.InvariantCulture)) };
+                    target = new Target { Select = s => Pick(datePicker, DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date), () => datePicker.Date = date) };
                     break;
                 case TimePicker timePicker:
                     line.Append(" = ").Append(timePicker.Time.ToString(@"hh\:mm", CultureInfo.InvariantCulture));
-                    target = new Target { Select = s => Pick(timePicker, () => timePicker.Time = DateTime.Parse(s, CultureInfo.InvariantCulture).TimeOfDay) };
+                    target = new Target { Select = s => Pick(timePicker, DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime time), () => timePicker.Time = time.TimeOfDay) };
                     break;
                 case ZXingScannerView scanner:
                     line.Append(scanner.IsScanning && scanner.IsAnalyzing ? " scanning" : "");
@@ -825,7 +837,7 @@ namespace Xamarin.Forms.Platform.Android
             {
                 line.Insert(0, TypeName(element));
             }
-            if (text != null && !(element is Picker))
+            if (text != null)
             {
                 line.Append(Quoted(text));
             }
@@ -851,7 +863,7 @@ namespace Xamarin.Forms.Platform.Android
             }
             if (target != null)
             {
-                target.Label = label;
+                target.Label = label ?? FirstText(element);
             }
             return target == null && line.ToString() == TypeName(element) && !(element is ZXingScannerView) ? null : line.ToString();
         }
@@ -860,6 +872,14 @@ namespace Xamarin.Forms.Platform.Android
         {
             int index = items.ToList().FindIndex(i => string.Equals(i, option, StringComparison.OrdinalIgnoreCase));
             return index >= 0 ? index : items.ToList().FindIndex(i => i.IndexOf(option, StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+
+        // The first text shown in an element or below it: the label of a tappable container or a row.
+        static string FirstText(Element element)
+        {
+            string text = element is VisualElement visual && !visual.IsVisible ? null : Text(element);
+            IEnumerable<Element> children = element is ViewCell cell ? new[] { cell.View } : ((IElementController)element).LogicalChildren;
+            return !string.IsNullOrEmpty(text) ? text : children.Where(c => c != null).Select(FirstText).FirstOrDefault(t => t != null);
         }
 
         static string Text(object element)

@@ -196,7 +196,6 @@ namespace SolveTro.Droid
         {
             // An open popup handles back first; the callback passes the press on to the activity.
             Rg.Plugins.Popup.Popup.SendBackPressed(() => { base.OnBackPressed(); });
-            base.OnBackPressed();
         }
     }
 }

@@ -6,6 +6,8 @@ using Android.Views.InputMethods;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(SolveTro.ControlUI.SoftkeyboardDisabledEntry), typeof(SolveTro.Droid.ControlUI.SoftkeyboardDisabledEntryRenderer))]
+
 namespace SolveTro.Droid.ControlUI
 {
     [Obsolete]

@@ -6,6 +6,8 @@ using System.IO;
 
 using SEnvironment = System.Environment;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SolveTro.Droid.Database.SqlConnection))]
+
 namespace SolveTro.Droid.Database
 {
     class SqlConnection : ISqlConnection

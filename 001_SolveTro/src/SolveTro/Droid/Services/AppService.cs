@@ -9,6 +9,8 @@ using Xamarin.Forms;
 
 using SMSApplication = Android.App.Application;
 
+[assembly: Dependency(typeof(SolveTro.Droid.Services.AppService))]
+
 namespace SolveTro.Droid.Services
 {
     /// <summary>

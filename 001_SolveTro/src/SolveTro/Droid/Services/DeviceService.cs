@@ -8,6 +8,8 @@ using System.Net;
 
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(SolveTro.Droid.Services.DeviceService))]
+
 namespace SolveTro.Droid.Services
 {
     class DeviceService : IDeviceService

@@ -4,6 +4,8 @@ using SolveTro.Contracts.Data;
 
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(SolveTro.Droid.Services.KeyboardHelper))]
+
 namespace SolveTro.Droid.Services
 {
     public class KeyboardHelper : IKeyboardHelper

@@ -5,6 +5,8 @@ using SolveTro.Contracts.Base;
 using SolveTro.Utility;
 using SolveTro.Utility.Logs;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SolveTro.Droid.Services.PaymentService))]
+
 namespace SolveTro.Droid.Services
 {
     public class PaymentService : IRequestPaymentService

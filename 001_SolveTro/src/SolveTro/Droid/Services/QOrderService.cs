@@ -8,6 +8,8 @@ using FenriNia.Droid.QOrderConnectorService;
 using System;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SolveTro.Droid.Services.QOrderService))]
+
 namespace SolveTro.Droid.Services
 {
     /// <summary>

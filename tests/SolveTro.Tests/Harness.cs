@@ -1,0 +1,201 @@
+// Runs the replacement server and the app (through the launcher) as their own processes, as a user does.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SolveTro.Tests
+{
+    static class Paths
+    {
+        public static readonly string Root = FindRoot();
+        static readonly string Relative = Path.GetRelativePath(Path.Combine(Root, "tests", "SolveTro.Tests"), AppContext.BaseDirectory);
+
+        public static string Output(string project, string dll) => Path.Combine(Root, "stubs", project, Relative, dll);
+
+        public static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "solvetro-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        static string FindRoot()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "SolveTro.sln")))
+            {
+                dir = dir.Parent;
+            }
+            return dir.FullName;
+        }
+
+        public static int FreePort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+
+    /// <summary>The replacement servers on a free port of this machine, with their own outbox.</summary>
+    public sealed class Server : IDisposable
+    {
+        readonly Process process;
+        public readonly int Port = Paths.FreePort();
+        public readonly string Outbox = Paths.NewFolder();
+        public string Address => "http://127.0.0.1:" + Port;
+        public string StoreServiceAddress => Address + "/BraroLioLicenseAPI/api/";
+
+        public Server(string seed = null)
+        {
+            var info = new ProcessStartInfo("dotnet") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            foreach (string arg in new[] { Paths.Output("Server", "Server.dll"), "--urls", Address, "--outbox", Outbox })
+            {
+                info.ArgumentList.Add(arg);
+            }
+            if (seed != null)
+            {
+                info.ArgumentList.Add("--seed");
+                info.ArgumentList.Add(Path.Combine(Path.GetDirectoryName(Paths.Output("Server", "Server.dll")), seed));
+            }
+            process = Process.Start(info);
+            process.OutputDataReceived += (s, e) => { };
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            var until = DateTime.Now.AddSeconds(30);
+            while (true)
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", Port))
+                    {
+                        return;
+                    }
+                }
+                catch (SocketException) when (DateTime.Now < until && !process.HasExited)
+                {
+                    Thread.Sleep(200);
+                }
+            }
+        }
+
+        public string[] Mails => Directory.GetFiles(Outbox, "*-mail.eml").OrderBy(f => f).Select(File.ReadAllText).ToArray();
+
+        public void Dispose()
+        {
+            try { process.Kill(true); } catch (InvalidOperationException) { }
+            process.Dispose();
+        }
+    }
+
+    /// <summary>The phone: the launcher started with a data folder and settings, driven through the text screen.</summary>
+    public sealed class Phone : IDisposable
+    {
+        const string End = "--- end of screen ---";
+        readonly Process process;
+        readonly BlockingCollection<string> screens = new BlockingCollection<string>();
+        readonly StringBuilder current = new StringBuilder();
+        public readonly string Data;
+        public string Screen { get; private set; } = "";
+
+        public Phone(Server server, string data = null, params string[] settings)
+        {
+            Data = data ?? Paths.NewFolder();
+            var info = new ProcessStartInfo("dotnet") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            info.ArgumentList.Add(Paths.Output("Launcher", "Launcher.dll"));
+            info.ArgumentList.Add("--data");
+            info.ArgumentList.Add(Data);
+            var all = server == null ? settings : settings.Prepend("StoreServiceAddress=" + server.StoreServiceAddress);
+            foreach (string setting in all)
+            {
+                info.ArgumentList.Add("--set");
+                info.ArgumentList.Add(setting);
+            }
+            process = Process.Start(info);
+            process.OutputDataReceived += (s, e) =>
+            {
+                if (e.Data == null)
+                {
+                    screens.CompleteAdding();
+                }
+                else if (e.Data == End)
+                {
+                    screens.Add(current.ToString());
+                    current.Clear();
+                }
+                else
+                {
+                    current.AppendLine(e.Data);
+                }
+            };
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+        }
+
+        /// <summary>Types one command and returns the screen printed after it.</summary>
+        public string Do(string command)
+        {
+            while (screens.TryTake(out string early))
+            {
+                Screen = early;
+            }
+            process.StandardInput.WriteLine(command);
+            process.StandardInput.Flush();
+            Assert.True(screens.TryTake(out string screen, TimeSpan.FromSeconds(60)), "no screen after: " + command + "\n" + Screen);
+            return Screen = screen;
+        }
+
+        /// <summary>Waits (the screen's own `wait`) until the screen shows the text.</summary>
+        public string WaitFor(string text, int seconds = 60)
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (!Screen.Contains(text))
+            {
+                Assert.True(DateTime.Now < until, "never showed \"" + text + "\":\n" + Screen);
+                Do("wait 300");
+            }
+            return Screen;
+        }
+
+        /// <summary>The number the screen gives the usable element on the first line holding the text.</summary>
+        public string Number(string text)
+        {
+            var line = Screen.Split('\n').FirstOrDefault(l => l.Contains(text) && Regex.IsMatch(l, @"\[\d+\]"));
+            Assert.True(line != null, "no usable \"" + text + "\" on:\n" + Screen);
+            return Regex.Match(line, @"\[(\d+)\]").Groups[1].Value;
+        }
+
+        public string Tap(string text) => Do("tap " + Number(text));
+
+        public string Type(string text, string value) => Do("type " + Number(text) + " " + value);
+
+        public void Dispose()
+        {
+            try
+            {
+                process.StandardInput.Close();
+                if (!process.WaitForExit(5000))
+                {
+                    process.Kill(true);
+                }
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            process.Dispose();
+        }
+    }
+}
