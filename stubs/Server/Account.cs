@@ -88,6 +88,10 @@ static class Account
                 foreach (var kv in u.Where(kv => kv.Key is not ("UserID" or "Email" or "Password" or "NewPassword" or "VerifyCode" or "Status")).ToList())
                     user[kv.Key] = kv.Value?.DeepClone();
                 return Public(user).ToJsonString();
+            case "delete":
+                if (!passwordOk) return null;
+                T("Users").Remove(user);
+                return Public(user!).ToJsonString();
             case "changepassword":
                 if (!passwordOk || S(u["NewPassword"]) == "") return null;
                 user!["Password"] = S(u["NewPassword"]);

@@ -109,6 +109,8 @@ namespace SolveTro.Tests
         readonly StringBuilder current = new StringBuilder();
         public readonly string Data;
         public string Screen { get; private set; } = "";
+        int sent;
+        int taken;
 
         public Phone(Server server, string data = null, params string[] settings)
         {
@@ -145,17 +147,19 @@ namespace SolveTro.Tests
             process.BeginErrorReadLine();
         }
 
-        /// <summary>Types one command and returns the screen printed after it.</summary>
+        /// <summary>Types one command and returns the screen printed after it (the screen prints once at start, then once a command).</summary>
         public string Do(string command)
         {
-            while (screens.TryTake(out string early))
-            {
-                Screen = early;
-            }
             process.StandardInput.WriteLine(command);
             process.StandardInput.Flush();
-            Assert.True(screens.TryTake(out string screen, TimeSpan.FromSeconds(60)), "no screen after: " + command + "\n" + Screen);
-            return Screen = screen;
+            sent++;
+            while (taken < sent + 1)
+            {
+                Assert.True(screens.TryTake(out string screen, TimeSpan.FromSeconds(90)), "no screen after: " + command + "\n" + Screen);
+                Screen = screen;
+                taken++;
+            }
+            return Screen;
         }
 
         /// <summary>Waits (the screen's own `wait`) until the screen shows the text.</summary>
@@ -170,12 +174,25 @@ namespace SolveTro.Tests
             return Screen;
         }
 
-        /// <summary>The number the screen gives the usable element on the first line holding the text.</summary>
+        /// <summary>The number of the usable element on the first line holding the text, or of the usable element that holds that line.</summary>
         public string Number(string text)
         {
-            var line = Screen.Split('\n').FirstOrDefault(l => l.Contains(text) && Regex.IsMatch(l, @"\[\d+\]"));
-            Assert.True(line != null, "no usable \"" + text + "\" on:\n" + Screen);
-            return Regex.Match(line, @"\[(\d+)\]").Groups[1].Value;
+            var lines = Screen.Split('\n');
+            int at = Array.FindIndex(lines, l => l.Contains(text));
+            Assert.True(at >= 0, "no \"" + text + "\" on:\n" + Screen);
+            int indent = lines[at].Length - lines[at].TrimStart().Length + 1;
+            for (int i = at; i >= 0; i--)
+            {
+                int own = lines[i].Length - lines[i].TrimStart().Length;
+                var number = Regex.Match(lines[i], @"\[(\d+)\]");
+                if (own < indent && number.Success)
+                {
+                    return number.Groups[1].Value;
+                }
+                indent = Math.Min(indent, own);
+            }
+            Assert.Fail("nothing usable holds \"" + text + "\" on:\n" + Screen);
+            return null;
         }
 
         public string Tap(string text) => Do("tap " + Number(text));

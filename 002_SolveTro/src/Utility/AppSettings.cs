@@ -907,7 +907,7 @@ namespace SolveTro.Utility
         public static string BrarolioLicenseAPI => Settings.GetValueOrDefault(nameof(BrarolioLicenseAPI), "http://lic1.license-server.example:23001/BraroLioLicenseAPI/api/");
         public static string BaseUrl => Settings.GetValueOrDefault(nameof(BaseUrl), "http://lic1.license-server.example:23001/BraroLioLicenseApi");
         public static string StoreServiceAddress => Settings.GetValueOrDefault(nameof(StoreServiceAddress), "http://lic1.license-server.example:23001/BraroLioLicenseAPI/api/");
-        public static string UrlUserImage => Settings.GetValueOrDefault(nameof(UrlUserImage), "http://lic1.license-server.example:23001/BraroLioLicenseAPI/Images/Avatar/");
+        public static string UrlUserImage => Settings.GetValueOrDefault(nameof(UrlUserImage), StoreServiceAddress.Replace("/api/", "/Images/Avatar/"));
 
         /// <summary>
         /// List stores show to choose store

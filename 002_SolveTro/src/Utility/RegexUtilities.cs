@@ -12,5 +12,19 @@ namespace SolveTro.Utility
         {
             return Regex.IsMatch(phoneNumber ?? string.Empty, @"^(\+?1[\s.-]?)?(\(\d{3}\)|\d{3})[\s.-]?\d{3}[\s.-]?\d{4}$");
         }
+
+        public static bool IsValidEmail(string email)
+        {
+            return Regex.IsMatch(email ?? string.Empty, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+        }
+
+        /// <summary>
+        /// More than 6 characters with an upper and a lower case letter and a digit, as the
+        /// password fields' helper text asks.
+        /// </summary>
+        public static bool IsValidPassword(string password)
+        {
+            return Regex.IsMatch(password ?? string.Empty, @"^(?=.*[a-z])(?=.*[A-Z])(?=.*\d).{7,}$");
+        }
     }
 }

@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using SolveTro.Contracts.Data;
 using SolveTro.Contracts.General;
-using SolveTro.Utility;
 using SolveTro.ViewModels.Base;
 using Xamarin.Forms;
 
@@ -9,9 +8,11 @@ namespace SolveTro.ViewModels
 {
     public class AboutViewModel : ViewModelBase
     {
-        public string AppName => AppSettings.GetAppName;
+        public string AppName => DependencyService.Get<IAppService>()?.GetNameOfApp();
 
         public string Version => DependencyService.Get<IAppService>()?.GetVersionNumber();
+
+        public string Build => DependencyService.Get<IAppService>()?.GetBuildNumber();
 
         public ICommand BackCommand => new Command(async () => await _navigationService.PopAsync());
 

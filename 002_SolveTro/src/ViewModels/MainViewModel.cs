@@ -7,6 +7,7 @@ using SolveTro.Contracts.General;
 using SolveTro.Model.Class;
 using SolveTro.Model.Class.OrderOnline;
 using SolveTro.Services.Data;
+using SolveTro.Services.OrderOnline;
 using SolveTro.Utility;
 using SolveTro.Utility.Const;
 using SolveTro.Utility.Enum;
@@ -63,19 +64,35 @@ namespace SolveTro.ViewModels
             RemoveAccViewVisible = false;
             CurrentModeView = (int)CurrentModeViewMainPage.MainPage;
         });
-        public ICommand LogOutCommand { get; }
-        public ICommand RemoveAccountCommand { get; }
-        public ICommand VerifyPasswordCommand { get; }
-        public ICommand CheckMysteriousAccountCommand { get; }
+        public ICommand LogOutCommand => new Command(LogOut);
+        public ICommand RemoveAccountCommand => new Command(() =>
+        {
+            MenuVisible = false;
+            LoginEmail = UserInfo?.Email;
+            LoginPassword = null;
+            HasErrorLoginPassword = false;
+            RemoveAccViewVisible = true;
+        });
+        public ICommand VerifyPasswordCommand => new Command(VerifyPassword);
+        public ICommand CheckMysteriousAccountCommand => BackCommand;
 
         public MainViewModel(INavigationService navigationService, IDialogService dialogService) : base(navigationService, dialogService)
         {
         }
 
-        public override Task InitializeAsync(object navigationData)
+        public override async Task InitializeAsync(object navigationData)
         {
             try
             {
+                // A user who logged in before is logged in again; LoginService clears RememberMe when that fails.
+                if (AppSettings.RememberMe && !AppSettings.CheckUserIsLogin)
+                {
+                    var user = await LoginService.Login(AppSettings.User_Email, AppSettings.User_Password);
+                    if (user.UserID.GetValueOrDefault() != Guid.Empty)
+                    {
+                        AppSettings.UserInfo = user;
+                    }
+                }
                 InitStore();
                 OnAppearing();
                 if (AppSettings.StoreCurrent == null && ListStores != null && ListStores.Count > 1)
@@ -92,14 +109,50 @@ namespace SolveTro.ViewModels
             {
                 BraroLioQOderLogger.Error("InitializeAsync On MainViewModel", ex);
             }
-            return base.InitializeAsync(navigationData);
         }
 
         public void OnAppearing()
         {
             IsUserLogin = AppSettings.CheckUserIsLogin;
             UserInfo = AppSettings.UserInfo;
+            ImageUser = string.IsNullOrEmpty(UserInfo?.Avatar) ? null : AppSettings.UrlUserImage + UserInfo.Avatar;
             RemoveAccVisible = IsUserLogin;
+        }
+
+        private void LogOut()
+        {
+            AppSettings.UserInfo = null;
+            AppSettings.RememberMe = false;
+            AppSettings.User_Password = null;
+            MenuVisible = false;
+            OnAppearing();
+        }
+
+        private async void VerifyPassword()
+        {
+            HasErrorLoginPassword = false;
+            if (IsBusy) return;
+            IsBusy = true;
+            try
+            {
+                // The server removes the account only when the password is right.
+                var user = await LoginService.Delete(new User { Email = LoginEmail, Password = LoginPassword });
+                if (user == null)
+                {
+                    HasErrorLoginPassword = true;
+                }
+                else
+                {
+                    RemoveAccViewVisible = false;
+                    LogOut();
+                    await _dialogService.ShowDialog("Your account has been removed.", "Remove Account", "OK", eMessage.Success);
+                }
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("VerifyPassword On MainViewModel", ex);
+            }
+            IsBusy = false;
         }
 
         public void OnDisappearing()

@@ -482,7 +482,7 @@ namespace SolveTro.ViewModels
                 return false;
             }
 
-            if (SVCFeeLable != storeAPI.SvcFeeLabelPhone) return true;
+            if (AppSettings.SVCFeeLable != storeAPI.SvcFeeLabelPhone) return true;
             if (AppSettings.MaxAmountPhone != storeAPI.MaxAmountPhone.GetValueOrDefault()) return true;
             if (AppSettings.SVCFeeModePhone != storeAPI.SvcFeeModePhone.GetValueOrDefault()) return true;
             if (AppSettings.SVCFee != storeAPI.SvcFeePhone.GetValueOrDefault()) return true;

@@ -73,7 +73,7 @@ namespace SolveTro.ViewModels
         private TableModel TableOld;
 
         public string TicketName { get { return _TicketName; } set { _TicketName = value; OnPropertyChanged(); } }
-        public string TicketNote { get { return _TicketNote; } set { _TicketNote = value; OnPropertyChanged(); } }
+        public string TicketNote { get { return _TicketNote; } set { _TicketNote = value; ChangeTicketNote = true; SetVisibleButtonSend(); OnPropertyChanged(); } }
         public string TotalMoney { get { return _TotalMoney; } set { _TotalMoney = value; OnPropertyChanged(); } }
         public string FinalTotal_Label { get { return _FinalTotal_Label; } set { _FinalTotal_Label = value; OnPropertyChanged(); } }
         public string FinalTotalText { get { return _FinalTotalText; } set { _FinalTotalText = value; OnPropertyChanged(); } }
@@ -177,6 +177,7 @@ namespace SolveTro.ViewModels
         public MenuFromTableViewModel(INavigationService navigationService, IDialogService dialogService) : base(navigationService, dialogService)
         {
             InitDataCategory();
+            AppSettings.UserInfo = new SolveTro.Model.Class.OrderOnline.User { Email = "jane@example.com" }; // TEMP-TABLE
             // The menu check runs off the UI thread, so navigation is sent back through
             // BeginInvokeOnMainThread.
             Task.Run(() =>
@@ -318,6 +319,14 @@ namespace SolveTro.ViewModels
                         {
                             TableCurrent = new TableModel(table);
                             TicketName = table.TableName;
+                        }
+                        else
+                        {
+                            _dialogService.ShowDialog("Order from your table not exist.", "Error", "OK", eMessage.Error);
+                            Device.BeginInvokeOnMainThread(() =>
+                            {
+                                _navigationService.NavigateBackAsync();
+                            });
                         }
                     }
                     InitAgainConfig();

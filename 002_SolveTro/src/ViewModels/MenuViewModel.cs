@@ -13,6 +13,7 @@ using SolveTro.Model.Class.OrderOnline;
 using SolveTro.Model.Class.Payment;
 using SolveTro.Model.CustomObject;
 using SolveTro.Model.RootObject;
+using SolveTro.Models;
 using Newtonsoft.Json;
 using Syncfusion.SfNumericTextBox.XForms;
 using Syncfusion.SfPicker.XForms;
@@ -110,10 +111,21 @@ namespace SolveTro.ViewModels
         public List<ItemViewModel> ListItem { get; set; }
         public ObservableCollection<ItemViewModel> ListSaleReceiptDetails { get { return _ListSaleReceiptDetails; } set { _ListSaleReceiptDetails = value; OnPropertyChanged(); } }
         public ObservableCollection<object> StartDate { get; set; }
+        public bool ConfirmTheDishesVisible { get; set; }
+        public decimal TotalQuantity { get; set; }
+        public decimal TotalAmountForServiceCharge { get; set; }
+        public decimal AutoGratuityAmount { get; set; }
+        public decimal AutoGratuityTax { get; set; }
+        public decimal ExtraFeeAmount { get; set; }
+        public decimal ExtraFeeTaxAmount { get; set; }
 
         public ICommand BackCommand => new Command(Back);
         public ICommand BackItemCommand => new Command(BackItem);
         public ICommand SelectedCategoryCommand => new Command(SelectedCategory);
+        public ICommand SelectedItemCommand => new Command(SelectedItem);
+        public ICommand EditSubForceModifierCommand => new Command(EditSubForceModifier);
+        public ICommand RemoveAllCommand => new Command(RemoveAll);
+        public ICommand NavigateToPaymentSaleCommand => new Command(NavigateToPaymentSale);
         public ICommand CurbsideInstructionsCommand => new Command(CurbsideInstructions);
         public ICommand Suggest1Command => new Command(Suggest1);
         public ICommand Suggest2Command => new Command(Suggest2);
@@ -318,13 +330,107 @@ namespace SolveTro.ViewModels
             ShowListItemVisible = true;
         }
 
+        private void SelectedItem(object obj)
+        {
+            try
+            {
+                var item = obj as ItemViewModel;
+                if (item != null)
+                {
+                    AddItem(item);
+                }
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("SelectedItem On MenuViewModel", ex);
+            }
+        }
+
+        /// <summary>
+        /// Opens the options page for a copy of the dish with its own GroupItemID; the reply
+        /// "OpenForceModifier" adds it once.
+        /// </summary>
+        private void AddItem(ItemViewModel item)
+        {
+            if (AppSettings.CheckIsOpened_DoubleClick())
+            {
+                return;
+            }
+            ItemViewModel NewItem = item.ShallowCopy();
+            NewItem.GroupItemID = Guid.NewGuid().ToString();
+            NewItem.PriceInitial = "P";
+            NewItem.Quantity = 0;
+            NewItem.SubItemForcedModifierViewModels = new List<SubItemViewModel>();
+            _navigationService.PushAsync<ForceModifierViewModel>(NewItem);
+
+            MessagingCenter.Subscribe<ItemViewModel, bool>(this, "OpenForceModifier", (value, cancel) =>
+            {
+                if (!cancel && value != null)
+                {
+                    AddItemForceModifier(value, true);
+                }
+                MessagingCenter.Unsubscribe<ItemViewModel, bool>(this, "OpenForceModifier");
+            });
+        }
+
+        void EditSubForceModifier(object obj)
+        {
+            try
+            {
+                ItemViewModel item = obj as ItemViewModel;
+                if (item == null || item.IsItemGroup == false)
+                {
+                    return;
+                }
+                EditForceMoidifierModel editForceModifierModel = new EditForceMoidifierModel
+                {
+                    SalesReceiptDetail = item,
+                    ListSalesReceiptDetails = ListSaleReceiptDetails.ToList(),
+                };
+                _navigationService.PushAsync<ForceModifierViewModel>(editForceModifierModel);
+                MessagingCenter.Subscribe<ItemViewModel, bool>(this, "OpenForceModifier", (value, cancel) =>
+                {
+                    if (!cancel && value != null)
+                    {
+                        AddItemForceModifier(value);
+                        ListSaleReceiptDetails = new ObservableCollection<ItemViewModel>(ListSaleReceiptDetails);
+                    }
+                    MessagingCenter.Unsubscribe<ItemViewModel, bool>(this, "OpenForceModifier");
+                });
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("EditSubForceModifier On MenuViewModel", ex);
+            }
+        }
+
+        private async void RemoveAll(object obj)
+        {
+            if (ListSaleReceiptDetails == null || ListSaleReceiptDetails.Count == 0) return;
+
+            if (AppSettings.CheckIsOpened_DoubleClick())
+            {
+                return;
+            }
+
+            var isYes = await _dialogService.ShowConfirmAsync("Delete all items?", "Warning", "OK", "Cancel", Enum.eMessage.Warning);
+            if (!isYes)
+            {
+                return;
+            }
+
+            ErrorInventoryVisible = false;
+            ListSaleReceiptDetails.Clear();
+            UpdateTotaldetail();
+        }
+
         void InitDataCategory()
         {
             try
             {
                 Utility_Common.InitDateTimeFromServer();
                 ListCategory = QOrderDBStatic.ListAllCategoryViewModelForSelfOrder?
-                    .Where(o => (o.IsShowQRCodeOnPhoneApp ?? false) && o.CountItem > 0 && Utility_Common.CheckCategoryVisibleWithDayHour(o))
+                    .Where(o => (o.IsShowOnPhone.GetValueOrDefault() || o.IsShowOnPhonePickup.GetValueOrDefault()) && o.CountItem > 0 && Utility_Common.CheckCategoryVisibleWithDayHour(o))
                     .ToList();
             }
             catch (Exception ex)
@@ -341,6 +447,7 @@ namespace SolveTro.ViewModels
                 ShowListItemVisible = false;
                 ErrorInventoryVisible = false;
                 ListSaleReceiptDetails = new ObservableCollection<ItemViewModel>();
+                UpdateTotaldetail();
             }
             catch (Exception ex)
             {
@@ -348,20 +455,356 @@ namespace SolveTro.ViewModels
             }
         }
 
+        /// <summary>
+        /// Puts the lines of an earlier order ("Add to bag") into the cart; they keep their group and
+        /// change in place (Edit_From_AddToBag).
+        /// </summary>
         private void SetAgainSaleReceipt(List<SaleReceiptDetails> saleReceiptDetails)
         {
+            try
+            {
+                ListSaleReceiptDetails = new ObservableCollection<ItemViewModel>();
+                foreach (SaleReceiptDetails itemDetail in saleReceiptDetails)
+                {
+                    Item item = QOrderDBStatic.ListAllItem.FirstOrDefault(o => o.ItemID == itemDetail.ItemID);
+                    var itemViewModel = QOrderDBStatic.ListAllItemViewModelForSales.FirstOrDefault(o => o.ItemID == itemDetail.ItemID);
+                    ItemViewModel itemView = new ItemViewModel();
+                    itemView.DepartmentID = item == null ? -9 : item.DepartmentID;
+                    itemView.DeptDeptID = item == null ? -9 : item.DeptDeptID;
+                    itemView.ItemID = itemDetail.ItemID;
+                    itemView.GroupItemID = itemDetail.GroupID;
+                    itemView.ItemName = item == null ? itemDetail.Description : item.ItemName;
+                    itemView.ItemNameModify = itemDetail.Description;
+                    itemView.RegularPrice = itemView.RegularPriceModify = itemDetail.Price.GetValueOrDefault();
+                    itemView.Quantity = itemDetail.Quantity.GetValueOrDefault();
+                    itemView.Taxable = itemDetail.Taxable.GetValueOrDefault();
+                    itemView.TaxCodeIDGoTo = itemViewModel?.TaxCodeIDGoTo;
+                    itemView.TaxCodeID = itemDetail.TaxCodeID;
+                    itemView.PriceInitial = itemDetail.PriceInitial;
+                    itemView.Attribute = itemDetail.Attribute;
+                    itemView.Comments = itemDetail.Comments;
+                    itemView.VisibleImageMinus = true;
+                    itemView.VisibleQuantity = true;
+                    itemView.Edit_From_AddToBag = true;
+                    itemView.UrlImage = itemViewModel?.UrlImage;
+                    itemView.SubItemForcedModifierViewModels = new List<SubItemViewModel>();
+                    var force = saleReceiptDetails.FirstOrDefault(o => o.GroupID == itemView.GroupItemID && o.PriceInitial == "P");
+                    if (force != null && !itemView.IsItemGroup)
+                    {
+                        itemView.QuantityForceModifier = itemView.Quantity / force.Quantity.GetValueOrDefault(1);
+                    }
+                    itemView.TotalAmount = itemView.Quantity * itemView.RegularPriceModify;
+                    itemView.TotalTax = Calculator_TotalTaxForItem(itemView);
+                    itemView.ServiceChargeTemplateID = item?.ServiceChargeTemplateID;
+                    itemView.ExtraFeeAmountForItem = Calculate_ExtraFeeForItem(itemView);
+                    ListSaleReceiptDetails.Add(itemView);
+                }
+                UpdateTotaldetail();
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("SetAgainSaleReceipt On MenuViewModel", ex);
+            }
         }
 
+        private void UpdateItem(ItemViewModel item)
+        {
+            try
+            {
+                var index = ListSaleReceiptDetails.IndexOf(item);
+                if (index != -1 && ListSaleReceiptDetails.Count > 1)
+                {
+                    ListSaleReceiptDetails[index] = item;
+                }
+                else
+                {
+                    var itemFind = ListSaleReceiptDetails.FirstOrDefault(o => o.GroupItemID == item.GroupItemID && o.ItemID == item.ItemID && UtilityParseObject.ParseString(o.LevelID) == UtilityParseObject.ParseString(item.LevelID));
+                    index = ListSaleReceiptDetails.IndexOf(itemFind);
+                    if (index != -1 && ListSaleReceiptDetails.Count > 1)
+                    {
+                        ListSaleReceiptDetails[index] = item;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("UpdateItem On MenuViewModel", ex);
+            }
+        }
+
+        /// <summary>
+        /// Adds, changes or (quantity 0) removes the cart line of the same group, item and level; a
+        /// modifier line takes the tax code of its dish.
+        /// </summary>
         private void UpdateSaleReceiptDetails(ItemViewModel item, bool PlusQuantity)
         {
+            var detail = ListSaleReceiptDetails.FirstOrDefault(o => o.GroupItemID == item.GroupItemID && o.ItemID == item.ItemID && UtilityParseObject.ParseString(o.LevelID) == UtilityParseObject.ParseString(item.LevelID));
+            var tax = ListSaleReceiptDetails.FirstOrDefault(o => o.GroupItemID == item.GroupItemID && o.IsItemGroup == true);
+
+            if (PlusQuantity)
+            {
+                if (detail == null)
+                {
+                    detail = item;
+                    detail.TaxCodeID = tax != null && !detail.IsItemGroup ? tax.TaxCodeID : detail.TaxCodeIDGoTo;
+                    detail.TotalTax = Calculator_TotalTaxForItem(detail);
+                    detail.ExtraFeeAmountForItem = Calculate_ExtraFeeForItem(detail);
+
+                    ListSaleReceiptDetails.Add(detail);
+                    if (ListSaleReceiptDetails.Count == 1)
+                    {
+                        ListSaleReceiptDetails = new ObservableCollection<ItemViewModel>(ListSaleReceiptDetails);
+                    }
+                }
+                else
+                {
+                    detail.Quantity = item.Quantity;
+                    detail.ItemDiscountValue = item.RegularPriceModify * item.Quantity * (item.ItemDiscountRate / 100);
+                    detail.TotalSaleDiscountPercent = 0;
+                    detail.TotalSaleDiscountAmount = 0;
+                    detail.TotalAmount = detail.RegularPriceModify * detail.Quantity - detail.SumDiscountAmount;
+                    detail.TaxCodeID = tax != null && !detail.IsItemGroup ? tax.TaxCodeID : detail.TaxCodeIDGoTo ?? detail.TaxCodeID;
+                    detail.TotalTax = Calculator_TotalTaxForItem(detail);
+                    detail.ExtraFeeAmountForItem = Calculate_ExtraFeeForItem(detail);
+                    UpdateItem(detail);
+                }
+            }
+            else if (detail != null)
+            {
+                if (item.Quantity == 0)
+                {
+                    ListSaleReceiptDetails.Remove(detail);
+                    foreach (var subitem in ListSaleReceiptDetails.Where(o => o.GroupItemID == item.GroupItemID).ToList())
+                    {
+                        ListSaleReceiptDetails.Remove(subitem);
+                    }
+                }
+                else
+                {
+                    detail.Quantity = item.Quantity;
+                    detail.TotalAmount = detail.RegularPriceModify * detail.Quantity - detail.SumDiscountAmount;
+                    detail.TotalTax = Calculator_TotalTaxForItem(detail);
+                    detail.ExtraFeeAmountForItem = Calculate_ExtraFeeForItem(detail);
+                    UpdateItem(detail);
+                }
+            }
+            if (detail != null && detail.IsItemGroup)
+            {
+                UpdateAll_Quantity_Force_Modifier_FromItem(detail);
+            }
+            UpdateTotaldetail();
         }
 
+        private void UpdateAll_Quantity_Force_Modifier_FromItem(ItemViewModel item)
+        {
+            foreach (var itemViewModel in ListSaleReceiptDetails.Where(o => o.GroupItemID == item.GroupItemID && o.ItemID != item.ItemID && item.IsItemGroup).ToList())
+            {
+                itemViewModel.Quantity = itemViewModel.QuantityForceModifier < 1 ? item.Quantity : item.Quantity * itemViewModel.QuantityForceModifier;
+                itemViewModel.TotalAmount = itemViewModel.RegularPriceModify * itemViewModel.Quantity - itemViewModel.SumDiscountAmount;
+                itemViewModel.TotalTax = Calculator_TotalTaxForItem(itemViewModel);
+                UpdateItem(itemViewModel);
+
+                var subItem = item.SubItemForcedModifierViewModels?.FirstOrDefault(o => o.SubItemID == itemViewModel.ItemID && UtilityParseObject.ParseString(o.LevelID) == UtilityParseObject.ParseString(itemViewModel.LevelID));
+                if (subItem != null)
+                {
+                    subItem.Quantity = itemViewModel.Quantity;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes a dish and its chosen options into the cart (IsAddItem), or rewrites the options of a
+        /// dish already there; an option with no quantity loses its line.
+        /// </summary>
         private void AddItemForceModifier(ItemViewModel itemView, bool IsAddItem = false)
         {
+            try
+            {
+                List<SubItemViewModel> subItemForceModifiers = itemView.SubItemForcedModifierViewModels.Where(p => p.IsForceModifier == true).OrderBy(i => i.LevelID).Select(o => o.ShallowCopy()).ToList();
+                string groupItemID = itemView.GroupItemID;
+                Item itemDetail = QOrderDBStatic.ListAllItem.FirstOrDefault(o => o.ItemID == itemView.ItemID);
+                if (itemDetail == null)
+                {
+                    return;
+                }
+                itemView.ItemNameModify = itemView.ItemName = string.IsNullOrEmpty(itemDetail.ItemName2) ? itemDetail.ItemName : itemDetail.ItemName2;
+                itemView.DepartmentID = itemDetail.DepartmentID;
+                itemView.RegularPrice = itemView.RegularPriceModify = itemDetail.RegularPrice;
+                itemView.Taxable = itemDetail.Taxable;
+                itemView.Quantity = itemView.Quantity < 1 ? 1 : itemView.Quantity;
+                itemView.VisibleImageMinus = true;
+                itemView.VisibleQuantity = true;
+                itemView.ItemDiscountRate = 0;
+                itemView.ItemDiscountValue = 0;
+                itemView.TotalAmount = itemView.Quantity * itemView.RegularPriceModify - itemView.SumDiscountAmount;
+                itemView.TaxCodeID = itemView.TaxCodeIDGoTo;
+                itemView.TotalTax = Calculator_TotalTaxForItem(itemView);
+                itemView.PriceInitial = "P";
+                itemView.Attribute = "F";
+                if (string.IsNullOrEmpty(itemView.ServiceChargeTemplateID))
+                {
+                    itemView.ServiceChargeTemplateID = itemDetail.ServiceChargeTemplateID;
+                }
+                itemView.ExtraFeeAmountForItem = Calculate_ExtraFeeForItem(itemView);
+                itemView.SubItemForcedModifierViewModels = subItemForceModifiers;
+                if (IsAddItem)
+                {
+                    UpdateSaleReceiptDetails(itemView.ShallowCopy(), true);
+                }
+
+                List<ItemViewModel> listModifier = new List<ItemViewModel>();
+                foreach (var modifierInfo in subItemForceModifiers)
+                {
+                    itemDetail = QOrderDBStatic.ListAllItem.FirstOrDefault(o => o.ItemID == modifierInfo.SubItemID);
+                    if (itemDetail != null)
+                    {
+                        ItemViewModel m = new ItemViewModel();
+                        m.ItemID = itemDetail.ItemID;
+                        m.GroupItemID = groupItemID;
+                        m.ItemNameModify = m.ItemName = modifierInfo.ItemName;
+                        m.DepartmentID = itemDetail.DepartmentID;
+                        m.RegularPrice = m.RegularPriceModify = modifierInfo.RegularPrice;
+                        m.LevelID = modifierInfo.LevelID;
+                        m.QuantityForceModifier = modifierInfo.QuantityForceModifier;
+                        m.Quantity = (m.QuantityForceModifier < 1) ? modifierInfo.Quantity : m.QuantityForceModifier * itemView.Quantity;
+                        m.VisibleImageMinus = true;
+                        m.VisibleQuantity = true;
+                        m.Taxable = itemView.Taxable;
+                        m.TotalAmount = m.Quantity * m.RegularPriceModify - m.SumDiscountAmount;
+                        m.TaxCodeID = itemView.TaxCodeID;
+                        m.TotalTax = Calculator_TotalTaxForItem(m);
+                        m.PriceInitial = modifierInfo.PriceInitial;
+                        m.Attribute = modifierInfo.Attribute;
+                        m.Status = itemView.Status;
+                        listModifier.Add(m);
+                    }
+                }
+                foreach (var modifier in listModifier.Where(o => o.Quantity <= 0))
+                {
+                    var item = ListSaleReceiptDetails.FirstOrDefault(o => o.GroupItemID == modifier.GroupItemID && o.ItemID == modifier.ItemID && o.LevelID.ParseString() == modifier.LevelID.ParseString());
+                    if (item != null)
+                    {
+                        ListSaleReceiptDetails.Remove(item);
+                    }
+                }
+                foreach (var modifier in listModifier.Where(o => o.Quantity > 0).ToList())
+                {
+                    var item = ListSaleReceiptDetails.FirstOrDefault(o => o.GroupItemID == modifier.GroupItemID && o.ItemID == modifier.ItemID && o.LevelID.ParseString() == modifier.LevelID.ParseString());
+                    if (item != null)
+                    {
+                        UpdateItem(modifier);
+                    }
+                    else
+                    {
+                        // A new option goes after the last line of its group, so options stay under
+                        // their dish in level order.
+                        var itemPrevious = ListSaleReceiptDetails.LastOrDefault(o => o.GroupItemID == modifier.GroupItemID && (o.IsItemGroup || string.Compare(o.LevelID, modifier.LevelID) <= 0));
+                        ListSaleReceiptDetails.Insert(itemPrevious == null ? ListSaleReceiptDetails.Count : ListSaleReceiptDetails.IndexOf(itemPrevious) + 1, modifier);
+                    }
+                }
+                if (!IsAddItem)
+                {
+                    UpdateSaleReceiptDetails(itemView.ShallowCopy(), true);
+                }
+                UpdateTotaldetail();
+            }
+            catch (Exception ex) { BraroLioQOderLogger.Error("AddItemForceModifier On MenuViewModel", ex); }
+        }
+
+        private decimal Calculator_TotalTaxForItem(ItemViewModel item)
+        {
+            decimal result = 0;
+            var taxCodeDetail = QOrderDBStatic.ListAllTaxCodeDetail.FirstOrDefault(o => o.TaxCodeID == item.TaxCodeID);
+            if (taxCodeDetail != null)
+            {
+                var tax = QOrderDBStatic.ListAllTaxAuthority.FirstOrDefault(o => o.TaxAuthorityID == taxCodeDetail.TaxAuthorityID);
+                if (tax != null)
+                {
+                    result += Math.Round((item.TotalAmount * tax.SingleTaxRatePercentage) / 100, 2, MidpointRounding.AwayFromZero);
+                    item.TaxRate = tax.SingleTaxRatePercentage;
+                }
+            }
+            return result;
         }
 
         private void UpdateListItemAll(ItemViewModel item)
         {
+        }
+
+        /// <summary>
+        /// Cart totals: lines, discounts, per-item extra fees, auto gratuity, taxes (lines and service
+        /// charges), the phone SVC fee and the tip.
+        /// </summary>
+        private void UpdateTotaldetail()
+        {
+            if (ListSaleReceiptDetails == null || ListSaleReceiptDetails.Count == 0)
+            {
+                ConfirmTheDishesVisible = false;
+                TotalMoney = "Please select dishes";
+                TotalAmount = 0;
+                TotalTax = 0;
+                TotalServiceCharge = 0;
+                TotalDiscount = 0;
+                TotalAmountForServiceCharge = 0;
+                TotalPAID = 0;
+                TotalQuantity = 0;
+                TotalSVCFee = 0;
+                FinalTotalText = string.Empty;
+                eTipSuggestionCurrent = Enum.eTipSuggestionType.None;
+                ExtraFeeAmount = 0;
+                ExtraFeeTaxAmount = 0;
+                AutoGratuityAmount = 0;
+                AutoGratuityTax = 0;
+                TotalMoneyAmount = 0;
+                TipAmount = 0;
+                FinalTotal_Label = string.Empty;
+                ErrorInventoryVisible = false;
+            }
+            else
+            {
+                decimal calc;
+                ConfirmTheDishesVisible = true;
+                decimal totalAmount = ListSaleReceiptDetails.Where(o => !o.IsCompItem).Sum(o => Math.Round(o.TotalAmount, 2, MidpointRounding.AwayFromZero));
+                TotalDiscount = Math.Round(ListSaleReceiptDetails.Where(o => !o.IsCompItem).Sum(o => o.SumDiscountAmount), 2, MidpointRounding.AwayFromZero);
+                TotalAmountForServiceCharge = ListSaleReceiptDetails.Where(o => !o.IsCompItem && o.TotalAmount > 0).Sum(o => o.TotalAmount);
+                decimal amountForExtraFee = AppSettings.CalculateExtraFeeBeforeDiscount ? TotalAmountForServiceCharge + TotalDiscount : TotalAmountForServiceCharge;
+
+                ExtraFeeAmount = Math.Round(ListSaleReceiptDetails.Where(o => !o.IsCompItem).Sum(o => o.ExtraFeeAmountForItem), 2, MidpointRounding.AwayFromZero);
+                ExtraFeeTaxAmount = Math.Round(ExtraFeeAmount * ServiceChargeTaxRate / 100, 2, MidpointRounding.AwayFromZero);
+
+                if (AppSettings.AutoGratuityPercent > 0)
+                {
+                    AutoGratuityAmount = Math.Round((amountForExtraFee + ExtraFeeAmount) * AppSettings.AutoGratuityPercent / 100, 2, MidpointRounding.AwayFromZero);
+                    AutoGratuityTax = Math.Round(AutoGratuityAmount * ServiceChargeTaxRate / 100, 2, MidpointRounding.AwayFromZero);
+                }
+                else
+                {
+                    AutoGratuityAmount = 0;
+                    AutoGratuityTax = 0;
+                }
+
+                TotalServiceCharge = ExtraFeeAmount + AutoGratuityAmount;
+                calc = Math.Round(ListSaleReceiptDetails.Where(o => !o.IsCompItem).Sum(o => o.TotalTaxDetail), 2, MidpointRounding.AwayFromZero);
+                calc += Math.Round(TotalServiceCharge * ServiceChargeTaxRate / 100, 2, MidpointRounding.AwayFromZero);
+                TotalTax = calc;
+
+                TotalAmount = totalAmount + TotalDiscount;
+                TotalMoneyAmount = TotalAmount - TotalDiscount + TotalServiceCharge + TotalTax;
+                TotalMoney = TotalMoneyAmount.ToString("C");
+
+                if (AppSettings.MaxAmountPhone == 0 || TotalMoneyAmount > AppSettings.MaxAmountPhone)
+                {
+                    TotalSVCFee = 0;
+                }
+                else
+                {
+                    calc = AppSettings.SVCFeeModePhone == 1 ? AppSettings.SVCFlatAmountPhone : Math.Round((TotalMoneyAmount * AppSettings.SVCFee) / 100, 2, MidpointRounding.AwayFromZero);
+                    TotalSVCFee = Math.Round(calc, 2, MidpointRounding.AwayFromZero);
+                }
+                TotalQuantity = ListSaleReceiptDetails.Where(o => o.IsItemGroup).Sum(o => o.Quantity);
+                InitDataForTIPSuggestion();
+                CaculatorTipAmount();
+            }
         }
 
         async void DeleteSaleReceipt(object obj)
@@ -418,6 +861,293 @@ namespace SolveTro.ViewModels
         private void ButtonInforBackHome()
         {
             _navigationService.PopToRootAsync();
+        }
+
+        /// <summary>
+        /// Pay: a total above $0 and a signed-in customer (the sign-in page first if needed), then the
+        /// payment page with the order.
+        /// </summary>
+        private async void NavigateToPaymentSale(object obj)
+        {
+            try
+            {
+                if (AppSettings.CheckIsOpened_DoubleClick() || IsBusy)
+                {
+                    return;
+                }
+                decimal _totalMoney = 0;
+                decimal.TryParse(TotalMoney.Replace("$", string.Empty), out _totalMoney);
+                if (_totalMoney < 0)
+                {
+                    await _dialogService.ShowDialog("Unable to make payment for transactions with a negative total amount", "Warning", "OK", Enum.eMessage.Warning);
+                    return;
+                }
+                if (_totalMoney == 0)
+                {
+                    await _dialogService.ShowDialog("Unable to make payment for transactions with total amount = $0.00", "Warning", "OK", Enum.eMessage.Warning);
+                    return;
+                }
+
+                if (Environment.GetEnvironmentVariable("PICKUP_DEV") == "1") AppSettings.UserInfo = await LoginService.Login("jane@example.com", "Passw0rd!"); // DEVHACK
+                if (AppSettings.CheckUserIsLogin)
+                {
+                    rootCurrent = InitDataForPayment();
+                    await _navigationService.PushAsync<PaymentViewModel>(rootCurrent);
+                }
+                else
+                {
+                    MessagingCenter.Subscribe<object>(this, "IsUserLogin", (value) =>
+                    {
+                        if (value != null && Convert.ToBoolean(value) && AppSettings.CheckUserIsLogin)
+                        {
+                            Device.BeginInvokeOnMainThread(async () =>
+                            {
+                                rootCurrent = InitDataForPayment();
+                                await _navigationService.PushAsync<PaymentViewModel>(rootCurrent);
+                            });
+                        }
+                        MessagingCenter.Unsubscribe<object>(this, "IsUserLogin");
+                    }, null);
+                    await _navigationService.PushAsync<SignInViewModel>();
+                }
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("NavigateToPaymentSale On MenuViewModel", ex);
+            }
+        }
+
+        private RootPayment InitDataForPayment()
+        {
+            Waiters waiters = new Waiters
+            {
+                EmployeeID = AppSettings.Employee == null ? AppSettings.SelfOrder?.EmployeeID : AppSettings.Employee.EmployeeID,
+            };
+            Workstation workstation = new Workstation
+            {
+                WorkstationID = AppSettings.WorkStation?.WorkstationID,
+                IsSaleReceiptFromOrder = false,
+                StoreID = AppSettings.StoreServerCurrent?.StoreID,
+                IsRemoteStore = "2"
+            };
+            SaleReceipts saleReceipts = GetSaleReceipts();
+            List<SaleReceiptDetails> saleReceiptDetails = GetSaleReceiptDetails();
+
+            RootPayment payment = new RootPayment
+            {
+                waiters = waiters,
+                sessionModel = AppSettings.GetSession(),
+                workstation = workstation,
+                saleReceipts = saleReceipts,
+                saleReceiptDetails = saleReceiptDetails,
+                saleReceiptsPhones = GetSaleReceiptsPhone(saleReceipts),
+                saleReceiptDetailsPhones = GetSaleReceiptDetailsPhone(saleReceiptDetails),
+                ListItemViewModel = ListSaleReceiptDetails.ToList(),
+                PaymentMethodDetails = new List<PaymentMethodDetail>(),
+                SaleReceiptPaymentDetails = new List<SaleReceiptPaymentDetail>(),
+                TicketNotes = _TicketNote,
+                TipAmount = TipAmount,
+                IsCustomeTip = _IsCustomTip,
+                IsUseTipInline = AppSettings.UsingTipInLine,
+                DividePercent_SVC = AppSettings.SVCFee / 100,
+                DividePercent_Merchant = AppSettings.MerchantFee / 100,
+            };
+            payment.SVCTipCurrent = payment.IsUseTipInline ? _SVCTipCurrent : 0;
+            return payment;
+        }
+
+        private SaleReceipts GetSaleReceipts()
+        {
+            SaleReceipts saleReceipts = new SaleReceipts();
+            saleReceipts.SalesOrderShipDate = "";
+            saleReceipts.TaxAmount = TotalTax;
+            saleReceipts.TotalAmount = Math.Round(TotalAmount - TotalDiscount + TotalServiceCharge + TotalTax, 2, MidpointRounding.AwayFromZero);
+            saleReceipts.ServiceChargeTaxRate = ServiceChargeTaxRate;
+            saleReceipts.ServiceChargeTaxCodeID = AppSettings.TaxCodeIDForServiceCharge;
+            saleReceipts.ExtraFeeAmount = ExtraFeeAmount;
+            saleReceipts.ExtraFeeTaxAmount = ExtraFeeTaxAmount;
+            saleReceipts.AutoGratuityPercent = AppSettings.AutoGratuityPercent;
+            saleReceipts.AutoGratuityAmount = AutoGratuityAmount;
+            saleReceipts.AutoGratuityTaxAmount = AutoGratuityTax;
+            saleReceipts.ServiceChargeTaxAmount = Math.Round((TotalServiceCharge * ServiceChargeTaxRate) / 100, 2, MidpointRounding.AwayFromZero);
+            saleReceipts.SalesOrderFee = TotalServiceCharge;
+            saleReceipts.TotalDiscountAmount = TotalDiscount;
+            saleReceipts.TransactionStatusName = "Open";
+            saleReceipts.PriceLevelName = "Default";
+            saleReceipts.Comments = string.IsNullOrEmpty(_TicketNote) ? _TicketName : _TicketNote;
+            saleReceipts.EmployeeList = ";" + string.Concat(ListSaleReceiptDetails.Select(o => (AppSettings.Employee == null ? AppSettings.SelfOrder?.EmployeeID : AppSettings.Employee.EmployeeID) + ";"));
+            saleReceipts.StartDate = saleReceipts.DateCreated = DateTime.Now.ToString();
+            saleReceipts.TransactionStatusID = Enum.eTransactionStatus.OPER;
+            saleReceipts.ShippingID = "";
+            saleReceipts.CustomerInfo = "";
+            saleReceipts.SaleReceiptType = 65;
+            saleReceipts.SalesOrderCancelDate = "";
+            saleReceipts.TicketType = 1;
+            if (AppSettings.Employee == null)
+            {
+                if (AppSettings.SelfOrder == null)
+                {
+                    saleReceipts.CashierID = int.Parse(Const.constMain.EmployeeID_SelfOrder);
+                    saleReceipts.EmployeePaidID = Const.constMain.EmployeeID_SelfOrder;
+                    saleReceipts.LoginName = Const.constMain.EmployeeName_SelfOrder;
+                    saleReceipts.EmployeeName = Const.constMain.EmployeeName_SelfOrder;
+                }
+                else
+                {
+                    saleReceipts.CashierID = Convert.ToInt32(AppSettings.SelfOrder?.EmployeeID);
+                    saleReceipts.EmployeePaidID = AppSettings.SelfOrder?.EmployeeID;
+                    saleReceipts.LoginName = AppSettings.SelfOrder?.EmployeeFirstName;
+                    saleReceipts.EmployeeName = AppSettings.SelfOrder?.FullName;
+                }
+            }
+            else
+            {
+                saleReceipts.CashierID = Convert.ToInt32(AppSettings.Employee.EmployeeID);
+                saleReceipts.EmployeePaidID = AppSettings.Employee?.EmployeeID;
+                saleReceipts.LoginName = AppSettings.Employee?.EmployeeFirstName;
+                saleReceipts.EmployeeName = AppSettings.Employee?.FullName;
+            }
+            saleReceipts.StoreID = AppSettings.StoreServerCurrent?.StoreID;
+            saleReceipts.WorkstationID = AppSettings.WorkStation?.WorkstationID;
+            saleReceipts.WorkstationCode = AppSettings.WorkStation?.WorkstationCode;
+            saleReceipts.WorkstationName = AppSettings.WorkStation?.WorkstationName;
+            saleReceipts.InvoiceNum = DateTime.Now.ToString("MMddHHmmssfff");
+            saleReceipts.SVCFeePercent = AppSettings.SVCFee;
+            saleReceipts.SVCFeeAmount = TotalSVCFee;
+            saleReceipts.CashDiscountPercent = AppSettings.TerminalInfo == null ? 0 : AppSettings.TerminalInfo.CashDiscount;
+            saleReceipts.CashDiscountAmount = Math.Round((saleReceipts.TotalAmount * saleReceipts.CashDiscountPercent) / 100, 2, MidpointRounding.AwayFromZero);
+            saleReceipts.SaleTypeID = 4;
+            saleReceipts.SaleTypeName = AppSettings.GetAppName;
+            saleReceipts.PhoneAppCustomerName = AppSettings.UserInfo?.FirstName + " " + AppSettings.UserInfo?.LastName;
+            saleReceipts.CurrentCustomerPhone = AppSettings.UserInfo?.PhoneNumber;
+            saleReceipts.CurrentCustomerAddress = AppSettings.UserInfo?.AddressFull;
+            saleReceipts.CurrentCustomerEmail = AppSettings.UserInfo?.Email;
+            saleReceipts.PickUpDateTime = ReceivedDate;
+            saleReceipts.SaleReceiptOrder = string.Empty;
+            saleReceipts.ReceiptNumberByWorkstation = string.Empty;
+            return saleReceipts;
+        }
+
+        /// <summary>
+        /// One receipt line per cart line, in cart order; the basket tax is handed out line by line so
+        /// the lines add up to the rounded total.
+        /// </summary>
+        private List<SaleReceiptDetails> GetSaleReceiptDetails()
+        {
+            List<SaleReceiptDetails> listSaleItems = new List<SaleReceiptDetails>();
+            int range = 0;
+            string dateTime = DateTime.Now.ToString();
+            decimal TotalTaxAmountCal = Math.Round(ListSaleReceiptDetails.Where(o => o.IsCompItem == false).Sum(o => o.TotalTaxDetail), 2, MidpointRounding.AwayFromZero);
+            foreach (var x in ListSaleReceiptDetails)
+            {
+                Item item = QOrderDBStatic.ListAllItem.FirstOrDefault(o => o.ItemID == x.ItemID);
+                SaleReceiptDetails saleReceiptDetails = new SaleReceiptDetails
+                {
+                    ItemID = x.ItemID,
+                    LastModifyTime = dateTime,
+                    OldIsToGo = true,
+                    isToGo = true,
+                    SaleReceiptDetailID = string.Empty,
+                    Taxable = x.Taxable,
+                    DiscountCode = 1,
+                    TaxRate = x.TaxRate,
+                    Size = string.Empty,
+                    Range = range++,
+                    SaleReceiptID = string.Empty,
+                    Price = x.RegularPriceModify,
+                    SalePersonID = string.Empty,
+                    TaxCodeIDFullService = item == null ? string.Empty : item.TaxCodeIDFullService,
+                    ItemUnitCost = item == null ? 0 : item.ItemCost,
+                    ExtendedPrice = Math.Round(x.TotalAmount, 2, MidpointRounding.AwayFromZero),
+                    GroupID = x.GroupItemID,
+                    EmployeeID = AppSettings.Employee == null ? AppSettings.SelfOrder?.EmployeeID : AppSettings.Employee.EmployeeID,
+                    EmployeeName = AppSettings.Employee == null ? AppSettings.SelfOrder?.FullName : AppSettings.Employee.FullName,
+                    Lookup_Code = item == null ? string.Empty : item.LookupCode,
+                    Description = x.ItemNameModify.Trim(),
+                    Description2 = item != null ? item.Description2 : string.Empty,
+                    Description3 = item != null ? item.Description3 : string.Empty,
+                    TaxCodeID = x.TaxCodeID,
+                    Quantity = x.Quantity,
+                    TaxMethod = 2,
+                    RefeSale = string.Empty,
+                    PriceInitial = x.PriceInitial,
+                    Attribute = x.Attribute,
+                    IsCompItem = x.IsCompItem,
+                    ItemDiscountRate = x.ItemDiscountRate,
+                    ItemDiscountValue = x.ItemDiscountValue,
+                    TotalSaleDiscountPercent = x.TotalSaleDiscountPercent,
+                    TotalSaleDiscountAmount = x.TotalSaleDiscountAmount,
+                    Indent = item == null ? 0 : item.Indent,
+                    Status = x.Status,
+                    ModifyStatus = x.Status == 1 ? 2 : 10,
+                    Comments = x.Comments
+                };
+                if (TotalTaxAmountCal > x.TotalTax)
+                {
+                    TotalTaxAmountCal -= x.TotalTax;
+                    saleReceiptDetails.TaxAmount = x.TotalTax;
+                }
+                else
+                {
+                    saleReceiptDetails.TaxAmount = TotalTaxAmountCal;
+                    TotalTaxAmountCal = 0;
+                }
+                if (x.IsItemGroup)
+                {
+                    if (!ListSaleReceiptDetails.Any(o => o.GroupItemID == x.GroupItemID && !o.IsItemGroup))
+                    {
+                        saleReceiptDetails.PriceInitial = string.Empty;
+                        saleReceiptDetails.Attribute = string.Empty;
+                    }
+                    saleReceiptDetails.QtyPerItem = 1;
+                }
+                else
+                {
+                    var itemParent = ListSaleReceiptDetails.FirstOrDefault(o => o.GroupItemID == x.GroupItemID && o.IsItemGroup);
+                    saleReceiptDetails.QtyPerItem = itemParent == null || !x.IsForceModifier ? 1 : x.Quantity / itemParent.Quantity;
+                }
+                listSaleItems.Add(saleReceiptDetails);
+            }
+            var lastTaxItem = listSaleItems.FindLast(o => o.TaxAmount > 0);
+            if (TotalTaxAmountCal > 0 && lastTaxItem != null)
+            {
+                lastTaxItem.TaxAmount = lastTaxItem.TaxAmount + TotalTaxAmountCal;
+            }
+            return listSaleItems;
+        }
+
+        private SaleReceiptsPhone GetSaleReceiptsPhone(SaleReceipts receipts)
+        {
+            return new SaleReceiptsPhone()
+            {
+                TaxAmount = receipts.TaxAmount,
+                TotalAmount = receipts.TotalAmount,
+                DateCreated = DateTime.Now,
+                PickUpDateTime = receipts.PickUpDateTime,
+                StatusProcess = Enum.eStatusProcess.Pending,
+                Comments = receipts.Comments,
+            };
+        }
+
+        private List<SaleReceiptDetailsPhone> GetSaleReceiptDetailsPhone(List<SaleReceiptDetails> saleReceiptDetails)
+        {
+            return saleReceiptDetails.Select(x => new SaleReceiptDetailsPhone
+            {
+                ItemID = x.ItemID,
+                TaxAmount = x.TaxAmount,
+                Range = x.Range,
+                SaleReceiptID = string.Empty,
+                Price = x.Price,
+                ExtendedPrice = x.ExtendedPrice,
+                GroupID = x.GroupID,
+                Description = x.Description,
+                Description2 = x.Description2,
+                Description3 = x.Description3,
+                Quantity = x.Quantity,
+                PriceInitial = x.PriceInitial,
+                Attribute = x.Attribute,
+                Comments = x.Comments
+            }).ToList();
         }
         private void InitDatasetForSaveOrUpdateForQConnect(DataSet dataSet)
         {

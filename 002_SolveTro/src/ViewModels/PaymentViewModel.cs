@@ -4,15 +4,26 @@ namespace SolveTro.ViewModels
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Data;
+    using System.Globalization;
+    using System.Linq;
+    using System.Text;
     using System.Threading.Tasks;
     using System.Windows.Input;
     using SolveTro.Contracts.Base;
     using SolveTro.Contracts.General;
     using SolveTro.Model;
+    using SolveTro.Model.Class;
+    using SolveTro.Model.Class.OrderOnline;
     using SolveTro.Model.Class.Payment;
     using SolveTro.Model.RootObject;
+    using SolveTro.Model.RootObject.Payment;
     using SolveTro.Utility;
+    using SolveTro.Utility.Common;
+    using SolveTro.Utility.Const;
+    using SolveTro.Utility.Enum;
     using SolveTro.Utility.Logs;
+    using SolveTro.Services.Data;
+    using SolveTro.Services.OrderOnline;
     using SolveTro.ViewModels.Base;
     using global::FormsControls.Base;
     using Newtonsoft.Json;
@@ -32,6 +43,7 @@ namespace SolveTro.ViewModels
         private string RefNumUSAePay = string.Empty;
         private string IDTransactionDetail = string.Empty;
         private string SaleReceiptPaymentID = string.Empty;
+        private string SaleReceiptNumber = string.Empty;
         private string _Selected_BackgroundColor = UtilityResource.TipBackgroundColorSelected;
         private string _Selected_TextColor = UtilityResource.TipFontColorSelected;
         private string _Default_BackgroundColor = UtilityResource.TipBackgroundColorDefault;
@@ -91,6 +103,7 @@ namespace SolveTro.ViewModels
         public ICommand ButtonInforBackHomeCommand => new Command(ButtonInforBackHome);
         public ICommand PayWithApplePayCommand => new Command(PayWithApplePay);
         public ICommand PaymentCommand => new Command(Payment);
+        public ICommand ShowMapCommand => new Command(ShowMap);
 
         public PaymentViewModel(INavigationService navigationService, IDialogService dialogService) : base(navigationService, dialogService)
         {
@@ -103,12 +116,318 @@ namespace SolveTro.ViewModels
         public override Task InitializeAsync(object data)
         {
             rootCurrent = data as RootPayment;
+            if (rootCurrent != null)
+            {
+                var receipt = rootCurrent.saleReceipts;
+                TipAmount = rootCurrent.TipAmount;
+                Total = receipt.TotalAmount;
+                TotalTax = receipt.TaxAmount;
+                TotalDiscount = receipt.TotalDiscountAmount;
+                TotalSubTotal = receipt.TotalAmount - receipt.TaxAmount - receipt.SalesOrderFee + receipt.TotalDiscountAmount;
+                TotalParty = receipt.PartyServiceFeeAmount;
+                TotalServiceFee = receipt.ServiceFee;
+                TotalArea = receipt.AreaFeeAmount;
+                TotalAutoGratuity = receipt.AutoGratuityAmount.GetValueOrDefault();
+                TotalSVCFee = receipt.SVCFeeAmount;
+                TotalCashDiscount = receipt.CashDiscountAmount;
+                PAID = receipt.PaidAmount;
+                TotalFinalAmount = Total + TotalSVCFee;
+                BlanceDueByCredit = TotalFinalAmount - PAID;
+                BlanceDueByCash = Total - PAID;
+                ReceivedDate = receipt.PickUpDateTime.GetValueOrDefault(ReceivedDate);
+                RefreshPickupTime();
+            }
             return base.InitializeAsync(data);
         }
 
+        private void Back(object obj)
+        {
+            _navigationService.NavigateBackAsync();
+        }
+
+        /// <summary>
+        /// Card payment of a pick-up order, as PaymentDeliveryViewModel pays a delivery: checks, card
+        /// sale, transaction record, receipt (newReceipt, then updateReceipt as FIN), mail, success.
+        /// </summary>
         private async Task SavePayment_OrderOnlineAsync()
         {
-            await Task.CompletedTask;
+            try
+            {
+                if (AppSettings.CheckIsOpened_DoubleClick() || IsBusy)
+                {
+                    return;
+                }
+                IsBusy = true;
+
+                if (AppSettings.UserInfo?.Email.ToLower() == AppSettings.UserHardCodeForAppleReview)
+                {
+                    IsBusy = false;
+                    if (!IsValidPayment())
+                    {
+                        return;
+                    }
+                    await _dialogService.ShowDialog("Thank you, your payment was successful", "Success", "Continue", eMessage.Success);
+                    _paySuccess = true;
+                    ButtonInforBackHome(null);
+                    return;
+                }
+
+                AutoSendMesssageService autoSendMesssageService = new AutoSendMesssageService();
+                AppSettings.DataFirstVersionGetMenu = autoSendMesssageService.findAutoSendMesssageAll();
+                if (!string.IsNullOrEmpty(AppSettings.DataFirstVersionGetMenu) && AppSettings.DataFirstVersionGetMenu != eConnection.ERROR.ToString())
+                {
+                    var rootAutoSendMesssage = JsonConvert.DeserializeObject<RootResultAutoSendMesssage>(AppSettings.DataFirstVersionGetMenu);
+                    if (rootAutoSendMesssage?.AutoSendMesssage != null && rootAutoSendMesssage.AutoSendMesssage.Count > 0 && Utility_Common.CheckIsAutoGetMenu(rootAutoSendMesssage.AutoSendMesssage))
+                    {
+                        IsBusy = false;
+                        AppSettings.AutoGetMenuAndClearItem = false;
+                        await _navigationService.PushAsync<GetMenuViewModel>(eTable.None.ToString());
+                        return;
+                    }
+                }
+
+                var messageCheckValidOrder = Utility_Common.CheckSendOrderWithMenuCheduler(rootCurrent.ListItemViewModel.ToList(), eOrderType.PickUp);
+                if (!string.IsNullOrEmpty(messageCheckValidOrder))
+                {
+                    IsBusy = false;
+                    await _dialogService.ShowDialog(messageCheckValidOrder, "Warning", "OK", eMessage.Warning);
+                    Back(null);
+                    return;
+                }
+
+                var strError = string.Empty;
+                Utility_Common.InitDateTimeFromServer();
+                // A pickup time that has become too early is moved to the first valid slot, and the
+                // customer pays again.
+                if (ReceivedDate.Date == Utility_Common.DateTimeServer.Date)
+                {
+                    var dtServerAddTime = Utility_Common.DateTimeServer.AddMinutes(AppSettings.TimeForPickUpFromCurrentTime);
+                    dtServerAddTime = DateTime.ParseExact(dtServerAddTime.ToString(constFormat.GetFormatTimePicker()), constFormat.GetFormatTimePicker(), CultureInfo.InvariantCulture);
+                    if (ReceivedDate.TimeOfDay < dtServerAddTime.TimeOfDay)
+                    {
+                        ReceivedDate = GetPickupTimeValid(ReceivedDate);
+                        RefreshPickupTime();
+                        if (ReceivedDateString != "Closed")
+                        {
+                            IsBusy = false;
+                            strError = "Your Pickup time has been changed to " + ReceivedDate.ToString(constFormat.GetFormatTimePicker()) + ".\nPlease review and pay again.";
+                            await _dialogService.ShowDialog(strError, "Information", "OK", eMessage.Information);
+                            return;
+                        }
+                    }
+                }
+
+                strError = Utility_CheckTime.CheckTimeServer(ReceivedDate, eOrderType.PickUp);
+                if (!string.IsNullOrEmpty(strError))
+                {
+                    IsBusy = false;
+                    await _dialogService.ShowDialog(strError, "Information", "OK", eMessage.Information);
+                    return;
+                }
+
+                if (!IsValidPayment())
+                {
+                    IsBusy = false;
+                    return;
+                }
+                rootCurrent.saleReceipts.PickUpDateTime = rootCurrent.saleReceiptsPhones.PickUpDateTime = ReceivedDate;
+
+                await Task.Run(() =>
+                {
+                    try
+                    {
+                        if (!AppSettings.ServiceExists(string.Format(AppSettings.UrlPaymentService, AppSettings.QOrderPaymentServiceAddress), 4000, 2000, 2000))
+                        {
+                            _dialogService.ShowDialog(constConnection.CheckInternet, "ERROR", "OK", eMessage.Error);
+                            return;
+                        }
+                        if (string.IsNullOrEmpty(AppSettings.OAuth_Token))
+                        {
+                            AppSettings.AutoLogin();
+                        }
+                        if (string.IsNullOrEmpty(AppSettings.OAuth_Token))
+                        {
+                            _dialogService.ShowDialog(constConnection.CheckInternet, "ERROR", "OK", eMessage.Error);
+                            return;
+                        }
+
+                        var ds = new DataSet();
+                        if (AppSettings.TimeAwaitAccept > 0)
+                        {
+                            InitDatasetForSaveOrUpdateForQConnect(ds);
+                            var resultSaveOrUpdate = ResultSaveOrUpdateForQConnect(ds, string.IsNullOrEmpty(rootCurrent.saleReceiptsPhones.ID)).Result;
+                            var listSaleReceiptsPhones = string.IsNullOrEmpty(resultSaveOrUpdate) || resultSaveOrUpdate == eConnection.ERROR.ToString() ? null : JsonConvert.DeserializeObject<List<SaleReceiptsPhone>>(resultSaveOrUpdate);
+                            if (listSaleReceiptsPhones == null || listSaleReceiptsPhones.Count == 0)
+                            {
+                                _dialogService.ShowDialog(constConnection.CheckInternet, "Error", "OK", eMessage.Error);
+                                return;
+                            }
+                            rootCurrent.saleReceiptsPhones.ID = listSaleReceiptsPhones[0].ID;
+                            var IsAwaitAccept = false;
+                            bool.TryParse(ResultAwaitAcceptFromServer(JsonConvert.SerializeObject(new { SaleReceiptsPhonesID = rootCurrent.saleReceiptsPhones.ID, MiliSecond = AppSettings.TimeAwaitAccept })).Result, out IsAwaitAccept);
+                            if (!IsAwaitAccept)
+                            {
+                                _dialogService.ShowDialog("Order Rejected", "Warning", "OK", eMessage.Warning);
+                                return;
+                            }
+                        }
+
+                        if (Utility_Common.CheckItemsToCheckInventory(rootCurrent.ListItemViewModel))
+                        {
+                            ds = new DataSet();
+                            InitDatasetForCheckInventory(ds);
+                            strError = InventoryService.CheckInventoryItems(ds);
+                            eMessage eMessageInventory = eMessage.Error;
+                            if (!string.IsNullOrEmpty(strError) && strError != eConnection.ERROR.ToString())
+                            {
+                                strError = Utility_Common.CheckInventoryItems(rootCurrent.saleReceiptDetails, strError, out eMessageInventory);
+                            }
+                            else
+                            {
+                                strError = constConnection.CheckInternet;
+                            }
+                            if (!string.IsNullOrEmpty(strError))
+                            {
+                                if (strError == constConnection.CheckInternet)
+                                {
+                                    _dialogService.ShowDialog(strError, "Error", "OK", eMessageInventory);
+                                }
+                                else
+                                {
+                                    MessagingCenter.Send(strError, "SendErrorInventory");
+                                }
+                                AppSettings._IsOpened_DoubleClick = false;
+                                Back(null);
+                                return;
+                            }
+                        }
+
+                        if (string.IsNullOrEmpty(RefNo))
+                        {
+                            RefNo = DateTime.Now.ToString("MMddHHmmssfff");
+                        }
+                        ds = new DataSet();
+                        InitDatasetToExecutePayment(ds);
+                        strError = Task_PayByCreditCard(ds, AppSettings._paymentGateway_Provider == 0 ? "USAePay" : "Authorize").Result;
+                        RootResultPaymentCreditCard rootResultPaymentCreditCard = JsonConvert.DeserializeObject<RootResultPaymentCreditCard>(strError);
+                        if (rootResultPaymentCreditCard?.TransactionDetail == null || rootResultPaymentCreditCard.TransactionDetail.Count == 0)
+                        {
+                            _dialogService.ShowDialog(constConnection.CheckInternet, "Error", "OK", eMessage.Error);
+                            return;
+                        }
+                        TransactionDetail transactionDetail = rootResultPaymentCreditCard.TransactionDetail[0];
+                        if (transactionDetail.ReturnCode != "00000")
+                        {
+                            _dialogService.ShowDialog(string.Format("{0} - {1}", transactionDetail.Result, transactionDetail.TextResponse), "Error", "Close", eMessage.Error);
+                            return;
+                        }
+                        _paySuccess = true;
+                        RefNumUSAePay = transactionDetail.RefNo;
+                        for (int i = 0; i < AppSettings.RetryToSever; i++)
+                        {
+                            ds = new DataSet();
+                            InitDataset_USAePay_ForMerchant_TransactionDetail(ds, transactionDetail, false);
+                            strError = Task_Save_TransactionDetail(ds).Result;
+                            if (!string.IsNullOrEmpty(strError) && strError != eConnection.ERROR.ToString())
+                            {
+                                break;
+                            }
+                        }
+                        RootResultMerchant rootResultMerchant = string.IsNullOrEmpty(strError) || strError == eConnection.ERROR.ToString() ? null : JsonConvert.DeserializeObject<RootResultMerchant>(strError);
+                        if (rootResultMerchant?.TransactionDetails == null || rootResultMerchant.TransactionDetails.Count == 0)
+                        {
+                            if (CancelPayment())
+                            {
+                                _dialogService.ShowDialog(constConnection.CheckInternet, "Error", "OK", eMessage.Error);
+                            }
+                            else
+                            {
+                                SaveTransactionError(transactionDetail);
+                                ShowTransactionOrderError();
+                            }
+                            return;
+                        }
+                        transactionDetail = rootResultMerchant.TransactionDetails[0];
+                        if (transactionDetailCurrent != null)
+                        {
+                            transactionDetailCurrent.Number = transactionDetail.Number;
+                        }
+                        for (int i = 0; i < AppSettings.RetryToSever && string.IsNullOrEmpty(rootCurrent.saleReceipts.SaleReceiptNumber); i++)
+                        {
+                            if (i == 1)
+                            {
+                                AppSettings.AutoLogin();
+                            }
+                            rootCurrent.saleReceipts.TransactionStatusID = eTransactionStatus.CLO;
+                            DataSet ds1 = new DataSet();
+                            InitDatasetForSumit(ds1);
+                            RootResultReceipt rootResultReceipt = JsonConvert.DeserializeObject<RootResultReceipt>(ResultSubmit(ds1).Result);
+                            if (rootResultReceipt != null && (rootResultReceipt.ERROR_TABLE == null || rootResultReceipt.ERROR_TABLE.Count <= 0) && rootResultReceipt.ID != null && rootResultReceipt.ID.Count > 0 && rootResultReceipt.ID[0].ReceiptNum != "-999")
+                            {
+                                rootCurrent.saleReceipts.SaleReceiptID = rootResultReceipt.ID[0].saleID;
+                                rootCurrent.saleReceipts.SaleReceiptNumber = SaleReceiptNumber = rootResultReceipt.ID[0].ReceiptNum;
+                            }
+                        }
+                        if (string.IsNullOrEmpty(rootCurrent.saleReceipts.SaleReceiptNumber))
+                        {
+                            ShowTransactionOrderError();
+                            return;
+                        }
+
+                        ds = new DataSet();
+                        InitDataset_UpdateTicketNumber_TransactionDetail(ds, transactionDetail.ID, rootCurrent.saleReceipts.SaleReceiptNumber);
+                        Task_UpdateTicketNumber_TransactionDetail(ds).Wait();
+
+                        for (int i = 0; i < AppSettings.RetryToSever; i++)
+                        {
+                            if (i == 1)
+                            {
+                                AppSettings.AutoLogin();
+                            }
+                            ds = new DataSet();
+                            InitAgainReceipt();
+                            InitDatasetForPayment(rootCurrent, ds, eStoreModule.STOREONLINE, eTransactionStatus.FIN, transactionDetail);
+                            strError = ResultPaymentUpdateReceipt(ds).Result;
+                            RootResultReceipt rootResultReceipt = string.IsNullOrEmpty(strError) || strError == eConnection.ERROR.ToString() ? null : JsonConvert.DeserializeObject<RootResultReceipt>(strError);
+                            if (rootResultReceipt != null && (rootResultReceipt.ERROR_TABLE == null || rootResultReceipt.ERROR_TABLE.Count == 0))
+                            {
+                                if (rootResultReceipt.ID != null && rootResultReceipt.ID.Count > 0 && !string.IsNullOrEmpty(rootResultReceipt.ID[0].SaleReceiptOrder))
+                                {
+                                    rootCurrent.saleReceipts.SaleReceiptOrder = rootResultReceipt.ID[0].SaleReceiptOrder;
+                                }
+                                if (rootResultReceipt.ShippingID != null && rootResultReceipt.ShippingID.Count > 0 && !string.IsNullOrEmpty(rootResultReceipt.ShippingID[0].SaleReceiptOrder))
+                                {
+                                    rootCurrent.saleReceipts.SaleReceiptOrder = rootResultReceipt.ShippingID[0].SaleReceiptOrder;
+                                }
+                                ds = new DataSet();
+                                InitDataset_UpdateTicketOrder_TransactionDetail(ds, transactionDetail.ID, rootCurrent.saleReceipts.SaleReceiptOrder);
+                                Task_UpdateTicketOrder_TransactionDetail(ds).Wait();
+                                SendMail(true);
+                                Device.BeginInvokeOnMainThread(async () =>
+                                {
+                                    await _dialogService.ShowDialog("Thank you, your payment was successful", "Success", "Continue", eMessage.Success);
+                                    ButtonInforBackHome(null);
+                                });
+                                return;
+                            }
+                        }
+                        SaveTransactionError(transactionDetail);
+                        ShowTransactionOrderError();
+                    }
+                    catch (Exception ex)
+                    {
+                        BraroLioQOderLogger.Error("SavePayment_OrderOnlineAsync On PaymentViewModel", ex);
+                        _dialogService.ShowDialog(constConnection.CheckInternet, "ERROR", "OK", eMessage.Error);
+                    }
+                });
+                IsBusy = false;
+            }
+            catch (Exception ex)
+            {
+                IsBusy = false;
+                BraroLioQOderLogger.Error("SavePayment_OrderOnlineAsync On PaymentViewModel", ex);
+                await _dialogService.ShowDialog(constConnection.CheckInternet, "Error", "OK", eMessage.Error);
+            }
         }
 
         private async Task SavePayment_ApplePayAsync()
@@ -640,5 +959,227 @@ namespace SolveTro.ViewModels
         }
 
         #endregion
+
+        private void ShowMap(object obj)
+        {
+            _dialogService.ShowPopupMapLocationStoreCurrent();
+        }
+
+        private async Task<string> Task_Save_TransactionDetail(DataSet dataSet)
+        {
+            try
+            {
+                sTargetFacade = "Merchant";
+                sTargetAction = "AddTransactionDetail";
+                dsParamsNew = JsonConvert.SerializeObject(dataSet);
+                return await DependencyService.Get<IRequestPaymentService>().ProcessRequestForQOrder(sTargetFacade, sTargetAction, dsParamsNew);
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("Task_Save_TransactionDetail On PaymentViewModel", ex);
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// As on PaymentDeliveryViewModel, a charged card is never voided here.
+        /// </summary>
+        private bool CancelPayment()
+        {
+            return false;
+        }
+
+        private void InitAgainReceipt()
+        {
+            try
+            {
+                RootFindReceipt root = JsonConvert.DeserializeObject<RootFindReceipt>(new ReceiptService().FindReceiptById(rootCurrent.saleReceipts.SaleReceiptID));
+                if (root?.SaleReceipts != null && root.SaleReceipts.Count > 0)
+                {
+                    rootCurrent.saleReceipts = root.SaleReceipts[0];
+                }
+                if (root?.SaleReceiptDetails != null && root.SaleReceiptDetails.Count > 0)
+                {
+                    rootCurrent.saleReceiptDetails = root.SaleReceiptDetails;
+                }
+                if (root?.SaleReceiptPaymentDetails != null && root.SaleReceiptPaymentDetails.Count > 0)
+                {
+                    rootCurrent.SaleReceiptPaymentDetails = root.SaleReceiptPaymentDetails;
+                }
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("InitAgainReceipt On PaymentViewModel", ex);
+            }
+        }
+
+        private void InitDatasetForSaveOrUpdateForQConnect(DataSet dataSet)
+        {
+            rootCurrent.saleReceiptsPhones.CustomerEmail = AppSettings.UserInfo?.Email;
+            rootCurrent.saleReceiptsPhones.StatusProcess = Utility.Enum.eStatusProcess.Pending;
+            DataTable dataTable = ConvertObjectVsDataTable.ObjectToDataTable(rootCurrent.saleReceiptsPhones);
+            dataTable.TableName = "SaleReceiptsPhone";
+            dataSet.Tables.Add(dataTable);
+            dataTable = ConvertObjectVsDataTable.ListObjectToDataTable(rootCurrent.saleReceiptDetailsPhones);
+            dataTable.TableName = "SaleReceiptDetailsPhone";
+            dataSet.Tables.Add(dataTable);
+        }
+
+        private async Task<string> ResultSaveOrUpdateForQConnect(DataSet dataSet, bool SaveNew)
+        {
+            try
+            {
+                sTargetAction = SaveNew ? "SaveSaleReceiptsPhoneAndDetail" : "UpdateSaleReceiptsPhoneAndDetail";
+                dsParamsNew = JsonConvert.SerializeObject(dataSet);
+                return await DependencyService.Get<IRequestService>().NewProcessPhoneRequest(sTargetAction, dsParamsNew);
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("ResultSaveOrUpdateForQConnect On PaymentViewModel", ex);
+                return string.Empty;
+            }
+        }
+
+        private async Task<string> ResultAwaitAcceptFromServer(string _params)
+        {
+            try
+            {
+                sTargetAction = "AwaitAcceptFromStores";
+                dsParamsNew = _params;
+                return await DependencyService.Get<IRequestService>().NewProcessPhoneRequest(sTargetAction, dsParamsNew);
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("ResultAwaitAcceptFromServer On PaymentViewModel", ex);
+                return string.Empty;
+            }
+        }
+
+        private void InitDatasetForCheckInventory(DataSet dataSet)
+        {
+            dataSet.Tables.Add(new DataTable("SessionFull"));
+            DataTable dataTable = ConvertObjectVsDataTable.ListObjectToDataTable(rootCurrent.saleReceiptDetails);
+            dataTable.TableName = "SaleReceiptDetails";
+            dataSet.Tables.Add(dataTable);
+            dataSet.Tables.Add(new DataTable("IsPhoneApp"));
+        }
+
+        private async void SaveTransactionError(TransactionDetail transaction)
+        {
+            try
+            {
+                TransactionOrderError transactionOrderError = new TransactionOrderError();
+                CopyInitObject.CopyObject(transaction, ref transactionOrderError);
+                transactionOrderError.ID = Guid.NewGuid();
+                transactionOrderError.DateTime = Utility_Common.DateTimeServer;
+                transactionOrderError.CardNumber = string.Format("xxxx{0}", CardNumber.Substring(CardNumber.Length - 4, 4));
+                transactionOrderError.ExpDate = "XXXX";
+                transactionOrderError.Email = AppSettings.UserInfo?.Email;
+                transactionOrderError.CustomerName = CardName;
+                transactionOrderError.CustomerPhone = Phone;
+                transactionOrderError.StoreName = AppSettings.NameStore;
+                transactionOrderError.StoreEmail = AppSettings.EmailStore;
+                transactionOrderError.MerchantID = AppSettings.USAePayMerchantID;
+                transactionOrderError.RefNo = RefNo;
+                transactionOrderError.InvoiceNo = rootCurrent.saleReceipts.InvoiceNum;
+                transactionOrderError.SubTotal = TotalSubTotal;
+                transactionOrderError.TaxAmount = TotalTax;
+                transactionOrderError.TotalAmount = Total;
+                transactionOrderError.Status = eStatusOrderError.Open.ToString();
+                transactionOrderError.StoreID = AppSettings.StoreCurrent?.StoreIDParent;
+                transactionOrderError.SubStoreID = AppSettings.StoreServerCurrent?.StoreID;
+                await TransactionOrderErrorService.AddTransationError(transactionOrderError);
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("SaveTransactionError On PaymentViewModel", ex);
+            }
+        }
+
+        private void ShowTransactionOrderError()
+        {
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                try
+                {
+                    SendMail(false);
+                    string message = string.Format("Critical Error: Your payment was successful. However, there was a technical issue with placing the order.\nPlease contact store at phone number {0}. Ticket # {1}",
+                    AppSettings.StoreCurrent?.Phone, SaleReceiptNumber);
+                    _dialogService.ShowDialog(message, "Technical Problem", "Continue", eMessage.Error);
+                    ButtonInforBackHome(null);
+                }
+                catch (Exception ex)
+                {
+                    BraroLioQOderLogger.Error("ShowTransactionOrderError On PaymentViewModel", ex);
+                }
+            });
+        }
+
+        public void SendMail(bool Success)
+        {
+            Task.Run(() =>
+            {
+                SendMailOrder(Success);
+            });
+        }
+
+        /// <summary>
+        /// The receipt mail goes through the store's POS (SendMailSaleReceiptForPhone) to the signed-in
+        /// customer; a failed order also goes to support.
+        /// </summary>
+        public bool SendMailOrder(bool Success)
+        {
+            try
+            {
+                string mailSubject = AppSettings.StoreCurrent.Name + " - Ticket #" + rootCurrent.saleReceipts?.SaleReceiptNumber + (Success ? " confirmed" : " failed");
+                StringBuilder messageBody = UtilityEmail.AddEmailTemplate(rootCurrent, transactionDetailCurrent, eOrderType.PickUp);
+
+                bool Value_Result = false;
+                DataSet dataSet = new DataSet();
+                DataTable dtblParams = new DataTable("Params");
+                foreach (string column in new[] { "Subject", "Body", "Type", "BraroLioMailServer", "EmailReceipt", "EmailReceiptPassword", "BraroLioMailPort", "EnableSsl", "SenderEmail" })
+                {
+                    dtblParams.Columns.Add(column);
+                }
+                dtblParams.Rows.Add(mailSubject, messageBody.ToString(), "EmailReceipt", AppSettings.HostSmtpEmail, AppSettings.UserNameSmtpEmail, AppSettings.PasswordSmtpEmail, AppSettings.PortSmtpEmail, AppSettings.SSLEnableSmtpEmail, AppSettings.SenderEmailSmtp);
+                dataSet.Tables.Add(dtblParams);
+
+                DataTable dtlEmail = new DataTable("EmailInfosTable");
+                dtlEmail.Columns.Add("EmailAddress");
+                dtlEmail.Rows.Add(AppSettings.UserInfo?.Email);
+                dataSet.Tables.Add(dtlEmail);
+
+                bool.TryParse(ReceiptService.SendMailSaleReceipt(JsonConvert.SerializeObject(dataSet)), out Value_Result);
+
+                if (!Success)
+                {
+                    string EmailSupport = ConfigurationAPIService.GetValueConfigurationAPI(eConfigurationAPI.EmailSupport);
+                    if (string.IsNullOrEmpty(EmailSupport))
+                    {
+                        EmailSupport = "support.team@mail.example";
+                    }
+                    var send = new
+                    {
+                        MailTo = EmailSupport,
+                        Subject = mailSubject,
+                        Body = messageBody.ToString(),
+                        EmailStore = AppSettings.StoreCurrent?.EmailStore,
+                        EmailStorePassword = AppSettings.StoreCurrent?.EmailStorePassword,
+                        EmailCompany = AppSettings.StoreCurrent?.EmailCompany,
+                        EmailCompanySupport = AppSettings.StoreCurrent?.EmailCompanySupport,
+                        EmailCompanySupportPassword = AppSettings.StoreCurrent?.EmailCompanySupportPassword,
+                        Status = AppSettings.StoreCurrent?.Name,
+                        IsMailFromCompany = true
+                    };
+                    bool.TryParse(ReceiptService.SendMailSaleReceipt(JsonConvert.SerializeObject(send)), out Value_Result);
+                }
+                return Value_Result;
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("SendMailOrder On PaymentViewModel", ex);
+                return false;
+            }
+        }
     }
 }

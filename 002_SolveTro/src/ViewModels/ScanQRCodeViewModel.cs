@@ -36,9 +36,10 @@ namespace SolveTro.ViewModels
                 }
                 IsAnalyzing = false;
                 string tableID = Result.Text;
-                Device.BeginInvokeOnMainThread(() =>
+                Device.BeginInvokeOnMainThread(async () =>
                 {
-                    _navigationService.PushAsync<MenuFromTableViewModel>(tableID);
+                    await _navigationService.PushAsync<MenuFromTableViewModel>(tableID);
+                    IsAnalyzing = true;
                 });
             }
             catch (Exception ex)

@@ -1,7 +1,13 @@
+using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using SolveTro.Contracts.General;
+using SolveTro.Model.Class.OrderOnline;
+using SolveTro.Services.OrderOnline;
 using SolveTro.Utility;
+using SolveTro.Utility.Const;
+using SolveTro.Utility.Enum;
+using SolveTro.Utility.Logs;
 using SolveTro.ViewModels.Base;
 using Xamarin.Forms;
 
@@ -11,7 +17,9 @@ namespace SolveTro.ViewModels
     {
         public bool SignUpVisible { get; set; }
         public string LoginEmail { get; set; }
+        public bool HasErrorLoginEmail { get; set; }
         public string LoginPassword { get; set; }
+        public bool HasErrorLoginPassword { get; set; }
         public string FirstName { get; set; }
         public bool HasErrorFirstName { get; set; }
         public string LastName { get; set; }
@@ -33,9 +41,13 @@ namespace SolveTro.ViewModels
         public string ZipCode { get; set; }
         public bool HasErrorZipCode { get; set; }
 
-        public ICommand BackCommand => new Command(async () => await _navigationService.PopAsync());
+        public ICommand BackCommand => new Command(async () =>
+        {
+            await _navigationService.PopAsync();
+            MessagingCenter.Send<object>(false, "IsUserLogin");
+        });
         public ICommand ForgotPasswordCommand => new Command(async () => await _navigationService.PushAsync<ResetPasswordViewModel>());
-        public ICommand LoginCommand { get; }
+        public ICommand LoginCommand => new Command(Login);
         public ICommand SignUpCommand => new Command(SignUp);
 
         public SignInViewModel(INavigationService navigationService, IDialogService dialogService) : base(navigationService, dialogService)
@@ -51,8 +63,87 @@ namespace SolveTro.ViewModels
             return base.InitializeAsync(navigationData);
         }
 
-        public void SignUp(object obj)
+        private async void Login()
         {
+            HasErrorLoginEmail = !RegexUtilities.IsValidEmail(LoginEmail?.Trim());
+            HasErrorLoginPassword = false;
+            if (HasErrorLoginEmail || IsBusy) return;
+            IsBusy = true;
+            try
+            {
+                // LoginService makes up a user without UserID when the server does not know the e-mail and password.
+                var user = await LoginService.Login(LoginEmail.Trim(), LoginPassword);
+                if (user.UserID.GetValueOrDefault() == Guid.Empty)
+                {
+                    HasErrorLoginPassword = true;
+                }
+                else
+                {
+                    await SetUserLogin(user, LoginPassword);
+                }
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("Login On SignInViewModel", ex);
+            }
+            IsBusy = false;
+        }
+
+        public async void SignUp(object obj)
+        {
+            HasErrorFirstName = string.IsNullOrWhiteSpace(FirstName);
+            HasErrorLastName = string.IsNullOrWhiteSpace(LastName);
+            HasErrorEmail = !RegexUtilities.IsValidEmail(Email?.Trim());
+            HasErrorPassword = !RegexUtilities.IsValidPassword(Password);
+            HasErrorConfirmPassword = ConfirmPassword != Password;
+            HasErrorPhone = !RegexUtilities.IsValidPhoneNumber(Phone);
+            HasErrorAddress = string.IsNullOrWhiteSpace(Address);
+            HasErrorCity = string.IsNullOrWhiteSpace(City);
+            HasErrorState = string.IsNullOrWhiteSpace(State);
+            HasErrorZipCode = string.IsNullOrWhiteSpace(ZipCode);
+            if (HasErrorFirstName || HasErrorLastName || HasErrorEmail || HasErrorPassword || HasErrorConfirmPassword || HasErrorPhone
+                || HasErrorAddress || HasErrorCity || HasErrorState || HasErrorZipCode || IsBusy) return;
+            IsBusy = true;
+            try
+            {
+                var user = await LoginService.Register(new User
+                {
+                    Email = Email.Trim(),
+                    Password = Password,
+                    FirstName = FirstName.Trim(),
+                    LastName = LastName.Trim(),
+                    PhoneNumber = Phone.Trim(),
+                    Address = Address.Trim(),
+                    City = City.Trim(),
+                    State = State.Trim(),
+                    ZipCode = ZipCode.Trim(),
+                    Status = (int)UserStatus.Active
+                });
+                // On failure LoginService hands back the user it was given, which has no UserID.
+                if (user.UserID.GetValueOrDefault() == Guid.Empty)
+                {
+                    await _dialogService.ShowDialog("Unable to create the account. This email may already be registered.", constMessage.Common_Message_Title_Error, "OK", eMessage.Error);
+                }
+                else
+                {
+                    await SetUserLogin(user, Password);
+                }
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("SignUp On SignInViewModel", ex);
+            }
+            IsBusy = false;
+        }
+
+        private async Task SetUserLogin(User user, string password)
+        {
+            AppSettings.UserInfo = user;
+            AppSettings.RememberMe = true;
+            AppSettings.User_Email = user.Email;
+            AppSettings.User_Password = password;
+            await _navigationService.PopAsync();
+            MessagingCenter.Send<object>(true, "IsUserLogin");
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Input;
 using SolveTro.Contracts.General;
 using SolveTro.Model.Class.TypeOrder;
@@ -11,7 +12,10 @@ namespace SolveTro.ViewModels
 {
     public class TypeOrderViewModel : ViewModelBase
     {
-        public List<ClsTypeOrder> ListTypeOrder => AppSettings.ListTypeOrder;
+        /// <summary>
+        /// Only the order types the store record allows (IsPhonePickup, IsPhoneDelivery, IsPhoneOrderFromTable).
+        /// </summary>
+        public List<ClsTypeOrder> ListTypeOrder => AppSettings.ListTypeOrder.Where(o => o.Key == 1 ? AppSettings.StoreCurrent?.IsPhonePickup == true : o.Key == 2 ? AppSettings.StoreCurrent?.IsPhoneDelivery == true : AppSettings.StoreCurrent?.IsPhoneOrderFromTable == true).ToList();
 
         public ICommand BackCommand => new Command(async () => await _navigationService.PopAsync());
 

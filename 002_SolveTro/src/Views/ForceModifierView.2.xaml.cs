@@ -24,6 +24,12 @@ namespace SolveTro.Views
 		{
 		}
 
+		protected override bool OnBackButtonPressed()
+		{
+			(BindingContext as ViewModels.ForceModifierViewModel)?.Back(null);
+			return true;
+		}
+
 		/// <summary>
 		/// Builds one option row: check mark, name, a minus/quantity/plus area and a price, all
 		/// bound to the option item.

@@ -17,6 +17,8 @@ namespace SolveTro.Views
         public MenuFromTableView()
         {
             InitializeComponent();
+            listItem.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            listViewSaleReceiptDetail.ItemTemplate = CreateSubItemTemplate();
         }
 
         public void OnAnimationStarted(bool isPopAnimation)

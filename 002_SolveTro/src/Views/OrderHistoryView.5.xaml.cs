@@ -1,6 +1,7 @@
 using SolveTro.Utility;
 using SolveTro.ViewModels;
 using Plugin.LatestVersion;
+using Syncfusion.SfDataGrid.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -13,6 +14,11 @@ namespace SolveTro.Views
             InitializeComponent();
             Expander1.ExpandedChanged += OrderheaderExpander;
             Expander2.ExpandedChanged += OrderItemExpander;
+            dataGrid.Columns.Add(new GridTemplateColumn { HeaderText = "Date", MappingName = "DateCreatedFormat", CellTemplate = DateCreatedCellTemplate });
+            dataGrid.Columns.Add(new GridTemplateColumn { HeaderText = "Ticket #", MappingName = "SaleReceiptNumber", CellTemplate = SaleReceiptNumberCellTemplate });
+            dataGrid.Columns.Add(new GridTemplateColumn { HeaderText = "Amount", MappingName = "TotalAmount", CellTemplate = TotalAmountCellTemplate });
+            dataGrid.Columns.Add(new GridTemplateColumn { HeaderText = "Comments", MappingName = "Comments", CellTemplate = CommentsCellTemplate });
+            dataGrid.Columns.Add(new GridTemplateColumn { HeaderText = "", CellTemplate = (DataTemplate)Resources["LoadDataTemplate"] });
             // Registers this page's root ContentView once under its name; a second instance keeps
             // the first entry, since Add on an existing key would throw.
             if (!Application.PageIndex.ContainsKey("OrderHistoryView"))

@@ -363,9 +363,7 @@ namespace SolveTro.Views {
                 HorizontalOptions = LayoutOptions.Center
             };
             Grid.SetRow(label, 0);
-            // The year is a literal in the format, so every date shows 2020 whatever the real year
-            // is.
-            label.SetBinding(Label.TextProperty, new Binding("ReceiptCurrent.DateCreatedFormat", stringFormat: "{0:MM/dd/2020 HH:mm tt}"));
+            label.SetBinding(Label.TextProperty, new Binding("ReceiptCurrent.DateCreatedFormat", stringFormat: "{0:MM/dd/yyyy HH:mm tt}"));
             return label;
         }
 

@@ -53,7 +53,7 @@ namespace SolveTro.Views
             catch (Exception ex)
             {
 
-                SolveTro.Utility.Logs.BraroLioQOderLogger.Error("OnAppearing On ResetPasswordView", ex);
+                SolveTro.Utility.Logs.BraroLioQOderLogger.Error("OnAppearing On RecentOrdersView", ex);
             }
             var viewmodel = this.BindingContext as RecentOrdersViewModel;
             if (viewmodel != null)

@@ -120,6 +120,7 @@ namespace SolveTro.Database.Helpers
                     RegularPrice = item.RegularPrice,
                     RegularPriceModify = item.RegularPrice,// lấy từ native
                     ForceModifierTemplateID = item.ForceModifierTemplateID,
+                    ForcedModifierTypeJson = item.ForcedModifier,
                     Quantity = 0,
                     ChangePrice = item.ChangePrice,
                     Taxable = item.Taxable,

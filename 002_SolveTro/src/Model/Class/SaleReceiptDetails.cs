@@ -1,7 +1,10 @@
+using System.ComponentModel;
+
 namespace SolveTro.Model.Class
 {
-    public class SaleReceiptDetails
+    public class SaleReceiptDetails : INotifyPropertyChanged
     {
+        public event PropertyChangedEventHandler PropertyChanged;
         public string SaleReceiptDetailID { get; set; }
         public string SaleReceiptID { get; set; }
         public string ItemID { get; set; }

@@ -276,6 +276,37 @@ namespace SolveTro.Services.OrderOnline
             }
         }
 
+        public static async Task<User> Delete(User userInfos)
+        {
+            User user = null;
+            try
+            {
+                var json = JsonConvert.SerializeObject(userInfos);
+
+                using (var client = new HttpClient())
+                {
+                    client.Timeout = TimeSpan.FromSeconds(constMain.TimeoutServerLicense);
+
+                    HttpContent httpContent = new StringContent(json.ToString(), Encoding.UTF8, "application/json");
+
+                    var response = await client.PostAsync(AppSettings.StoreServiceAddress + "users/delete", httpContent);
+
+                    string data = response.Content.ReadAsStringAsync().Result;
+
+                    if (!string.IsNullOrEmpty(data))
+                    {
+                        user = JsonConvert.DeserializeObject<User>(data);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                BraroLioQOderLogger.Error("Delete On LoginService", ex);
+                user = null;
+            }
+            return user;
+        }
+
         public static async Task<User> ResetPassword(User userInfos)
         {
             User user = null;

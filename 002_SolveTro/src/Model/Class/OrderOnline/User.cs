@@ -19,6 +19,7 @@ namespace SolveTro.Model.Class.OrderOnline
         public string ZipCode { get; set; }
         public int Status { get; set; }
         public bool IsChangeAvatar { get; set; }
+        public string Avatar { get; set; }
 
         public string FullName => $"{FirstName} {LastName}".Trim();
 
