@@ -888,7 +888,6 @@ namespace SolveTro.ViewModels
                     return;
                 }
 
-                if (Environment.GetEnvironmentVariable("PICKUP_DEV") == "1") AppSettings.UserInfo = await LoginService.Login("jane@example.com", "Passw0rd!"); // DEVHACK
                 if (AppSettings.CheckUserIsLogin)
                 {
                     rootCurrent = InitDataForPayment();

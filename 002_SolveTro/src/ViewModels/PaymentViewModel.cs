@@ -36,7 +36,7 @@ namespace SolveTro.ViewModels
         string sTargetFacade = string.Empty;
         string sTargetAction = string.Empty;
         string dsParamsNew = string.Empty;
-        private RootPayment rootCurrent;
+        protected RootPayment rootCurrent;
         private TransactionDetailEntity transactionDetailCurrent;
         private bool _paySuccess = false;
         private string RefNo = string.Empty;
@@ -104,6 +104,7 @@ namespace SolveTro.ViewModels
         public ICommand PayWithApplePayCommand => new Command(PayWithApplePay);
         public ICommand PaymentCommand => new Command(Payment);
         public ICommand ShowMapCommand => new Command(ShowMap);
+        protected virtual eOrderType OrderType => eOrderType.PickUp;
 
         public PaymentViewModel(INavigationService navigationService, IDialogService dialogService) : base(navigationService, dialogService)
         {
@@ -186,7 +187,7 @@ namespace SolveTro.ViewModels
                     }
                 }
 
-                var messageCheckValidOrder = Utility_Common.CheckSendOrderWithMenuCheduler(rootCurrent.ListItemViewModel.ToList(), eOrderType.PickUp);
+                var messageCheckValidOrder = Utility_Common.CheckSendOrderWithMenuCheduler(rootCurrent.ListItemViewModel.ToList(), OrderType);
                 if (!string.IsNullOrEmpty(messageCheckValidOrder))
                 {
                     IsBusy = false;
@@ -199,7 +200,7 @@ namespace SolveTro.ViewModels
                 Utility_Common.InitDateTimeFromServer();
                 // A pickup time that has become too early is moved to the first valid slot, and the
                 // customer pays again.
-                if (ReceivedDate.Date == Utility_Common.DateTimeServer.Date)
+                if (OrderType == eOrderType.PickUp && ReceivedDate.Date == Utility_Common.DateTimeServer.Date)
                 {
                     var dtServerAddTime = Utility_Common.DateTimeServer.AddMinutes(AppSettings.TimeForPickUpFromCurrentTime);
                     dtServerAddTime = DateTime.ParseExact(dtServerAddTime.ToString(constFormat.GetFormatTimePicker()), constFormat.GetFormatTimePicker(), CultureInfo.InvariantCulture);
@@ -217,7 +218,7 @@ namespace SolveTro.ViewModels
                     }
                 }
 
-                strError = Utility_CheckTime.CheckTimeServer(ReceivedDate, eOrderType.PickUp);
+                strError = OrderType == eOrderType.PickUp ? Utility_CheckTime.CheckTimeServer(ReceivedDate, eOrderType.PickUp) : string.Empty;
                 if (!string.IsNullOrEmpty(strError))
                 {
                     IsBusy = false;
@@ -530,7 +531,7 @@ namespace SolveTro.ViewModels
         /// <summary>
         /// Command click Close
         /// </summary>
-        private void ButtonInforBackHome(object obj)
+        protected virtual void ButtonInforBackHome(object obj)
         {
             try
             {
