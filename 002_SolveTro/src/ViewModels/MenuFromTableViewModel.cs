@@ -322,6 +322,7 @@ namespace SolveTro.ViewModels
                         }
                         else
                         {
+                            MessagingCenter.Unsubscribe<AutoSendMesssage>(this, "AutoGetMenu");
                             _dialogService.ShowDialog("Order from your table not exist.", "Error", "OK", eMessage.Error);
                             Device.BeginInvokeOnMainThread(() =>
                             {

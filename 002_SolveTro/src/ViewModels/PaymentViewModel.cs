@@ -1133,7 +1133,7 @@ namespace SolveTro.ViewModels
             try
             {
                 string mailSubject = AppSettings.StoreCurrent.Name + " - Ticket #" + rootCurrent.saleReceipts?.SaleReceiptNumber + (Success ? " confirmed" : " failed");
-                StringBuilder messageBody = UtilityEmail.AddEmailTemplate(rootCurrent, transactionDetailCurrent, eOrderType.PickUp);
+                StringBuilder messageBody = UtilityEmail.AddEmailTemplate(rootCurrent, transactionDetailCurrent, OrderType);
 
                 bool Value_Result = false;
                 DataSet dataSet = new DataSet();

@@ -434,7 +434,7 @@ namespace SolveTro.Views {
                     Padding = new Thickness(0, 5, 0, 5),
                     Margin = new Thickness(0)
                 };
-                checkBox.SetBinding(SfCheckBox.IsCheckedProperty, "IsCheck", BindingMode.OneWay);
+                checkBox.SetBinding(SfCheckBox.IsCheckedProperty, "IsCheck", BindingMode.TwoWay);
                 checkBox.SetBinding(VisualElement.IsVisibleProperty, "IsItemGroup");
                 checkBox.StateChanged += root.SfCheckBox_StateChanged;
                 grid.Children.Add(checkBox, 0, 0);
