@@ -60,17 +60,17 @@ namespace SolveTro.Tests
         static string Line(Phone phone, string text) => phone.Screen.Split('\n').First(l => l.Contains(text));
 
         [Fact]
-        public void NewOrderOffersTheStoreOrderTypesAndBackGoesHome()
+        public void NewOrderOffersOnlyTheOrderTypesTheStoreAllowsAndBackGoesHome()
         {
-            using (var server = new Server())
+            using (var server = new Server("seed-pickup-only.json"))
             using (var phone = new Phone(server))
             {
                 phone.WaitFor("== Page MainView ==");
                 phone.Tap("\"New Order\"");
                 string types = phone.WaitFor("== Page TypeOrderView ==");
                 Assert.Contains("\"Pick-Up\"", types);
-                Assert.Contains("\"Delivery\"", types);
-                Assert.Contains("\"Order From My Table\"", types);
+                Assert.DoesNotContain("\"Delivery\"", types);
+                Assert.DoesNotContain("\"Order From My Table\"", types);
                 phone.Tap("ic_back.png");
                 phone.WaitFor("== Page MainView ==");
             }

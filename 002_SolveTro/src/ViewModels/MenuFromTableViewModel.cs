@@ -177,7 +177,6 @@ namespace SolveTro.ViewModels
         public MenuFromTableViewModel(INavigationService navigationService, IDialogService dialogService) : base(navigationService, dialogService)
         {
             InitDataCategory();
-            AppSettings.UserInfo = new SolveTro.Model.Class.OrderOnline.User { Email = "jane@example.com" }; // TEMP-TABLE
             // The menu check runs off the UI thread, so navigation is sent back through
             // BeginInvokeOnMainThread.
             Task.Run(() =>

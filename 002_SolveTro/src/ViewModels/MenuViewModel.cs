@@ -858,8 +858,14 @@ namespace SolveTro.ViewModels
             }
         }
 
+        /// <summary>
+        /// Leaves the order for the home page, as Back does without asking.
+        /// </summary>
         private void ButtonInforBackHome()
         {
+            MessagingCenter.Unsubscribe<AutoSendMesssage>(this, "AutoGetMenu");
+            MessagingCenter.Unsubscribe<object>(this, "PaymentOrdering");
+            MessagingCenter.Unsubscribe<string>(this, "SendErrorInventory");
             _navigationService.PopToRootAsync();
         }
 

@@ -1,25 +1,26 @@
 using SolveTro.Contracts.General;
-using SolveTro.Utility;
-using SolveTro.ViewModels.Base;
+using SolveTro.Model.RootObject;
+using SolveTro.Utility.Enum;
+using Xamarin.Forms;
 
 namespace SolveTro.ViewModels
 {
-    public class PaymentFromTableViewModel : ViewModelBase
+    /// <summary>
+    /// Pays the open ticket of a table as PaymentViewModel pays a pick-up order; the ticket already has its
+    /// number, so only updateReceipt (FIN) is sent.
+    /// </summary>
+    public class PaymentFromTableViewModel : PaymentViewModel
     {
-        public bool HasErrorCardName { get; set; }
-        public bool HasErrorCardNumber { get; set; }
-        public bool HasErrorExpDate { get; set; }
-        public bool HasErrorCVV { get; set; }
-        public bool HasErrorZipCode { get; set; }
-        public bool HasErrorPhone { get; set; }
+        protected override eOrderType OrderType => eOrderType.Order_From_My_Table;
 
         public PaymentFromTableViewModel(INavigationService navigationService, IDialogService dialogService) : base(navigationService, dialogService)
         {
         }
 
-        public void SelectPaymentMethod(string paymentMethod)
+        protected override void ButtonInforBackHome(object obj)
         {
-            AppSettings.paymentMethod = paymentMethod;
+            MessagingCenter.Send<RootPayment>(rootCurrent, "SendFromBackPayment");
+            base.ButtonInforBackHome(obj);
         }
     }
 }
