@@ -29,13 +29,17 @@ namespace SolveTro.Tests
             return phone;
         }
 
-        /// <summary>Adds the dish (no options) and shows the ticket.</summary>
-        static void Add(Phone phone, string category, string dish)
+        /// <summary>Adds the dish with its options and shows the ticket.</summary>
+        static void Add(Phone phone, string category, string dish, params string[] options)
         {
             phone.Tap("Label \"" + category + "\"");
             phone.WaitFor("Label \"" + dish + "\"");
             phone.Tap("Label \"" + dish + "\"");
             phone.WaitFor("== Page ForceModifierView ==");
+            foreach (string option in options)
+            {
+                phone.Tap("Label \"" + option + "\"");
+            }
             phone.Tap("\"Add to bag\"");
             phone.WaitFor("== Page MenuFromTableView ==");
             if (!phone.Screen.Contains("Quay lại"))
@@ -143,10 +147,10 @@ namespace SolveTro.Tests
             using (var server = new Server())
             using (var phone = TableMenu(server, "T02"))
             {
-                Add(phone, "Burgers", "Veggie Burger");
+                Add(phone, "Burgers", "Classic Burger", "Medium", "Add Cheese");
                 Send(phone, "Send order", "Your order has been sent.");
                 phone.Tap("\"Pay\"");
-                phone.WaitFor("Balance due $9.50");
+                phone.WaitFor("Balance due $11.41");
                 phone.Tap("CREDIT_CARD");
                 phone.Tap("\"Continue\"");
                 phone.Type("\"Name on card\"", "Jane Doe");

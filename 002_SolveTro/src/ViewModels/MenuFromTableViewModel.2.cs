@@ -54,8 +54,8 @@ namespace SolveTro.ViewModels
         {
             #region [Rev:30 Aug 2017]
 
-            // The same key finds two rows: the modifier row (IsItemGroup false) and the dish row
-            // (IsItemGroup true), whose tax code the modifier takes over.
+            // The modifier row (IsItemGroup false) is found by group, item and level; the dish row
+            // (IsItemGroup true) by its group, and the modifier takes over its tax code.
             var detail = ListSaleReceiptDetails.FirstOrDefault(o => o.GroupItemID == item.GroupItemID && o.ItemID == item.ItemID && UtilityParseObject.ParseString(o.LevelID) == UtilityParseObject.ParseString(item.LevelID) && o.IsItemGroup == false);
 
             if (_ListSaleReceiptDetails == null)
@@ -64,7 +64,7 @@ namespace SolveTro.ViewModels
             }
             // The basket is created just above if it was null, so the tax lookup always has a list
             // to search.
-            var tax = ListSaleReceiptDetails.FirstOrDefault(o => o.GroupItemID == item.GroupItemID && o.ItemID == item.ItemID && UtilityParseObject.ParseString(o.LevelID) == UtilityParseObject.ParseString(item.LevelID) && o.IsItemGroup == true);
+            var tax = ListSaleReceiptDetails.FirstOrDefault(o => o.GroupItemID == item.GroupItemID && o.IsItemGroup == true);
 
             if (PlusQuantity)
             {

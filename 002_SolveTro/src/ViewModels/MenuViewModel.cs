@@ -65,7 +65,7 @@ namespace SolveTro.ViewModels
         private string _BagImage = "ic_bag_black.png";
         private string _BagColor = "#B3F8F8FF";
         private ObservableCollection<ItemViewModel> _ListSaleReceiptDetails = new ObservableCollection<ItemViewModel>();
-        private string _TicketName = "Pick-Up";
+        protected string _TicketName = "Pick-Up";
         private string _TicketNote = string.Empty;
         private DateTime _ReceivedDate = DateTime.Now.AddMinutes(2);
         public DateTime ReceivedMinDate { get; set; } = DateTime.Now; //MinStart Time 
@@ -135,6 +135,8 @@ namespace SolveTro.ViewModels
         public ICommand LabelQuantityCommand => new Command(LabelQuantity);
         public ICommand PlusItemCommand => new Command(PlusItem);
         public ICommand MinusItemCommand => new Command(MinusItem);
+        protected virtual Enum.eOrderType OrderType => Enum.eOrderType.PickUp;
+        protected virtual Type PaymentViewModelType => typeof(PaymentViewModel);
 
         /// <summary>
         /// Menu model.
@@ -430,7 +432,7 @@ namespace SolveTro.ViewModels
             {
                 Utility_Common.InitDateTimeFromServer();
                 ListCategory = QOrderDBStatic.ListAllCategoryViewModelForSelfOrder?
-                    .Where(o => (o.IsShowOnPhone.GetValueOrDefault() || o.IsShowOnPhonePickup.GetValueOrDefault()) && o.CountItem > 0 && Utility_Common.CheckCategoryVisibleWithDayHour(o))
+                    .Where(o => (o.IsShowOnPhone.GetValueOrDefault() || (OrderType == Enum.eOrderType.Delivery ? o.IsShowOnPhoneDelivery : o.IsShowOnPhonePickup).GetValueOrDefault()) && o.CountItem > 0 && Utility_Common.CheckCategoryVisibleWithDayHour(o))
                     .ToList();
             }
             catch (Exception ex)
@@ -897,7 +899,7 @@ namespace SolveTro.ViewModels
                 if (AppSettings.CheckUserIsLogin)
                 {
                     rootCurrent = InitDataForPayment();
-                    await _navigationService.PushAsync<PaymentViewModel>(rootCurrent);
+                    await _navigationService.NavigateToAsync(PaymentViewModelType, rootCurrent);
                 }
                 else
                 {
@@ -908,7 +910,7 @@ namespace SolveTro.ViewModels
                             Device.BeginInvokeOnMainThread(async () =>
                             {
                                 rootCurrent = InitDataForPayment();
-                                await _navigationService.PushAsync<PaymentViewModel>(rootCurrent);
+                                await _navigationService.NavigateToAsync(PaymentViewModelType, rootCurrent);
                             });
                         }
                         MessagingCenter.Unsubscribe<object>(this, "IsUserLogin");
@@ -976,6 +978,7 @@ namespace SolveTro.ViewModels
             saleReceipts.AutoGratuityTaxAmount = AutoGratuityTax;
             saleReceipts.ServiceChargeTaxAmount = Math.Round((TotalServiceCharge * ServiceChargeTaxRate) / 100, 2, MidpointRounding.AwayFromZero);
             saleReceipts.SalesOrderFee = TotalServiceCharge;
+            saleReceipts.DeliveryFee = 0;
             saleReceipts.TotalDiscountAmount = TotalDiscount;
             saleReceipts.TransactionStatusName = "Open";
             saleReceipts.PriceLevelName = "Default";
@@ -985,7 +988,7 @@ namespace SolveTro.ViewModels
             saleReceipts.TransactionStatusID = Enum.eTransactionStatus.OPER;
             saleReceipts.ShippingID = "";
             saleReceipts.CustomerInfo = "";
-            saleReceipts.SaleReceiptType = 65;
+            saleReceipts.SaleReceiptType = OrderType == Enum.eOrderType.Delivery ? 66 : 65;
             saleReceipts.SalesOrderCancelDate = "";
             saleReceipts.TicketType = 1;
             if (AppSettings.Employee == null)

@@ -591,6 +591,7 @@ namespace SolveTro.ViewModels
         /// </summary>
         private void Payment(object obj)
         {
+            rootCurrent.saleReceipts.DeliveryDateTime = rootCurrent.saleReceiptsPhones.DeliveryDateTime = ReceivedDate;
             string paymentMethod = AppSettings.paymentMethod;
             switch (paymentMethod)
             {

@@ -126,6 +126,30 @@ namespace SolveTro.ViewModels
         public override Task InitializeAsync(object data)
         {
             rootCurrent = data as RootPayment;
+            if (rootCurrent != null)
+            {
+                var receipt = rootCurrent.saleReceipts;
+                TipAmount = rootCurrent.TipAmount;
+                Total = receipt.TotalAmount;
+                TotalTax = receipt.TaxAmount;
+                TotalDiscount = receipt.TotalDiscountAmount;
+                TotalSubTotal = receipt.TotalAmount - receipt.TaxAmount - receipt.SalesOrderFee + receipt.TotalDiscountAmount;
+                TotalAutoGratuity = receipt.AutoGratuityAmount.GetValueOrDefault();
+                TotalSVCFee = receipt.SVCFeeAmount;
+                TotalCashDiscount = receipt.CashDiscountAmount;
+                PAID = receipt.PaidAmount;
+                TotalFinalAmount = Total + TotalSVCFee;
+                BlanceDueByCredit = TotalFinalAmount - PAID;
+                BlanceDueByCash = Total - PAID;
+                Email = AppSettings.UserInfo?.Email;
+                Phone = AppSettings.UserInfo?.PhoneNumber;
+                Street = AppSettings.UserInfo?.Address;
+                City = AppSettings.UserInfo?.City;
+                State = AppSettings.UserInfo?.State;
+                ZipCode = AppSettings.UserInfo?.ZipCode;
+                AppSettings.paymentMethod = PaymentMethod.CREDIT_CARD;
+                SetPickupTimeDefault();
+            }
             return base.InitializeAsync(data);
         }
 
