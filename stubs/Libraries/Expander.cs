@@ -1,4 +1,4 @@
-// Stand-in for the Expander of Xamarin.Forms 4.x, which Forms 5 dropped: a header, and the content shown while expanded.
+// Stand-in for the Expander of Xamarin.Forms 4.x, which Forms 5 dropped: its content, shown while expanded.
 using System;
 
 namespace Xamarin.Forms
@@ -19,30 +19,11 @@ namespace Xamarin.Forms
         public static readonly BindableProperty IsExpandedProperty = BindableProperty.Create(nameof(IsExpanded), typeof(bool), typeof(Expander), false,
             propertyChanged: (b, o, n) => ((Expander)b).OnIsExpandedChanged((bool)n));
 
-        private View header;
         private View content;
 
         public event EventHandler<ExpandedChangedEventArgs> ExpandedChanged;
 
         public bool IsExpanded { get => (bool)GetValue(IsExpandedProperty); set => SetValue(IsExpandedProperty, value); }
-
-        public View Header
-        {
-            get => header;
-            set
-            {
-                if (header != null)
-                {
-                    Children.Remove(header);
-                }
-                header = value;
-                if (value != null)
-                {
-                    value.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => IsExpanded = !IsExpanded) });
-                    Children.Insert(0, value);
-                }
-            }
-        }
 
         public View Content
         {

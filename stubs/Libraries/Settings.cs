@@ -1,9 +1,6 @@
 // Stand-in for Plugin.Settings (Xam.Plugins.Settings): string values in settings.json of the data folder.
-using System;
-using System.Collections.Generic;
-using System.IO;
-using Newtonsoft.Json;
 using Plugin.Settings.Abstractions;
+using Xamarin.Essentials;
 
 namespace Plugin.Settings.Abstractions
 {
@@ -30,36 +27,21 @@ namespace Plugin.Settings
 
     internal class SettingsImplementation : ISettings
     {
-        private static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), "settings.json");
+        private readonly KeyValueFile store = new KeyValueFile("settings.json");
 
         public string GetValueOrDefault(string key, string defaultValue, string fileName = null)
         {
-            lock (this)
-            {
-                return Read().TryGetValue(key, out var value) ? value : defaultValue;
-            }
+            return store.Get(key) ?? defaultValue;
         }
 
         public bool GetValueOrDefault(string key, bool defaultValue, string fileName = null)
         {
-            return bool.TryParse(GetValueOrDefault(key, null, fileName), out var value) ? value : defaultValue;
+            return bool.TryParse(store.Get(key), out var value) ? value : defaultValue;
         }
 
         public bool AddOrUpdateValue(string key, string value, string fileName = null)
         {
-            if (value == null)
-            {
-                Remove(key, fileName);
-                return true;
-            }
-            lock (this)
-            {
-                var values = Read();
-                var changed = !values.TryGetValue(key, out var old) || old != value;
-                values[key] = value;
-                Write(values);
-                return changed;
-            }
+            return store.Change(key, value);
         }
 
         public bool AddOrUpdateValue(string key, bool value, string fileName = null)
@@ -69,24 +51,7 @@ namespace Plugin.Settings
 
         public void Remove(string key, string fileName = null)
         {
-            lock (this)
-            {
-                var values = Read();
-                if (values.Remove(key))
-                {
-                    Write(values);
-                }
-            }
-        }
-
-        private static Dictionary<string, string> Read()
-        {
-            return File.Exists(FilePath) ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(FilePath)) ?? new Dictionary<string, string>() : new Dictionary<string, string>();
-        }
-
-        private static void Write(Dictionary<string, string> values)
-        {
-            File.WriteAllText(FilePath, JsonConvert.SerializeObject(values, Formatting.Indented));
+            store.Change(key, null);
         }
     }
 }

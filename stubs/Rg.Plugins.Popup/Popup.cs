@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -23,30 +22,14 @@ namespace Rg.Plugins.Popup.Pages
     }
 }
 
-namespace Rg.Plugins.Popup.Contracts
-{
-    public interface IPopupNavigation
-    {
-        IReadOnlyList<PopupPage> PopupStack { get; }
-
-        Task PushAsync(PopupPage page, bool animate = true);
-
-        Task PopAsync(bool animate = true);
-
-        Task PopAllAsync(bool animate = true);
-
-        Task RemovePageAsync(PopupPage page, bool animate = true);
-    }
-}
-
 namespace Rg.Plugins.Popup.Services
 {
     public static class PopupNavigation
     {
-        public static IPopupNavigation Instance { get; } = new PopupNavigationImpl();
+        public static PopupNavigationImpl Instance { get; } = new PopupNavigationImpl();
     }
 
-    internal class PopupNavigationImpl : IPopupNavigation
+    public class PopupNavigationImpl
     {
         private readonly List<PopupPage> popupStack = new List<PopupPage>();
 
@@ -75,16 +58,6 @@ namespace Rg.Plugins.Popup.Services
         public Task PopAsync(bool animate = true)
         {
             return RemovePageAsync(PopupStack.LastOrDefault() ?? throw new InvalidOperationException("No Page in PopupStack"), animate);
-        }
-
-        public Task PopAllAsync(bool animate = true)
-        {
-            var pages = PopupStack;
-            if (pages.Count == 0)
-            {
-                throw new InvalidOperationException("No Page in PopupStack");
-            }
-            return Task.WhenAll(pages.Select(page => RemovePageAsync(page, animate)));
         }
 
         public Task RemovePageAsync(PopupPage page, bool animate = true)

@@ -1,5 +1,4 @@
 // Stand-in for Syncfusion.ListView.XForms (Syncfusion.SfListView.XForms): a list that lays out one tappable row per item of ItemsSource through ItemTemplate.
-using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Windows.Input;
@@ -32,11 +31,6 @@ namespace Syncfusion.ListView.XForms
     {
     }
 
-    public class ItemTappedEventArgs : EventArgs
-    {
-        public object ItemData { get; internal set; }
-    }
-
     public class SfListView : StackLayout
     {
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(SfListView), null, propertyChanged: (b, o, n) => ((SfListView)b).OnItemsSourceChanged((IEnumerable)o, (IEnumerable)n));
@@ -45,8 +39,6 @@ namespace Syncfusion.ListView.XForms
         public static readonly BindableProperty TapCommandParameterProperty = BindableProperty.Create(nameof(TapCommandParameter), typeof(object), typeof(SfListView), null);
 
         private DataTemplate itemTemplate;
-
-        public event EventHandler<ItemTappedEventArgs> ItemTapped;
 
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
@@ -118,12 +110,9 @@ namespace Syncfusion.ListView.XForms
             {
                 SelectedItem = item;
             }
-            var args = new ItemTappedEventArgs { ItemData = item };
-            ItemTapped?.Invoke(this, args);
-            var parameter = TapCommandParameter ?? args;
-            if (TapCommand != null && TapCommand.CanExecute(parameter))
+            if (TapCommand != null && TapCommand.CanExecute(TapCommandParameter))
             {
-                TapCommand.Execute(parameter);
+                TapCommand.Execute(TapCommandParameter);
             }
         }
     }

@@ -1,56 +1,9 @@
 // Stand-in for Xamarin.Essentials (shared part): preferences and secure storage in files of the data folder, the stand-in screen, great-circle distance.
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
 
 namespace Xamarin.Essentials
 {
-    internal class KeyValueFile
-    {
-        private readonly string fileName;
-
-        public KeyValueFile(string fileName)
-        {
-            this.fileName = fileName;
-        }
-
-        private string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), fileName);
-
-        public string Get(string key)
-        {
-            lock (this)
-            {
-                return Read().TryGetValue(key, out var value) ? value : null;
-            }
-        }
-
-        public bool Change(string key, string value)
-        {
-            lock (this)
-            {
-                var values = Read();
-                var found = values.ContainsKey(key);
-                if (value == null)
-                {
-                    values.Remove(key);
-                }
-                else
-                {
-                    values[key] = value;
-                }
-                File.WriteAllText(FilePath, JsonConvert.SerializeObject(values, Formatting.Indented));
-                return found;
-            }
-        }
-
-        private Dictionary<string, string> Read()
-        {
-            return File.Exists(FilePath) ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(FilePath)) ?? new Dictionary<string, string>() : new Dictionary<string, string>();
-        }
-    }
-
     public static class Preferences
     {
         private static readonly KeyValueFile store = new KeyValueFile("preferences.json");

@@ -26,14 +26,7 @@ namespace Xamarin.Forms.Maps
     {
         public MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
         {
-            Center = center;
-            LatitudeDegrees = latitudeDegrees;
-            LongitudeDegrees = longitudeDegrees;
         }
-
-        public Position Center { get; }
-        public double LatitudeDegrees { get; }
-        public double LongitudeDegrees { get; }
     }
 
     public enum PinType
@@ -66,11 +59,10 @@ namespace Xamarin.Forms.Maps
         }
 
         public IList<Pin> Pins { get; }
-        public MapSpan VisibleRegion { get; private set; }
 
+        // Nothing is drawn, so there is no region to move to.
         public void MoveToRegion(MapSpan mapSpan)
         {
-            VisibleRegion = mapSpan;
         }
     }
 

@@ -12,10 +12,6 @@ namespace ZXing.Net.Mobile.Forms
         public static readonly BindableProperty ResultProperty = BindableProperty.Create(nameof(Result), typeof(Result), typeof(ZXingScannerView), null, BindingMode.TwoWay);
         public static readonly BindableProperty ScanResultCommandProperty = BindableProperty.Create(nameof(ScanResultCommand), typeof(ICommand), typeof(ZXingScannerView), null);
 
-        public delegate void ScanResultDelegate(Result result);
-
-        public event ScanResultDelegate OnScanResult;
-
         public bool IsScanning { get => (bool)GetValue(IsScanningProperty); set => SetValue(IsScanningProperty, value); }
         public bool IsAnalyzing { get => (bool)GetValue(IsAnalyzingProperty); set => SetValue(IsAnalyzingProperty, value); }
         public Result Result { get => (Result)GetValue(ResultProperty); set => SetValue(ResultProperty, value); }
@@ -24,7 +20,6 @@ namespace ZXing.Net.Mobile.Forms
         public void RaiseScanResult(Result result)
         {
             Result = result;
-            OnScanResult?.Invoke(Result);
             if (ScanResultCommand != null && ScanResultCommand.CanExecute(Result))
             {
                 ScanResultCommand.Execute(Result);

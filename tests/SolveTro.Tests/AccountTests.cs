@@ -4,49 +4,23 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
+using static SolveTro.Tests.Steps;
 
 namespace SolveTro.Tests
 {
     public class AccountTests
     {
-        /// <summary>A phone on which Jane signed in before: the app signs her in again at start.</summary>
-        static Phone JanesPhone(Server server)
-        {
-            var phone = new Phone(server, null, "RememberMe=True", "User_Email=jane@example.com", "User_Password=Passw0rd!");
-            phone.WaitFor("\"Log Out\"");
-            return phone;
-        }
-
-        /// <summary>Types into the entry under the label.</summary>
-        static string Type(Phone phone, string label, string text)
-        {
-            var lines = phone.Screen.Split('\n');
-            int at = Array.FindIndex(lines, l => l.Trim() == "Label \"" + label + "\"");
-            Assert.True(at >= 0, "no label " + label + " on:\n" + phone.Screen);
-            return phone.Do("type " + Regex.Match(lines[at + 1], @"\[(\d+)\] Entry").Groups[1].Value + " " + text);
-        }
-
         /// <summary>Taps the last usable element holding the text (the change-password panel's Save lies over the form's).</summary>
         static string TapLast(Phone phone, string text)
         {
             return phone.Do("tap " + Regex.Match(phone.Screen.Split('\n').Last(l => l.Contains(text)), @"\[(\d+)\]").Groups[1].Value);
         }
 
-        /// <summary>Opens the side menu and taps the item.</summary>
-        static void Menu(Phone phone, string item)
-        {
-            phone.Tap("icons_menu_Expand.png");
-            phone.WaitFor(item);
-            phone.Tap(item);
-        }
-
         static void SignIn(Phone phone, string email, string password)
         {
             phone.Tap("\"Log In\"");
             phone.WaitFor("== Page SignInView ==");
-            Type(phone, "Email", email);
-            Type(phone, "Password", password);
-            phone.Tap("\"Log In\"");
+            LogIn(phone, email, password);
         }
 
         [Fact]
@@ -59,7 +33,7 @@ namespace SolveTro.Tests
                 SignIn(phone, "jane@example.com", "wrong");
                 phone.WaitFor("Email or password is incorrect");
                 Assert.Contains("== Page SignInView ==", phone.Screen);
-                Type(phone, "Password", "Passw0rd!");
+                TypeUnder(phone, "Password", "Passw0rd!");
                 phone.Tap("\"Log In\"");
                 phone.WaitFor("\"Log Out\"");
                 Assert.DoesNotContain("\"Sign Up\"", phone.Screen);
@@ -77,19 +51,19 @@ namespace SolveTro.Tests
                 phone.WaitFor("== Page MainView ==");
                 phone.Tap("\"Sign Up\"");
                 phone.WaitFor("Label \"First Name\"");
-                Type(phone, "First Name", "Sam");
-                Type(phone, "Last Name", "Lee");
-                Type(phone, "Email", "sam@example.com");
-                Type(phone, "Password", "Secret12");
-                Type(phone, "Confirm Password", "Secret13");
-                Type(phone, "Phone", "415-555-0123");
-                Type(phone, "Address", "1 Main St");
-                Type(phone, "City", "San Francisco");
-                Type(phone, "State/Province", "CA");
-                Type(phone, "Zip/Postal code", "94105");
+                TypeUnder(phone, "First Name", "Sam");
+                TypeUnder(phone, "Last Name", "Lee");
+                TypeUnder(phone, "Email", "sam@example.com");
+                TypeUnder(phone, "Password", "Secret12");
+                TypeUnder(phone, "Confirm Password", "Secret13");
+                TypeUnder(phone, "Phone", "415-555-0123");
+                TypeUnder(phone, "Address", "1 Main St");
+                TypeUnder(phone, "City", "San Francisco");
+                TypeUnder(phone, "State/Province", "CA");
+                TypeUnder(phone, "Zip/Postal code", "94105");
                 phone.Tap("\"Sign Up\"");
                 phone.WaitFor("Please make sure your passwords match");
-                Type(phone, "Confirm Password", "Secret12");
+                TypeUnder(phone, "Confirm Password", "Secret12");
                 phone.Tap("\"Sign Up\"");
                 phone.WaitFor("\"Log Out\"");
                 phone.Tap("icons_menu_Expand.png");
@@ -108,23 +82,21 @@ namespace SolveTro.Tests
                 phone.WaitFor("Forgot password?");
                 phone.Tap("Forgot password?");
                 phone.WaitFor("== Page ResetPasswordView ==");
-                Type(phone, "Email", "jane@example.com");
+                TypeUnder(phone, "Email", "jane@example.com");
                 phone.Tap("\"Reset Password\"");
                 phone.WaitFor("Label \"Verification code\"");
                 string code = Regex.Match(server.Mails.Single(), @"verification code is (\d{6})").Groups[1].Value;
-                Type(phone, "Verification code", "12345");
-                Type(phone, "New Password", "Reset1234");
-                Type(phone, "Confirm Password", "Reset1234");
+                TypeUnder(phone, "Verification code", "12345");
+                TypeUnder(phone, "New Password", "Reset1234");
+                TypeUnder(phone, "Confirm Password", "Reset1234");
                 phone.Tap("\"Update\"");
                 phone.WaitFor("Invalid verification code");
-                Type(phone, "Verification code", code);
+                TypeUnder(phone, "Verification code", code);
                 phone.Tap("\"Update\"");
                 phone.WaitFor("Your password has been updated.");
                 phone.Tap("OK");
                 phone.WaitFor("== Page SignInView ==");
-                Type(phone, "Email", "jane@example.com");
-                Type(phone, "Password", "Reset1234");
-                phone.Tap("\"Log In\"");
+                LogIn(phone, "jane@example.com", "Reset1234");
                 phone.WaitFor("\"Log Out\"");
             }
         }
@@ -137,10 +109,10 @@ namespace SolveTro.Tests
             {
                 Menu(phone, "My Account");
                 phone.WaitFor("== Page UpdateUserView ==");
-                Type(phone, "First Name", "");
+                TypeUnder(phone, "First Name", "");
                 phone.Tap("\"Save\"");
                 phone.WaitFor("Enter your first name");
-                Type(phone, "First Name", "Janet");
+                TypeUnder(phone, "First Name", "Janet");
                 phone.Tap("\"Save\"");
                 phone.WaitFor("Your profile has been saved.");
                 phone.Tap("OK");
@@ -162,12 +134,12 @@ namespace SolveTro.Tests
                 phone.WaitFor("== Page UpdateUserView ==");
                 phone.Tap("Change password");
                 phone.WaitFor("Current password");
-                Type(phone, "Current password", "wrong");
-                Type(phone, "New password", "Changed12");
-                Type(phone, "Confirm new password", "Changed12");
+                TypeUnder(phone, "Current password", "wrong");
+                TypeUnder(phone, "New password", "Changed12");
+                TypeUnder(phone, "Confirm new password", "Changed12");
                 TapLast(phone, "\"Save\"");
                 phone.WaitFor("Incorrect password");
-                Type(phone, "Current password", "Passw0rd!");
+                TypeUnder(phone, "Current password", "Passw0rd!");
                 TapLast(phone, "\"Save\"");
                 phone.WaitFor("Your password has been changed.");
                 phone.Tap("OK");
@@ -223,10 +195,10 @@ namespace SolveTro.Tests
             {
                 Menu(phone, "Remove Account");
                 phone.WaitFor("Continue");
-                Type(phone, "Password", "wrong");
+                TypeUnder(phone, "Password", "wrong");
                 phone.Tap("Continue");
                 phone.WaitFor("Password is wrong");
-                Type(phone, "Password", "Passw0rd!");
+                TypeUnder(phone, "Password", "Passw0rd!");
                 phone.Tap("Continue");
                 phone.WaitFor("Your account has been removed.");
                 phone.Tap("OK");

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static SolveTro.Tests.Steps;
 
 namespace SolveTro.Tests
 {
@@ -12,45 +13,15 @@ namespace SolveTro.Tests
         /// <summary>Jane (signed in before) orders the dish with its options for delivery and opens the payment page.</summary>
         static Phone DeliveryPayment(Server server, string category, string dish, params string[] options)
         {
-            var phone = new Phone(server, null, "RememberMe=True", "User_Email=jane@example.com", "User_Password=Passw0rd!");
-            phone.WaitFor("\"Log Out\"");
+            var phone = JanesPhone(server);
             phone.Tap("\"New Order\"");
             phone.WaitFor("\"Delivery\"");
             phone.Tap("\"Delivery\"");
-            phone.WaitFor("Label \"" + category + "\"");
-            phone.Tap("Label \"" + category + "\"");
-            phone.WaitFor("Label \"" + dish + "\"");
-            phone.Tap("Label \"" + dish + "\"");
-            phone.WaitFor("== Page ForceModifierView ==");
-            foreach (string option in options)
-            {
-                phone.Tap("Label \"" + option + "\"");
-            }
-            phone.Tap("\"Add to bag\"");
+            ChooseDish(phone, category, dish, options);
             phone.WaitFor("Button \"Pay\"");
             phone.Tap("Button \"Pay\"");
             phone.WaitFor("== Page PaymentDeliveryView ==");
             return phone;
-        }
-
-        /// <summary>Delivery tomorrow at noon, chosen on the delivery time picker.</summary>
-        static void DeliverTomorrowAtNoon(Phone phone)
-        {
-            phone.Tap("Ready to delivery");
-            string tomorrow = Regex.Match(phone.WaitFor("Picker \"Date\""), @"options=\[[^|]*\|([^|]*)\|").Groups[1].Value;
-            phone.Do("select " + phone.Number("Picker \"Date\"") + " " + tomorrow);
-            phone.Do("select " + phone.Number("Picker \"Time\"") + " 12:00 PM");
-            phone.Tap("Button \"OK\"");
-            phone.WaitFor("\"Ready to delivery tomorrow at 12:00PM\"");
-        }
-
-        static void PayByCard(Phone phone)
-        {
-            phone.Type("\"Name on card\"", "Jane Doe");
-            phone.Type("\"Card number\"", "4111111111111111");
-            phone.Type("\"MMYY\"", "1230");
-            phone.Type("\"CVV\"", "123");
-            phone.Tap("Button \"Pay\"");
         }
 
         [Fact]
@@ -62,13 +33,10 @@ namespace SolveTro.Tests
                 Assert.Contains("Entry \"Street\" = \"100 Pine St\"", phone.Screen);
                 Assert.Contains("Entry \"Zip code\" = \"94111\"", phone.Screen);
                 Assert.Contains("Total before tip $11.41", phone.Screen);
-                DeliverTomorrowAtNoon(phone);
-                PayByCard(phone);
+                TomorrowAtNoon(phone, "Ready to delivery");
+                PayByCard(phone, "4111111111111111");
                 phone.WaitFor("Thank you, your payment was successful");
-                for (int i = 0; i < 100 && Directory.GetFiles(server.Outbox, "*-sms.txt").Length == 0; i++)
-                {
-                    phone.Do("wait 300");
-                }
+                phone.WaitUntil(() => Directory.GetFiles(server.Outbox, "*-sms.txt").Length > 0);
                 string mail = server.Mails.Single();
                 Assert.Contains("To: jane@example.com", mail);
                 Assert.Matches(@"Subject: Harbor Grill - Ticket #\d+ confirmed", mail);
@@ -87,9 +55,9 @@ namespace SolveTro.Tests
             using (var server = new Server())
             using (var phone = DeliveryPayment(server, "Burgers", "Classic Burger", "Medium"))
             {
-                DeliverTomorrowAtNoon(phone);
+                TomorrowAtNoon(phone, "Ready to delivery");
                 phone.Type("\"Zip code\"", "94110");
-                PayByCard(phone);
+                PayByCard(phone, "4111111111111111");
                 phone.WaitFor("Unable to deliver to zipcode 94110. Only delivery to: 94105, 94107, 94103, 94111");
                 Assert.Empty(server.Mails);
             }
@@ -101,8 +69,8 @@ namespace SolveTro.Tests
             using (var server = new Server())
             using (var phone = DeliveryPayment(server, "Sides", "French Fries"))
             {
-                DeliverTomorrowAtNoon(phone);
-                PayByCard(phone);
+                TomorrowAtNoon(phone, "Ready to delivery");
+                PayByCard(phone, "4111111111111111");
                 phone.WaitFor("Unable to delivery. Total amount $3.80 doesn’t meet minimum requirement for delivery  (Minimum $10.00 or more)");
                 Assert.Empty(server.Mails);
             }

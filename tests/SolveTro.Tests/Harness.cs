@@ -165,13 +165,19 @@ namespace SolveTro.Tests
         /// <summary>Waits (the screen's own `wait`) until the screen shows the text.</summary>
         public string WaitFor(string text, int seconds = 60)
         {
+            WaitUntil(() => Screen.Contains(text), seconds);
+            Assert.True(Screen.Contains(text), "never showed \"" + text + "\":\n" + Screen);
+            return Screen;
+        }
+
+        /// <summary>Waits (the screen's own `wait`) until the condition holds or the time is up.</summary>
+        public void WaitUntil(Func<bool> done, int seconds = 60)
+        {
             var until = DateTime.Now.AddSeconds(seconds);
-            while (!Screen.Contains(text))
+            while (!done() && DateTime.Now < until)
             {
-                Assert.True(DateTime.Now < until, "never showed \"" + text + "\":\n" + Screen);
                 Do("wait 300");
             }
-            return Screen;
         }
 
         /// <summary>The number of the usable element on the first line holding the text, or of the usable element that holds that line.</summary>
@@ -213,6 +219,92 @@ namespace SolveTro.Tests
             {
             }
             process.Dispose();
+        }
+    }
+
+    /// <summary>Steps of the app's jobs that several test classes take.</summary>
+    static class Steps
+    {
+        /// <summary>A phone on which Jane signed in before: the app signs her in again at start.</summary>
+        public static Phone JanesPhone(Server server)
+        {
+            var phone = new Phone(server, null, "RememberMe=True", "User_Email=jane@example.com", "User_Password=Passw0rd!");
+            phone.WaitFor("\"Log Out\"");
+            return phone;
+        }
+
+        /// <summary>Types into the entry under the label.</summary>
+        public static string TypeUnder(Phone phone, string label, string text)
+        {
+            var lines = phone.Screen.Split('\n');
+            int at = Array.FindIndex(lines, l => l.Trim() == "Label \"" + label + "\"");
+            Assert.True(at >= 0, "no label " + label + " on:\n" + phone.Screen);
+            return phone.Do("type " + Regex.Match(lines[at + 1], @"\[(\d+)\] Entry").Groups[1].Value + " " + text);
+        }
+
+        /// <summary>On the sign-in page: the e-mail, the password, Log In.</summary>
+        public static void LogIn(Phone phone, string email, string password)
+        {
+            TypeUnder(phone, "Email", email);
+            TypeUnder(phone, "Password", password);
+            phone.Tap("\"Log In\"");
+        }
+
+        /// <summary>Opens the side menu and taps the item.</summary>
+        public static void Menu(Phone phone, string item)
+        {
+            phone.Tap("icons_menu_Expand.png");
+            phone.WaitFor(item);
+            phone.Tap(item);
+        }
+
+        /// <summary>On a menu: taps the category and its dish, ticks the options and taps Add to bag.</summary>
+        public static void ChooseDish(Phone phone, string category, string dish, params string[] options)
+        {
+            phone.WaitFor("Label \"" + category + "\"");
+            phone.Tap("Label \"" + category + "\"");
+            phone.WaitFor("Label \"" + dish + "\"");
+            phone.Tap("Label \"" + dish + "\"");
+            phone.WaitFor("== Page ForceModifierView ==");
+            foreach (string option in options)
+            {
+                phone.Tap("Label \"" + option + "\"");
+            }
+            phone.Tap("\"Add to bag\"");
+        }
+
+        /// <summary>Taps the "Ready to …" time and picks tomorrow at noon.</summary>
+        public static void TomorrowAtNoon(Phone phone, string ready)
+        {
+            phone.Tap(ready);
+            string tomorrow = Regex.Match(phone.WaitFor("Picker \"Date\""), @"options=\[[^|]*\|([^|]*)\|").Groups[1].Value;
+            phone.Do("select " + phone.Number("Picker \"Date\"") + " " + tomorrow);
+            phone.Do("select " + phone.Number("Picker \"Time\"") + " 12:00 PM");
+            phone.Tap("Button \"OK\"");
+            phone.WaitFor("\"" + ready + " tomorrow at 12:00PM\"");
+        }
+
+        /// <summary>On the payment page: the credit card, Continue, then the card form.</summary>
+        public static void OpenCardForm(Phone phone)
+        {
+            phone.WaitFor("CREDIT_CARD");
+            phone.Tap("CREDIT_CARD");
+            phone.Tap("\"Continue\"");
+            phone.WaitFor("\"Name on card\"");
+        }
+
+        /// <summary>Fills the card form (the phone number where given) and taps Pay.</summary>
+        public static void PayByCard(Phone phone, string number, string phoneNumber = null)
+        {
+            phone.Type("\"Name on card\"", "Jane Doe");
+            phone.Type("\"Card number\"", number);
+            phone.Type("\"MMYY\"", "1230");
+            phone.Type("\"CVV\"", "123");
+            if (phoneNumber != null)
+            {
+                phone.Type("\"Phone\"", phoneNumber);
+            }
+            phone.Tap("Button \"Pay\"");
         }
     }
 }

@@ -5,26 +5,12 @@ using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Xunit;
+using static SolveTro.Tests.Steps;
 
 namespace SolveTro.Tests
 {
     public class OrdersTests
     {
-        /// <summary>A phone on which Jane signed in before: the app signs her in again at start.</summary>
-        static Phone JanesPhone(Server server)
-        {
-            var phone = new Phone(server, null, "RememberMe=True", "User_Email=jane@example.com", "User_Password=Passw0rd!");
-            phone.WaitFor("\"Log Out\"");
-            return phone;
-        }
-
-        static void Menu(Phone phone, string item)
-        {
-            phone.Tap("icons_menu_Expand.png");
-            phone.WaitFor(item);
-            phone.Tap(item);
-        }
-
         /// <summary>Taps the last usable element the pattern's group names.</summary>
         static string Tap(Phone phone, string pattern) => phone.Do("tap " + Regex.Matches(phone.Screen, pattern).Last().Groups[1].Value);
 

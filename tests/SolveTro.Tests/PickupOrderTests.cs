@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static SolveTro.Tests.Steps;
 
 namespace SolveTro.Tests
 {
@@ -10,8 +11,8 @@ namespace SolveTro.Tests
         /// <summary>The pick-up menu, on a phone where Jane signed in before (or nobody is signed in).</summary>
         static Phone PickupMenu(Server server, bool signedIn = true)
         {
-            var phone = signedIn ? new Phone(server, null, "RememberMe=True", "User_Email=jane@example.com", "User_Password=Passw0rd!") : new Phone(server);
-            phone.WaitFor(signedIn ? "\"Log Out\"" : "== Page MainView ==");
+            var phone = signedIn ? JanesPhone(server) : new Phone(server);
+            phone.WaitFor("== Page MainView ==");
             phone.Tap("\"New Order\"");
             phone.WaitFor("\"Pick-Up\"");
             phone.Tap("\"Pick-Up\"");
@@ -22,40 +23,12 @@ namespace SolveTro.Tests
         /// <summary>Taps the dish of the category, ticks the options and confirms.</summary>
         static void Add(Phone phone, string category, string dish, params string[] options)
         {
-            phone.Tap("Label \"" + category + "\"");
-            phone.WaitFor("Label \"" + dish + "\"");
-            phone.Tap("Label \"" + dish + "\"");
-            phone.WaitFor("== Page ForceModifierView ==");
-            foreach (string option in options)
-            {
-                phone.Tap("Label \"" + option + "\"");
-            }
-            phone.Tap("\"Add to bag\"");
+            ChooseDish(phone, category, dish, options);
             phone.WaitFor("\"Pay\"");
         }
 
         /// <summary>The cart: what the menu shows from "Remove all" on.</summary>
         static string Cart(Phone phone) => phone.Screen.Substring(phone.Screen.IndexOf("\"Remove all\""));
-
-        /// <summary>Pay on the menu, then the card form of the payment page.</summary>
-        static void OpenCardForm(Phone phone)
-        {
-            phone.Tap("\"Pay\"");
-            phone.WaitFor("CREDIT_CARD");
-            phone.Tap("CREDIT_CARD");
-            phone.Tap("\"Continue\"");
-            phone.WaitFor("\"Name on card\"");
-        }
-
-        static void PayByCard(Phone phone, string number)
-        {
-            phone.Type("\"Name on card\"", "Jane Doe");
-            phone.Type("\"Card number\"", number);
-            phone.Type("\"MMYY\"", "1230");
-            phone.Type("\"CVV\"", "123");
-            phone.Type("\"Phone\"", "415-555-0123");
-            phone.Tap("Button \"Pay\"");
-        }
 
         static string Line(Phone phone, string text) => phone.Screen.Split('\n').First(l => l.Contains(text));
 
@@ -245,12 +218,7 @@ namespace SolveTro.Tests
                 Add(phone, "Burgers", "Classic Burger", "Medium");
                 phone.Tap("\"Pay\"");
                 phone.WaitFor("\"Ready to pickup today at");
-                phone.Tap("Ready to pickup");
-                string tomorrow = Regex.Match(phone.WaitFor("Picker \"Date\""), @"options=\[[^|]*\|([^|]*)\|").Groups[1].Value;
-                phone.Do("select " + phone.Number("Picker \"Date\"") + " " + tomorrow);
-                phone.Do("select " + phone.Number("Picker \"Time\"") + " 12:00 PM");
-                phone.Tap("Button \"OK\"");
-                phone.WaitFor("\"Ready to pickup tomorrow at 12:00PM\"");
+                TomorrowAtNoon(phone, "Ready to pickup");
             }
         }
 
@@ -305,19 +273,11 @@ namespace SolveTro.Tests
                 Add(phone, "Burgers", "Classic Burger", "Medium", "Add Cheese");
                 phone.Tap("\"Pay\"");
                 phone.WaitFor("== Page SignInView ==");
-                phone.Do("type " + Regex.Match(phone.Screen, @"Label ""Email""\s+\[(\d+)\] Entry").Groups[1].Value + " jane@example.com");
-                phone.Do("type " + Regex.Match(phone.Screen, @"Label ""Password""\s+\[(\d+)\] Entry").Groups[1].Value + " Passw0rd!");
-                phone.Tap("\"Log In\"");
-                phone.WaitFor("CREDIT_CARD");
-                phone.Tap("CREDIT_CARD");
-                phone.Tap("\"Continue\"");
-                phone.WaitFor("\"Name on card\"");
-                PayByCard(phone, "4111111111111111");
+                LogIn(phone, "jane@example.com", "Passw0rd!");
+                OpenCardForm(phone);
+                PayByCard(phone, "4111111111111111", "415-555-0123");
                 phone.WaitFor("Thank you, your payment was successful");
-                for (int i = 0; i < 100 && server.Mails.Length == 0; i++)
-                {
-                    phone.Do("wait 300");
-                }
+                phone.WaitUntil(() => server.Mails.Length > 0);
                 string mail = server.Mails.Single();
                 Assert.Contains("To: jane@example.com", mail);
                 Assert.Matches(@"Subject: Harbor Grill - Ticket #\d+ confirmed", mail);
@@ -335,8 +295,9 @@ namespace SolveTro.Tests
             using (var phone = PickupMenu(server))
             {
                 Add(phone, "Burgers", "Classic Burger", "Medium");
+                phone.Tap("\"Pay\"");
                 OpenCardForm(phone);
-                PayByCard(phone, "4111111111111112");
+                PayByCard(phone, "4111111111111112", "415-555-0123");
                 phone.WaitFor("Declined - Invalid card number");
                 phone.Tap("\"Close\"");
                 phone.WaitFor("== Page PaymentView ==");

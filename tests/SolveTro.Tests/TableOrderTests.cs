@@ -1,9 +1,8 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using Xunit;
+using static SolveTro.Tests.Steps;
 
 namespace SolveTro.Tests
 {
@@ -11,8 +10,8 @@ namespace SolveTro.Tests
     {
         static Phone Scanner(Server server, bool signedIn)
         {
-            var phone = signedIn ? new Phone(server, null, "RememberMe=True", "User_Email=jane@example.com", "User_Password=Passw0rd!") : new Phone(server);
-            phone.WaitFor(signedIn ? "\"Log Out\"" : "== Page MainView ==");
+            var phone = signedIn ? JanesPhone(server) : new Phone(server);
+            phone.WaitFor("== Page MainView ==");
             phone.Tap("\"New Order\"");
             phone.WaitFor("\"Order From My Table\"");
             phone.Tap("\"Order From My Table\"");
@@ -32,15 +31,7 @@ namespace SolveTro.Tests
         /// <summary>Adds the dish with its options and shows the ticket.</summary>
         static void Add(Phone phone, string category, string dish, params string[] options)
         {
-            phone.Tap("Label \"" + category + "\"");
-            phone.WaitFor("Label \"" + dish + "\"");
-            phone.Tap("Label \"" + dish + "\"");
-            phone.WaitFor("== Page ForceModifierView ==");
-            foreach (string option in options)
-            {
-                phone.Tap("Label \"" + option + "\"");
-            }
-            phone.Tap("\"Add to bag\"");
+            ChooseDish(phone, category, dish, options);
             phone.WaitFor("== Page MenuFromTableView ==");
             if (!phone.Screen.Contains("Quay lại"))
             {
@@ -92,10 +83,7 @@ namespace SolveTro.Tests
                 Add(phone, "Burgers", "Veggie Burger");
                 phone.Tap("\"Send order\"");
                 phone.WaitFor("== Page SignInView ==");
-                var lines = phone.Screen.Split('\n');
-                phone.Do("type " + Regex.Match(lines[Array.FindIndex(lines, l => l.Trim() == "Label \"Email\"") + 1], @"\[(\d+)\]").Groups[1].Value + " jane@example.com");
-                phone.Do("type " + Regex.Match(lines[Array.FindIndex(lines, l => l.Trim() == "Label \"Password\"") + 1], @"\[(\d+)\]").Groups[1].Value + " Passw0rd!");
-                phone.Tap("\"Log In\"");
+                LogIn(phone, "jane@example.com", "Passw0rd!");
                 phone.WaitFor("Your order has been sent.");
                 phone.Tap("OK");
                 Assert.Contains("\"Pay\"", phone.WaitFor("\"Refresh\""));
@@ -151,14 +139,8 @@ namespace SolveTro.Tests
                 Send(phone, "Send order", "Your order has been sent.");
                 phone.Tap("\"Pay\"");
                 phone.WaitFor("Balance due $11.41");
-                phone.Tap("CREDIT_CARD");
-                phone.Tap("\"Continue\"");
-                phone.Type("\"Name on card\"", "Jane Doe");
-                phone.Type("\"Card number\"", "4111111111111111");
-                phone.Type("\"MMYY\"", "1230");
-                phone.Type("\"CVV\"", "123");
-                phone.Type("\"Phone\"", "415-555-0123");
-                phone.Tap("Button \"Pay\"");
+                OpenCardForm(phone);
+                PayByCard(phone, "4111111111111111", "415-555-0123");
                 phone.WaitFor("Thank you, your payment was successful");
                 phone.Tap("\"Continue\"");
                 phone.WaitFor("== Page MainView ==");

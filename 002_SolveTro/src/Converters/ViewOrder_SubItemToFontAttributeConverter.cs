@@ -1,19 +1,6 @@
-using System;
-using System.Globalization;
-using Xamarin.Forms;
-
 namespace SolveTro.Converters
 {
-    public class ViewOrder_SubItemToFontAttributeConverter : IValueConverter
+    public class ViewOrder_SubItemToFontAttributeConverter : SOrder_SubItemToFontAttributeConverter
     {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            return SOrder_SubItemToFontAttributeConverter.IsMainItem(value) ? FontAttributes.Bold : FontAttributes.None;
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            throw new NotImplementedException();
-        }
     }
 }

@@ -25,16 +25,7 @@ namespace SolveTro.ViewModels
     /// </summary>
     public class GetMenuViewModel : ViewModelBase
     {
-        private string _StatusText = "Updating the menu...";
-        public string StatusText
-        {
-            get { return _StatusText; }
-            set
-            {
-                _StatusText = value;
-                OnPropertyChanged();
-            }
-        }
+        public string StatusText { get; set; } = "Updating the menu...";
 
         public GetMenuViewModel(INavigationService navigationService, IDialogService dialogService) : base(navigationService, dialogService)
         {

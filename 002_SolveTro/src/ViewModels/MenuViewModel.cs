@@ -729,10 +729,6 @@ namespace SolveTro.ViewModels
             return result;
         }
 
-        private void UpdateListItemAll(ItemViewModel item)
-        {
-        }
-
         /// <summary>
         /// Cart totals: lines, discounts, per-item extra fees, auto gratuity, taxes (lines and service
         /// charges), the phone SVC fee and the tip.
@@ -828,7 +824,6 @@ namespace SolveTro.ViewModels
                 item.VisibleQuantity = false;
                 item.SubItemViewModels = new ObservableCollection<Model.CustomObject.SubItemViewModel>();
                 UpdateSaleReceiptDetails(item, false);
-                UpdateListItemAll(item);
             }
             catch (Exception ex)
             {

@@ -12,6 +12,32 @@ namespace SolveTro.Views
     {
         private OrderHistoryViewModel viewModel;
 
+        public OrderHistoryView(string typeui)
+        {
+            try
+            {
+                // Both branches run the same setup, so the value of typeui does not change how the
+                // page is built.
+                if (typeui == "OrderHistory")
+                {
+                    InitializeComponent();
+                    Expander1.ExpandedChanged += OrderheaderExpander;
+                    Expander2.ExpandedChanged += OrderItemExpander;
+                }
+                else
+                {
+
+                    InitializeComponent();
+                    Expander1.ExpandedChanged += OrderheaderExpander;
+                    Expander2.ExpandedChanged += OrderItemExpander;
+                }
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+
         /// <summary>
         /// Cell template showing the order creation date.
         /// </summary>

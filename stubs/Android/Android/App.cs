@@ -46,23 +46,11 @@ namespace Android.App
         {
         }
 
-        protected virtual void OnResume()
-        {
-        }
-
         protected virtual void OnRestart()
         {
         }
 
-        protected virtual void OnPause()
-        {
-        }
-
         protected virtual void OnStop()
-        {
-        }
-
-        protected virtual void OnDestroy()
         {
         }
 
@@ -104,7 +92,6 @@ namespace Android.App
             Looper.Post(() =>
             {
                 SendStop();
-                OnDestroy();
                 TextScreen.End("the app is closed", 0);
             });
         }
@@ -117,7 +104,6 @@ namespace Android.App
         internal void SendStart()
         {
             OnStart();
-            OnResume();
             OnWindowFocusChanged(true);
         }
 
@@ -127,12 +113,11 @@ namespace Android.App
             if (!_stopped)
             {
                 _stopped = true;
-                OnPause();
                 OnStop();
             }
         }
 
-        // Back from the other activity: its result comes before OnResume.
+        // Back from the other activity: it starts again, then gets the result.
         internal void SendActivityResult(int requestCode, Result resultCode, Intent data)
         {
             if (_stopped)
@@ -142,7 +127,6 @@ namespace Android.App
                 OnStart();
             }
             OnActivityResult(requestCode, resultCode, data);
-            OnResume();
         }
     }
 }

@@ -9,13 +9,6 @@ namespace SolveTro.Model.CustomObject
 {
     public class ItemViewModel : ViewModelBase
     {
-        private decimal _Quantity;
-        private decimal _TotalAmount;
-        private string _ItemNameModify;
-        private bool _VisibleQuantity;
-        private bool _VisibleImageMinus;
-        private bool _IsCheck;
-
         public string ItemID { get; set; }
         public string SaleReceiptDetailID { get; set; }
         public string GroupItemID { get; set; }
@@ -24,16 +17,7 @@ namespace SolveTro.Model.CustomObject
         public int DepartmentID { get; set; }
         public int DeptDeptID { get; set; }
         public string ItemName { get; set; }
-        public string ItemNameModify
-        {
-            get { return _ItemNameModify; }
-            set
-            {
-                _ItemNameModify = value;
-                OnPropertyChanged();
-                OnPropertyChanged(nameof(ItemNameModifyView));
-            }
-        }
+        public string ItemNameModify { get; set; }
         public string ItemNameModifyView => ItemNameModify;
         public string Description1 { get; set; }
         public string Description2 { get; set; }
@@ -61,29 +45,12 @@ namespace SolveTro.Model.CustomObject
         public string UrlImage { get; set; }
         public string UrlDetailImage { get; set; }
         public UseImageByType InfoExpand { get; set; }
-        public decimal Quantity
-        {
-            get { return _Quantity; }
-            set
-            {
-                _Quantity = value;
-                OnPropertyChanged();
-            }
-        }
+        public decimal Quantity { get; set; }
         public decimal QuantityExistsReceipt { get; set; }
         public decimal QuantityForceModifier { get; set; }
         public decimal RegularPrice { get; set; }
         public decimal RegularPriceModify { get; set; }
-        public decimal TotalAmount
-        {
-            get { return _TotalAmount; }
-            set
-            {
-                _TotalAmount = value;
-                OnPropertyChanged();
-                OnPropertyChanged(nameof(VisibleTotalAmount));
-            }
-        }
+        public decimal TotalAmount { get; set; }
         public decimal ItemDiscountRate { get; set; }
         public decimal ItemDiscountValue { get; set; }
         public decimal TotalSaleDiscountPercent { get; set; }
@@ -97,33 +64,9 @@ namespace SolveTro.Model.CustomObject
         public decimal TaxRate { get; set; }
         public decimal TotalTax { get; set; }
         public decimal TotalTaxDetail => TotalTax;
-        public bool VisibleQuantity
-        {
-            get { return _VisibleQuantity; }
-            set
-            {
-                _VisibleQuantity = value;
-                OnPropertyChanged();
-            }
-        }
-        public bool VisibleImageMinus
-        {
-            get { return _VisibleImageMinus; }
-            set
-            {
-                _VisibleImageMinus = value;
-                OnPropertyChanged();
-            }
-        }
-        public bool IsCheck
-        {
-            get { return _IsCheck; }
-            set
-            {
-                _IsCheck = value;
-                OnPropertyChanged();
-            }
-        }
+        public bool VisibleQuantity { get; set; }
+        public bool VisibleImageMinus { get; set; }
+        public bool IsCheck { get; set; }
         public List<SubItemViewModel> SubItemForcedModifierViewModels { get; set; }
         public ObservableCollection<SubItemViewModel> SubItemViewModels { get; set; }
 

@@ -4,10 +4,6 @@ namespace SolveTro.Model.CustomObject
 {
     public class SubItemViewModel : ViewModelBase
     {
-        private decimal _QuantityForceModifier;
-        private bool _VisibleQuantityForceModifier;
-        private bool _VisibleFrameMinusPlus;
-
         public string GroupItemID { get; set; }
         public string ItemID { get; set; }
         public string SubItemID { get; set; }
@@ -30,33 +26,9 @@ namespace SolveTro.Model.CustomObject
         public int Order { get; set; }
         public decimal Quantity { get; set; }
         public decimal RegularPrice { get; set; }
-        public decimal QuantityForceModifier
-        {
-            get { return _QuantityForceModifier; }
-            set
-            {
-                _QuantityForceModifier = value;
-                OnPropertyChanged();
-            }
-        }
-        public bool VisibleQuantityForceModifier
-        {
-            get { return _VisibleQuantityForceModifier; }
-            set
-            {
-                _VisibleQuantityForceModifier = value;
-                OnPropertyChanged();
-            }
-        }
-        public bool VisibleFrameMinusPlus
-        {
-            get { return _VisibleFrameMinusPlus; }
-            set
-            {
-                _VisibleFrameMinusPlus = value;
-                OnPropertyChanged();
-            }
-        }
+        public decimal QuantityForceModifier { get; set; }
+        public bool VisibleQuantityForceModifier { get; set; }
+        public bool VisibleFrameMinusPlus { get; set; }
         public bool VisibleTotalAmount => RegularPrice != 0;
 
         public SubItemViewModel ShallowCopy()

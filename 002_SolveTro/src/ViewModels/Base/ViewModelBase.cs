@@ -9,19 +9,10 @@ namespace SolveTro.ViewModels.Base
     {
         protected INavigationService _navigationService;
         protected IDialogService _dialogService;
-        private bool _isBusy;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        public bool IsBusy
-        {
-            get { return _isBusy; }
-            set
-            {
-                _isBusy = value;
-                OnPropertyChanged();
-            }
-        }
+        public bool IsBusy { get; set; }
 
         protected ViewModelBase()
         {
