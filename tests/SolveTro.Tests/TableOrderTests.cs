@@ -183,6 +183,7 @@ namespace SolveTro.Tests
                 Add(phone, "Burgers", "Veggie Burger");
                 Send(phone, "Send order", "changed from other workstation");
                 phone.WaitFor("Label \"French Fries\"");
+                phone.WaitFor("\"Pay\"");
                 phone.Tap("\"Pay\"");
                 phone.WaitFor("Ticket 901 is locked by station Bar.");
             }
