@@ -29,7 +29,9 @@ static async Task Soap(HttpContext ctx, Func<string, string, string, string, str
     string method = call.Name.LocalName, result;
     lock (Db.Lock)
     {
-        try { result = handle(method, V("sTargetFacade"), V("sTargetAction"), V("dsParamsNew")) ?? "ERROR"; }
+        // The seed's "Failing" list names calls ("Facade/Action", or the action alone for ProcessPhoneRequest) that answer "ERROR", as a failing POS does.
+        if (Db.T("Failing").Any(n => Db.S(n) == V("sTargetFacade") + "/" + V("sTargetAction") || Db.S(n) == V("sTargetAction"))) result = "ERROR";
+        else try { result = handle(method, V("sTargetFacade"), V("sTargetAction"), V("dsParamsNew")) ?? "ERROR"; }
         catch (Exception ex) { Console.WriteLine(ex); result = "ERROR"; }
     }
     Console.WriteLine($"{ctx.Request.Path} {method} {V("sTargetFacade")}/{V("sTargetAction")} -> {(result.Length > 60 ? result[..60] + "..." : result)}");

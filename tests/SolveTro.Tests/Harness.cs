@@ -91,6 +91,14 @@ namespace SolveTro.Tests
             }
         }
 
+        /// <summary>The servers with the seed's data, where the named POS calls answer "ERROR" (the seed's "Failing" list).</summary>
+        public static Server Failing(params string[] calls)
+        {
+            string seed = Path.Combine(Paths.NewFolder(), "seed-failing.json");
+            File.WriteAllText(seed, System.Text.Json.JsonSerializer.Serialize(new { Extends = Path.Combine(Path.GetDirectoryName(Paths.Output("Server", "Server.dll")), "seed.json"), Failing = calls }));
+            return new Server(seed);
+        }
+
         public string[] Mails => Directory.GetFiles(Outbox, "*-mail.eml").OrderBy(f => f).Select(File.ReadAllText).ToArray();
 
         public void Dispose()
