@@ -46,16 +46,14 @@ namespace SolveTro.ViewModels
                     if (root.SaleReceipts != null && root.SaleReceipts.Count > 0)
                     {
                         // The header is replaced only when the server returns at least one. The
-                        // detail and payment lists below are replaced even when they come back
-                        // null.
+                        // detail list keeps the lines already held when none come back; the
+                        // payment lists below are replaced even when they come back null.
                         rootCurrent.saleReceipts = root.SaleReceipts[0];
                     }
-                    rootCurrent.saleReceiptDetails = root.SaleReceiptDetails;
+                    rootCurrent.saleReceiptDetails = root.SaleReceiptDetails ?? rootCurrent.saleReceiptDetails;
                     rootCurrent.SaleReceiptPaymentDetails = root.SaleReceiptPaymentDetails;
                     rootCurrent.PaymentMethodDetails = root.PaymentMethodDetails;
                     resultReceiptCurrent = root;
-                    // A null detail list from the server throws here. The exception is not caught
-                    // in this method, so it goes to the caller.
                     foreach (SaleReceiptDetails details in rootCurrent.saleReceiptDetails)
                     {
                         Model.Item item = QOrderDBStatic.ListAllItem.FirstOrDefault(o => o.ItemID == details.ItemID);
@@ -221,7 +219,7 @@ namespace SolveTro.ViewModels
                     {
                         rootCurrent.saleReceipts = root.SaleReceipts[0];
                     }
-                    rootCurrent.saleReceiptDetails = root.SaleReceiptDetails;
+                    rootCurrent.saleReceiptDetails = root.SaleReceiptDetails ?? rootCurrent.saleReceiptDetails;
                     rootCurrent.SaleReceiptPaymentDetails = root.SaleReceiptPaymentDetails;
                     rootCurrent.PaymentMethodDetails = root.PaymentMethodDetails;
                     resultReceiptCurrent = root;
@@ -321,9 +319,9 @@ namespace SolveTro.ViewModels
             row["empName"] = string.Empty;
             row["WorkstationID"] = string.Empty;
             row["ReceiptType"] = 1;
-            // Tendered and change both receive BlanceDueByCash.
+            // The phone tenders exactly the balance due (BlanceDueByCash), so no change is given.
             row["TotalTendered"] = BlanceDueByCash;
-            row["TotalChange"] = BlanceDueByCash;
+            row["TotalChange"] = 0;
             row["isPreview"] = false;
             row["custPhone"] = string.Empty;
             row["custAddress"] = string.Empty;
@@ -419,9 +417,8 @@ namespace SolveTro.ViewModels
                         {
                             _dialogService.ShowDialog("Print Sale Receipt: Failed", "Error", "OK", eMessage.Error);
                         }
-                        // IsBusy is bound to the UI and is reset on the main thread. An exception
-                        // jumps to the catch below, which only logs, so IsBusy is not reset on
-                        // that path.
+                        // IsBusy is bound to the UI and is reset on the main thread, here and in
+                        // the catch below.
                         Device.BeginInvokeOnMainThread(() =>
                         {
                             IsBusy = false;
@@ -430,6 +427,11 @@ namespace SolveTro.ViewModels
                     catch (Exception ex)
                     {
                         BraroLioQOderLogger.Error("PrintSaleReceipt On Payment_SOrder_NoTipInLineViewModel", ex);
+                        _dialogService.ShowDialog("Print Sale Receipt: Failed", "Error", "OK", eMessage.Error);
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            IsBusy = false;
+                        });
                     }
                 });
                 thread.IsBackground = true;
@@ -482,6 +484,11 @@ namespace SolveTro.ViewModels
                     catch (Exception ex)
                     {
                         BraroLioQOderLogger.Error("PrintStoreReceipt On Payment_SOrder_NoTipInLineViewModel", ex);
+                        _dialogService.ShowDialog("Print Store Receipt: Failed", "Error", "OK", eMessage.Error);
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            IsBusy = false;
+                        });
                     }
                 });
                 thread.IsBackground = true;
@@ -531,6 +538,11 @@ namespace SolveTro.ViewModels
                     catch (Exception ex)
                     {
                         BraroLioQOderLogger.Error("PrintCustomerReceipt On Payment_SOrder_NoTipInLineViewModel", ex);
+                        _dialogService.ShowDialog("Print Customer Receipt: Failed", "Error", "OK", eMessage.Error);
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            IsBusy = false;
+                        });
                     }
                 });
                 thread.IsBackground = true;
