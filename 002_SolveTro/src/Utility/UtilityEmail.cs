@@ -110,11 +110,14 @@ namespace SolveTro.Utility
         public static StringBuilder AddEmailTemplate(RootPayment rootPayment, TransactionDetailEntity transactionDetailEntity, eOrderType eOrderType)
         {
             StringBuilder sb = new StringBuilder();
-            // The server time is the fallback for the receipt date. When DateCreated does not
-            // parse, TryParse leaves dateCreate at DateTime.MinValue, not at the server time.
+            // The server time is the fallback for the receipt date when DateCreated does not
+            // parse.
             Utility_Common.InitDateTimeFromServer();
             var dateCreate = Utility_Common.DateTimeServer;
-            DateTime.TryParse(rootPayment.saleReceipts.DateCreated, out dateCreate);
+            if (DateTime.TryParse(rootPayment.saleReceipts.DateCreated, out DateTime parsedDate))
+            {
+                dateCreate = parsedDate;
+            }
             string date = dateCreate.ToString("MM/dd/yyyy hh:mm tt"); //"05/28/2021 12:18 PM";
 
             string header = string.Empty;

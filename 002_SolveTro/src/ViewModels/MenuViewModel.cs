@@ -1373,7 +1373,8 @@ namespace SolveTro.ViewModels
                     {
                         EmailSupport = "support.team@mail.example";
                     }
-                    bool.TryParse(ReceiptService.SendMailSaleReceipt(JsonConvert.SerializeObject(GetInfoSendMail(EmailSupport, mailSubject, messageBody.ToString(), true))), out Value_Result);
+                    bool.TryParse(ReceiptService.SendMailSaleReceipt(JsonConvert.SerializeObject(GetInfoSendMail(EmailSupport, mailSubject, messageBody.ToString(), true))), out bool supportResult);
+                    Value_Result = Value_Result && supportResult;
                 }
                 return Value_Result;
             }

@@ -301,8 +301,8 @@ namespace SolveTro.ViewModels
                 // A reply that is not "true" or "false" leaves result false.
                 bool.TryParse(ReceiptService.SendMailSaleReceipt(JsonConvert.SerializeObject(dataSet)), out result);
 
-                // On a failed payment the same receipt also goes to support, and result then
-                // reflects only the support mail, not the customer mail.
+                // On a failed payment the same receipt also goes to support; result is then true
+                // only when both the customer mail and the support mail went out.
                 if (!Success)
                 {
                     string companySupportAddress = ConfigurationAPIService.GetValueConfigurationAPI(eConfigurationAPI.EmailSupport);
@@ -312,7 +312,8 @@ namespace SolveTro.ViewModels
                     {
                         companySupportAddress = "support@contoso-pos.example";
                     }
-                    bool.TryParse(ReceiptService.SendMailSaleReceipt(JsonConvert.SerializeObject(GetInfoSendMail(companySupportAddress, subject, sb.ToString(), true))), out result);
+                    bool.TryParse(ReceiptService.SendMailSaleReceipt(JsonConvert.SerializeObject(GetInfoSendMail(companySupportAddress, subject, sb.ToString(), true))), out bool supportResult);
+                    result = result && supportResult;
                 }
                 return result;
             }
@@ -350,8 +351,8 @@ namespace SolveTro.ViewModels
         /// <returns></returns>
         private StringBuilder GetBodySaleReceipt()
         {
-            // Any exception in building leaves sb with whatever was appended so far, which may be
-            // empty or partial HTML; callers get no error signal.
+            // Any exception in building is logged and leaves sb with whatever was appended so far,
+            // which may be empty or partial HTML.
             StringBuilder sb = new StringBuilder();
             try
             {
@@ -361,9 +362,11 @@ namespace SolveTro.ViewModels
                 String horizonLine = "<p bgcolor=\"#ffffff\" height=\"1px\"><hr style=\"width: 95%; text-align: left; padding: 0;\" /></p>";
 
                 DateTime _receiptDate = Utility_Common.DateTimeServer;
-                // TryParse overwrites the server-time default with DateTime.MinValue when
-                // DateCreated cannot be parsed, so the receipt date then prints as 01-01-0001.
-                DateTime.TryParse(rootCurrent.saleReceipts.DateCreated, out _receiptDate);
+                // The server time stays the receipt date when DateCreated cannot be parsed.
+                if (DateTime.TryParse(rootCurrent.saleReceipts.DateCreated, out DateTime dateCreated))
+                {
+                    _receiptDate = dateCreated;
+                }
 
                 String dateTime = _receiptDate.ToString("MM-dd-yyyy hh:mm tt");
 
@@ -400,10 +403,6 @@ namespace SolveTro.ViewModels
                     else
                     {
                         string description = item.Description;
-                        // This writes the indent back into the shared detail item, so a later
-                        // reader of Description sees the "&emsp;" prefix; the receipt row itself
-                        // uses the saved original text.
-                        item.Description = ("&emsp;" + item.Description);
                         content3 += "<tr><td style=\"" + cellStyle + " \" align=\"left\" width=\"70 % \">" + "&emsp;" + WebUtility.HtmlEncode(description) + "</td><td style=\"" + cellStyle + " \" align=\"center\" width=\"10 % \">" + item.Quantity.GetValueOrDefault().ToString(Const.constFormat.GetFormatQuantity()) + "</td><td style=\"" + cellStyle + " \" align=\"right\" width=\"20 % \">" + (item.ExtendedPrice.GetValueOrDefault() == decimal.Zero ? string.Empty : item.ExtendedPrice.GetValueOrDefault().ToString("C", CultureInfo.CurrentCulture)) + "</td></tr>";
                     }
                 }
@@ -449,7 +448,7 @@ namespace SolveTro.ViewModels
                 content4 += "</tbody></table></div>";
 
                 String footer = string.Empty;
-                footer = "<div align=\"center\" width=\"100%\"><table style=\"width: 100%;\" border=\"0\" width=\"100%\" cellspacing=\"0\" cellpadding=\"0\"><tbody><tr><td style=\"padding: 10px 0; font-family: 'Source Sans Pro', Helvetica, Arial, sans-serif; font-size: 14px; line-height: 20px; color: #666;\" align=\"center\" bgcolor=\"#CCCCCC\"><p style=\"margin: 0;\">Copyright &copy; 2020 Contoso POS - Point Of Sale Solution. All Rights Reserved.<br /><a style=\"color: #3a3b3c; text-decoration: none\\&quot;;\" href=\"\\&quot;http://contoso-pos.example\\&quot;\">Contoso POS</a>, 100 Example Ave, Sample City, Ca 00000 &emsp; USA. &copy; 2020</p></td></tr>";
+                footer = "<div align=\"center\" width=\"100%\"><table style=\"width: 100%;\" border=\"0\" width=\"100%\" cellspacing=\"0\" cellpadding=\"0\"><tbody><tr><td style=\"padding: 10px 0; font-family: 'Source Sans Pro', Helvetica, Arial, sans-serif; font-size: 14px; line-height: 20px; color: #666;\" align=\"center\" bgcolor=\"#CCCCCC\"><p style=\"margin: 0;\">Copyright &copy; 2020 Contoso POS - Point Of Sale Solution. All Rights Reserved.<br /><a style=\"color: #3a3b3c; text-decoration: none;\" href=\"http://contoso-pos.example\">Contoso POS</a>, 100 Example Ave, Sample City, Ca 00000 &emsp; USA. &copy; 2020</p></td></tr>";
                 footer += "</tbody></table></div>";
 
                 sb.Append("<!DOCTYPE html>");
@@ -469,9 +468,9 @@ namespace SolveTro.ViewModels
                 sb.Append("</body>");
                 sb.Append("</html>");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                BraroLioQOderLogger.Error("GetBodySaleReceipt On PaymentDeliveryViewModel", ex);
             }
             return sb;
         }

@@ -360,15 +360,14 @@ namespace SolveTro.ViewModels
                         AppSettings.UserInfo.State?.Trim() != State?.Trim() ||
                         AppSettings.UserInfo.ZipCode?.Trim() != ZipCode?.Trim())
                     {
-                        // IsChangeAvatar is cleared so this save sends only contact changes. The
-                        // assignments below call Trim without null checks, so every field must be
-                        // non-null here.
+                        // IsChangeAvatar is cleared so this save sends only contact changes. A field
+                        // left unset stays null.
                         AppSettings.UserInfo.IsChangeAvatar = false;
-                        AppSettings.UserInfo.Address = Street.Trim();
-                        AppSettings.UserInfo.City = City.Trim();
-                        AppSettings.UserInfo.State = State.Trim();
-                        AppSettings.UserInfo.ZipCode = ZipCode.Trim();
-                        AppSettings.UserInfo.PhoneNumber = Phone.Trim();
+                        AppSettings.UserInfo.Address = Street?.Trim();
+                        AppSettings.UserInfo.City = City?.Trim();
+                        AppSettings.UserInfo.State = State?.Trim();
+                        AppSettings.UserInfo.ZipCode = ZipCode?.Trim();
+                        AppSettings.UserInfo.PhoneNumber = Phone?.Trim();
                         await LoginService.Update(AppSettings.UserInfo);
                     }
                 }

@@ -1172,7 +1172,8 @@ namespace SolveTro.ViewModels
                         Status = AppSettings.StoreCurrent?.Name,
                         IsMailFromCompany = true
                     };
-                    bool.TryParse(ReceiptService.SendMailSaleReceipt(JsonConvert.SerializeObject(send)), out Value_Result);
+                    bool.TryParse(ReceiptService.SendMailSaleReceipt(JsonConvert.SerializeObject(send)), out bool supportResult);
+                    Value_Result = Value_Result && supportResult;
                 }
                 return Value_Result;
             }
