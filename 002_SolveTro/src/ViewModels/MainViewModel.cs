@@ -88,7 +88,7 @@ namespace SolveTro.ViewModels
                 if (AppSettings.RememberMe && !AppSettings.CheckUserIsLogin)
                 {
                     var user = await LoginService.Login(AppSettings.User_Email, AppSettings.User_Password);
-                    if (user.UserID.GetValueOrDefault() != Guid.Empty)
+                    if (user != null && user.UserID.GetValueOrDefault() != Guid.Empty)
                     {
                         AppSettings.UserInfo = user;
                     }

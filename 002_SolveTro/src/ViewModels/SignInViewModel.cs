@@ -71,9 +71,9 @@ namespace SolveTro.ViewModels
             IsBusy = true;
             try
             {
-                // LoginService makes up a user without UserID when the server does not know the e-mail and password.
+                // LoginService gives no user when the server does not know the e-mail and password or cannot be reached.
                 var user = await LoginService.Login(LoginEmail.Trim(), LoginPassword);
-                if (user.UserID.GetValueOrDefault() == Guid.Empty)
+                if (user == null || user.UserID.GetValueOrDefault() == Guid.Empty)
                 {
                     HasErrorLoginPassword = true;
                 }
@@ -119,8 +119,8 @@ namespace SolveTro.ViewModels
                     ZipCode = ZipCode.Trim(),
                     Status = (int)UserStatus.Active
                 });
-                // On failure LoginService hands back the user it was given, which has no UserID.
-                if (user.UserID.GetValueOrDefault() == Guid.Empty)
+                // On failure LoginService gives no user.
+                if (user == null || user.UserID.GetValueOrDefault() == Guid.Empty)
                 {
                     await _dialogService.ShowDialog("Unable to create the account. This email may already be registered.", constMessage.Common_Message_Title_Error, "OK", eMessage.Error);
                 }

@@ -59,10 +59,6 @@ namespace SolveTro.Services.OrderOnline
 
             if (user == null)
             {
-                user = new User();
-                user.Email = email;
-                user.Password = password;
-                user.Status = (int)Utility.Enum.UserStatus.Active;
                 AppSettings.RememberMe = false;
             }
 
@@ -149,8 +145,6 @@ namespace SolveTro.Services.OrderOnline
             {
                 if (user == null)
                 {
-                    user = userInfos;
-                    user.Status = (int)Utility.Enum.UserStatus.Active;
                     AppSettings.RememberMe = false;
                 }
             }
