@@ -1,3 +1,6 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace SolveTro.Tests
@@ -15,6 +18,25 @@ namespace SolveTro.Tests
                 Assert.Contains("ItemImages/ImageMain.png", home);
                 Assert.Contains("\"New Order\"", home);
                 Assert.DoesNotContain("Unable to place an order now", home);
+            }
+        }
+
+        [Fact]
+        public void TheSelfOrderPinSetOnThePhoneSignsTheAppInAtTheStore()
+        {
+            string seedFile = Path.Combine(Path.GetDirectoryName(Paths.Output("Server", "Server.dll")), "seed.json");
+            var employees = JsonNode.Parse(File.ReadAllText(seedFile))["Employee"].DeepClone().AsArray();
+            employees.OfType<JsonObject>().First(e => e["FullName"].ToString() == "SelfOrder")["LoginPassword"] = "2468";
+            string changedFile = Path.Combine(Paths.NewFolder(), "pin.json");
+            File.WriteAllText(changedFile, new JsonObject { ["Extends"] = seedFile, ["Employee"] = employees }.ToJsonString());
+            using (var server = new Server(changedFile))
+            using (var phone = new Phone(server, null, "AutoLoginPin=2468"))
+            {
+                phone.WaitFor("ImageMain.png");
+                phone.Tap("New Order");
+                phone.Tap("Pick-Up");
+                string menu = phone.WaitFor("Label \"Burgers\"", 30);
+                Assert.DoesNotContain("Unable to place an order now", menu);
             }
         }
 

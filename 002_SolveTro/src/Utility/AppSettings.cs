@@ -274,9 +274,9 @@ namespace SolveTro.Utility
 
             get
             {
-                if (TimeAwaitAccept > 0 && TimeAwaitAccept * 1000 > 180000)
+                if (TimeAwaitAccept > 0 && TimeAwaitAccept * 60000 > 180000)
                 {
-                    return TimeAwaitAccept * 1000 + 30000;
+                    return TimeAwaitAccept * 60000 + 30000;
                 }
                 else
                 {
@@ -775,12 +775,12 @@ namespace SolveTro.Utility
                 AppSettings.InitializeApp();
 
                 //Get All Data At Database
-                AppSettings.GetAllDataFromDatabase();
+                await AppSettings.GetAllDataFromDatabase();
 
                 //Init List Store ===============================
                 InitListStores();
 
-                InitializeNavigation();
+                await InitializeNavigation();
 
                 ConfigurationAPIService.InitConfigurationAPI();
             }
@@ -832,7 +832,7 @@ namespace SolveTro.Utility
             try
             {
                 var securityService = new SecurityService();
-                var result = securityService.Login("<AUTO_LOGIN_PIN>");
+                var result = securityService.Login(AutoLoginPin);
                 if (result == eConnection.ERROR.ToString())
                 {
                     OAuth_Token = string.Empty;
@@ -908,6 +908,7 @@ namespace SolveTro.Utility
         public static string BaseUrl => Settings.GetValueOrDefault(nameof(BaseUrl), "http://lic1.license-server.example:23001/BraroLioLicenseApi");
         public static string StoreServiceAddress => Settings.GetValueOrDefault(nameof(StoreServiceAddress), "http://lic1.license-server.example:23001/BraroLioLicenseAPI/api/");
         public static string UrlUserImage => Settings.GetValueOrDefault(nameof(UrlUserImage), StoreServiceAddress.Replace("/api/", "/Images/Avatar/"));
+        public static string AutoLoginPin => Settings.GetValueOrDefault(nameof(AutoLoginPin), "<AUTO_LOGIN_PIN>");
 
         /// <summary>
         /// List stores show to choose store
@@ -1108,7 +1109,8 @@ namespace SolveTro.Utility
                     USAePayMerchantID = store.MerchantID;
                     USAePayServerAddress = store.ServerAddress;
                     USAePayPinCode = store.PinCode;
-                    QOrderServiceAddress = store.StoreIpAddress;
+                    QOrderServiceAddress = store.StoreIpAddress +
+                           (store.ExternalPortNumber.GetValueOrDefault() == 0 ? string.Empty : ":" + store.ExternalPortNumber.GetValueOrDefault().ToString());
                     if (!string.IsNullOrEmpty(QOrderServiceAddress))
                     {
                         QOrderDBStatic.GetInfoStoreAndOpenTime();
