@@ -72,11 +72,17 @@ namespace SolveTro.Views
             var viewModel = this.BindingContext as UpdateUserViewModel;
             viewModel.HasErrorPassword = false;
 
-            // Five characters pass this check and four do not: "abcde" clears the error and "abcd"
-            // sets it.
-            if (((Entry)sender).Text == null || ((Entry)sender).Text == "" || ((Entry)sender).Text.Length < 5)
+            // The rule shown under the entry asks for more than 6 characters: "abcdefg" clears the
+            // error and "abcdef" sets it.
+            if (((Entry)sender).Text == null || ((Entry)sender).Text == "" || ((Entry)sender).Text.Length < 7)
             {
                 viewModel.HasErrorPassword = true;
+            }
+
+            // A confirmation typed before is checked again against the new password.
+            if (!string.IsNullOrEmpty(viewModel.ConfirmPassword))
+            {
+                viewModel.HasErrorConfirmPassword = ((Entry)sender).Text != viewModel.ConfirmPassword;
             }
         }
 
@@ -141,8 +147,7 @@ namespace SolveTro.Views
             viewModel.HasErrorConfirmPassword = false;
 
             // The mismatch test runs first, so a null text against a set Password still counts as
-            // an error. This runs only when the confirmation changes: editing Password afterwards
-            // leaves the flag as it was.
+            // an error. Editing Password afterwards checks the confirmation again.
             if (((Entry)sender).Text != viewModel.Password ||((Entry)sender).Text == null || ((Entry)sender).Text == "")
             {
                 viewModel.HasErrorConfirmPassword = true;

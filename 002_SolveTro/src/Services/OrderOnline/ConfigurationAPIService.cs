@@ -90,8 +90,9 @@ namespace SolveTro.Services.OrderOnline
                 config = lstConfig.FirstOrDefault(o => o.Name.ToUpper() == Utility.Enum.eConfiguration.SMS_API_Phone_Number.ToUpper());
                 AppSettings.SmsApi_PhoneNumber = (config == null || string.IsNullOrEmpty(config.Value)) ? constMessage.SMS_API_Phone_Number_Default : config.Value;
             }
-            catch
+            catch (Exception ex)
             {
+                BraroLioQOderLogger.Error("InitConfigurationAPI() On ConfigurationAPIService", ex);
             }
         }
 

@@ -95,7 +95,7 @@ namespace SolveTro.Utility.Logs
 
         public static void Error(string text, string messageError)
         {
-            _logger.Error(messageError, text);
+            _logger.Error(text + " " + messageError);
         }
 
         public static void Info(string text, string args)
