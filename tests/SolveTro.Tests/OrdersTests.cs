@@ -86,6 +86,34 @@ namespace SolveTro.Tests
         }
 
         [Fact]
+        public void RecentOrdersOfTheNextUserNeverShowThePreviousUsersOrders()
+        {
+            using (var server = new Server())
+            using (var phone = JanesPhone(server))
+            {
+                SaveReceipt(server);
+                var john = new JsonObject { ["Email"] = "john@example.com", ["Password"] = "Passw0rd!", ["FirstName"] = "John", ["LastName"] = "Roe" };
+                using (var client = new HttpClient())
+                {
+                    client.PostAsync(server.StoreServiceAddress + "users/register", new StringContent(john.ToJsonString(), Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
+                }
+                Menu(phone, "\"Recent Orders\"");
+                phone.WaitFor("Label \"French Fries\"");
+                phone.Tap("ic_back.png");
+                phone.Tap("\"Log Out\"");
+                phone.Tap("\"Log In\"");
+                phone.WaitFor("== Page SignInView ==");
+                LogIn(phone, "john@example.com", "Passw0rd!");
+                phone.WaitFor("\"Log Out\"");
+                server.Dispose();
+                Menu(phone, "\"Recent Orders\"");
+                phone.WaitFor("== Page RecentOrdersView ==");
+                phone.WaitUntil(() => phone.Screen.Contains("French Fries"), 5);
+                Assert.DoesNotContain("French Fries", phone.Screen);
+            }
+        }
+
+        [Fact]
         public void OrderErrorsListMyFailedPaidOrdersAfterRefresh()
         {
             using (var server = new Server())

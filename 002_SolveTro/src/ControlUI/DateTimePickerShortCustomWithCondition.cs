@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
+using System.Linq;
 using Xamarin.Forms;
 
 namespace SolveTro.ControlUI
@@ -140,18 +141,18 @@ namespace SolveTro.ControlUI
                     while (Day.Count > 0 && dayFirst.Date < Utility_Common.DateTimeServer.Date)
                     {
                         Day.RemoveAt(0);
-                        DateTime.TryParse(Day[0].ToString(), out dayFirst);
+                        DateTime.TryParse(Day.FirstOrDefault()?.ToString(), out dayFirst);
                     }
                 }
 
-                Time = GetTimeByDate(DateTime.Parse(Day[0].ToString()));
+                Time = Day.Count > 0 ? GetTimeByDate(DateTime.Parse(Day[0].ToString())) : new ObservableCollection<object>();
                 // If no slots remain on the first day, that day is dropped and the next listed day
                 // supplies the time column.
-                if (Time.Count == 0)
+                if (Time.Count == 0 && Day.Count > 0)
                 {
                     Day.RemoveAt(0);
 
-                    Time = GetTimeByDate(DateTime.Parse(Day[0].ToString()));
+                    Time = Day.Count > 0 ? GetTimeByDate(DateTime.Parse(Day[0].ToString())) : Time;
                 }
                 Date.Add(Time);
                
@@ -176,7 +177,7 @@ namespace SolveTro.ControlUI
                     while (Day.Count > 0 && dayFirst.Date < Utility_Common.DateTimeServer.Date)
                     {
                         Day.RemoveAt(0);
-                        DateTime.TryParse(Day[0].ToString(), out dayFirst);
+                        DateTime.TryParse(Day.FirstOrDefault()?.ToString(), out dayFirst);
                     }
                 }
 
@@ -193,7 +194,7 @@ namespace SolveTro.ControlUI
                     // The day is removed by its formatted text, so the format must match how the
                     // Day entries were written. The first remaining day then supplies the slots.
                     Day.Remove(date.ToString(Const.constFormat.GetFormatDatePicker()));
-                    Time = GetTimeByDate(DateTime.Parse(Day[0].ToString())); ;
+                    Time = Day.Count > 0 ? GetTimeByDate(DateTime.Parse(Day[0].ToString())) : Time;
                 }
                 // The handler is detached while Date is rebuilt, so clearing and re-adding the
                 // columns does not trigger it.

@@ -34,25 +34,27 @@ namespace SolveTro.ControlUI
         /// <summary>
         /// Seeds the selection from the device clock. Day, hour and minute are zero-padded to two
         /// digits, so 9:05 on the 3rd gives "03", "09" and "05". The month is its current-culture
-        /// name cut to three letters.
+        /// name cut to at most three letters.
         /// </summary>
         public DateTimeViewModel()
         {
             ObservableCollection<object> startdate = new ObservableCollection<object>();
-            startdate.Add(DateTime.Now.Date.Year.ToString());
-            startdate.Add(System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(DateTime.Now.Date.Month).Substring(0, 3));
-            if (DateTime.Now.Date.Day < 10)
-                startdate.Add("0"+DateTime.Now.Date.Day);
+            DateTime now = DateTime.Now;
+            string month = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(now.Date.Month);
+            startdate.Add(now.Date.Year.ToString());
+            startdate.Add(month.Substring(0, Math.Min(3, month.Length)));
+            if (now.Date.Day < 10)
+                startdate.Add("0"+now.Date.Day);
             else
-                startdate.Add(DateTime.Now.Date.Day.ToString());
-            if (DateTime.Now.Hour < 10)
-                startdate.Add("0" + DateTime.Now.Hour);
+                startdate.Add(now.Date.Day.ToString());
+            if (now.Hour < 10)
+                startdate.Add("0" + now.Hour);
             else
-                startdate.Add(DateTime.Now.Hour.ToString());
-            if (DateTime.Now.Minute < 10)
-                startdate.Add("0" + DateTime.Now.Minute);
+                startdate.Add(now.Hour.ToString());
+            if (now.Minute < 10)
+                startdate.Add("0" + now.Minute);
             else
-                startdate.Add(DateTime.Now.Minute.ToString());
+                startdate.Add(now.Minute.ToString());
             StartDate = startdate;
         }
     }

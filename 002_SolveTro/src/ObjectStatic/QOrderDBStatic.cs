@@ -186,6 +186,7 @@ namespace SolveTro.ObjectStatic
             }
             catch (Exception ex)
             {
+                ListReceiptsHistory = new List<ClsReceiptHistory>();
                 BraroLioQOderLogger.Error("ViewHistory On QOrderDBStatic", ex);
             }
         }
@@ -382,11 +383,12 @@ namespace SolveTro.ObjectStatic
                     // Parsing "0".."6" into DayOfWeek gives Sunday..Saturday, matching the
                     // dictionary keys used by the pickers.
                     List<StoreTimeOpenAndDetail> listOpen = Utility_Common.GetList_OpenTime_ByDayOfWeek((DayOfWeek)Enum.Parse(typeof(DayOfWeek), i.ToString()));
-                    if (listOpen != null)
+                    if (listOpen == null)
                     {
-                        //Sort asce cho giờ
-                        listOpen.OrderBy(o => o.SortStoreOpenTime.GetValueOrDefault());
+                        continue;
                     }
+                    //Sort asce cho giờ
+                    listOpen = listOpen.OrderBy(o => o.SortStoreOpenTime.GetValueOrDefault()).ToList();
                     DateTime timeBuild = DateTime.MinValue;
                     DateTime timeTempFrom = DateTime.MinValue;
                     DateTime timeTempTo = DateTime.MinValue;
@@ -449,7 +451,7 @@ namespace SolveTro.ObjectStatic
             }
             catch (Exception ex)
             {
-
+                BraroLioQOderLogger.Error("GetAgainDayAndTimesForPicker On QOrderDBStatic", ex);
             }
         }
 
@@ -521,7 +523,7 @@ namespace SolveTro.ObjectStatic
             }
             catch (Exception ex)
             {
-
+                BraroLioQOderLogger.Error("GetAgainDayForPicker On QOrderDBStatic", ex);
             }
         }
 
@@ -542,11 +544,12 @@ namespace SolveTro.ObjectStatic
                 {
                     ObservableCollection<object> listChild = new ObservableCollection<object>();
                     List<StoreTimeDeliveryAndDetail> listOpen = Utility_Common.GetList_DeliveryTime_ByDayOfWeek((DayOfWeek)Enum.Parse(typeof(DayOfWeek), i.ToString()));
-                    if (listOpen != null)
+                    if (listOpen == null)
                     {
-                        //Sort asce cho giờ
-                        listOpen.OrderBy(o => o.SortStoreDeliveryTime.GetValueOrDefault());
+                        continue;
                     }
+                    //Sort asce cho giờ
+                    listOpen = listOpen.OrderBy(o => o.SortStoreDeliveryTime.GetValueOrDefault()).ToList();
                     DateTime timeBuild = DateTime.MinValue;
                     DateTime timeTempFrom = DateTime.MinValue;
                     DateTime timeTempTo = DateTime.MinValue;
@@ -597,7 +600,7 @@ namespace SolveTro.ObjectStatic
             }
             catch (Exception ex)
             {
-
+                BraroLioQOderLogger.Error("GetAgainDayAndTimesForPickerDelivery On QOrderDBStatic", ex);
             }
         }
 
@@ -669,7 +672,7 @@ namespace SolveTro.ObjectStatic
             }
             catch (Exception ex)
             {
-
+                BraroLioQOderLogger.Error("GetAgainDayForPickerDelivery On QOrderDBStatic", ex);
             }
         }
     }

@@ -195,11 +195,9 @@ namespace SolveTro.ViewModels
                     {
                         var sortedList = Utility_Common.GetList_DeliveryTime_ByDayOfWeek(ReceivedDate.DayOfWeek);
 
-                        // The ordered result is not assigned back, so
-                        // CheckOpenCloseWithHourDelivery receives the list in its original order.
                         if (sortedList != null)
                         {
-                            var list = sortedList.OrderBy(o => o.SortStoreDeliveryTime.GetValueOrDefault());
+                            sortedList = sortedList.OrderBy(o => o.SortStoreDeliveryTime.GetValueOrDefault()).ToList();
                         }
                         //check inside if close
                         bool IsClosingHour = Utility_Common.CheckOpenCloseWithHourDelivery(sortedList, ReceivedDate);

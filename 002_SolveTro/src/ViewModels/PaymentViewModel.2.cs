@@ -809,7 +809,7 @@ namespace SolveTro.ViewModels
                     List<StoreTimeOpenAndDetail> listStoreTime = Utility_Common.GetList_OpenTime_ByDayOfWeek(ReceivedDate.DayOfWeek);
                     if (listStoreTime != null)
                     {
-                        listStoreTime.OrderBy(o => o.SortStoreOpenTime.GetValueOrDefault());
+                        listStoreTime = listStoreTime.OrderBy(o => o.SortStoreOpenTime.GetValueOrDefault()).ToList();
                     }
 
                     if (!Utility_Common.CheckOpenCloseWithHour(listStoreTime, ReceivedDate, true))
@@ -834,6 +834,7 @@ namespace SolveTro.ViewModels
             }
             catch (Exception ex)
             {
+                BraroLioQOderLogger.Error("RefreshPickupTime On PaymentViewModel", ex);
             }
         }
 

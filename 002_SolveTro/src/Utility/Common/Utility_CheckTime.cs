@@ -39,7 +39,7 @@ namespace SolveTro.Utility.Common
                         {
                             Message = "We're closed now. Please schedule a time and date for a PreOrder";
                         }
-                        else if (!Utility_Common.CheckOpenCloseWithHour(getOpenTime, PickUpDateTime, AppSettings.eOrderTypeCurrent == eOrderType.PickUp))
+                        else if (!Utility_Common.CheckOpenCloseWithHour(getOpenTime, PickUpDateTime, orderType == eOrderType.PickUp))
                         {
                             Message = "We're closed now. Please schedule a time and date for a PreOrder";
                         }

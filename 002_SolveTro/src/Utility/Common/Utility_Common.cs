@@ -141,7 +141,7 @@ namespace SolveTro.Utility.Common
         {
             try
             {
-                if (QOrderDBStatic.ListTimeItemsAndDetail == null || QOrderDBStatic.ListTimeCategoryAndDetail.Any(p => p.DepartmentID == item.id) == false)
+                if (QOrderDBStatic.ListTimeCategoryAndDetail == null || QOrderDBStatic.ListTimeCategoryAndDetail.Any(p => p.DepartmentID == item.id) == false)
                     return true;
                 if (DateTimeServer == DateTime.MinValue)
                     DateTimeServer = DateTime.Now;
