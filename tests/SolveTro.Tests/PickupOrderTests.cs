@@ -66,6 +66,20 @@ namespace SolveTro.Tests
         }
 
         [Fact]
+        public void BackClosesAnOpenPopupAndLeavesThePageOpen()
+        {
+            using (var server = new Server())
+            using (var phone = PickupMenu(server, false))
+            {
+                phone.Tap("\"Pick-up instructions\"");
+                phone.WaitFor("== Popup PopupShowDialogView ==");
+                string menu = phone.Do("back");
+                Assert.Contains("== Page MenuView ==", menu);
+                Assert.DoesNotContain("Pick up at the front counter.", menu);
+            }
+        }
+
+        [Fact]
         public void ADishWithItsOptionsBecomesCartLinesWithPriceAndTax()
         {
             using (var server = new Server())
