@@ -86,25 +86,12 @@ namespace SolveTro.Droid
             AppSettings.UrlAppStore = "https://play.google.com/store/apps/details?id=com.MelmeZaSeaFood.SolveTro";
 
 
-            // Runs on a thread-pool thread after a 300 ms delay. The rest of OnCreate does not
-            // wait for it, so LoadApplication can run before these plugins are initialised.
-            _ = Task.Run(async () =>
-            {
-                await Task.Delay(300);
-                Popup.Init(this, savedInstanceState);
-                PullToRefreshLayoutRenderer.Init();
+            // Runs on the UI thread before Forms.Init. Forms takes the flags once, and only
+            // before Init, so all of them go in one call.
+            Popup.Init(this, savedInstanceState);
 
-                Xamarin.Essentials.Platform.Init(this, savedInstanceState);
-                Forms.SetFlags("CollectionView_Experimental");
-                Forms.SetFlags("FastRenderers_Experimental");
-                Forms.SetFlags("UseLegacyRenderers");
-
-                SfPopupLayoutRenderer.Init();
-                ZXing.Net.Mobile.Forms.Android.Platform.Init();
-                ImageCircleRenderer.Init();
-
-                FormsControls.Droid.Main.Init(this);
-            });
+            Xamarin.Essentials.Platform.Init(this, savedInstanceState);
+            Forms.SetFlags("CollectionView_Experimental", "FastRenderers_Experimental", "UseLegacyRenderers");
 
             Acr.UserDialogs.UserDialogs.Init(this);
             CachedImageRenderer.Init(true);
@@ -113,6 +100,15 @@ namespace SolveTro.Droid
             Xamarin.FormsMaps.Init(this, savedInstanceState);
             GoogleClientManager.Initialize(this);
             AuthenticationConfiguration.Init(this, savedInstanceState);
+
+            // The renderer plugins are set up after Forms.Init and before LoadApplication, so the
+            // startup pages can rely on them.
+            PullToRefreshLayoutRenderer.Init();
+            SfPopupLayoutRenderer.Init();
+            ZXing.Net.Mobile.Forms.Android.Platform.Init();
+            ImageCircleRenderer.Init();
+
+            FormsControls.Droid.Main.Init(this);
 
             LoadApplication(new Application(new OAuth2Service()));
         }
