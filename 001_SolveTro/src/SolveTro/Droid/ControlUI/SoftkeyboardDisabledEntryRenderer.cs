@@ -39,7 +39,6 @@ namespace SolveTro.Droid.ControlUI
             Control.RequestFocus();
             var inputMethodManager = Control.Context.GetSystemService(Android.Content.Context.InputMethodService) as InputMethodManager;
             inputMethodManager.ShowSoftInput(Control, ShowFlags.Forced); // Need to use ShowFlags.Forced so it's guaranteed to display
-            inputMethodManager.ToggleSoftInput(ShowFlags.Forced, HideSoftInputFlags.ImplicitOnly);
         }
         public void HideKeyboard()
         {
@@ -47,7 +46,8 @@ namespace SolveTro.Droid.ControlUI
             // focus as well, not only this once.
             Control.InputType = InputTypes.Null;
             var inputMethodManager = (InputMethodManager)Control.Context.GetSystemService(Android.Content.Context.InputMethodService);
-            inputMethodManager.HideSoftInputFromWindow(Control.WindowToken, HideSoftInputFlags.ImplicitOnly);
+            // No flags, so the keyboard that ShowKeyboard forced open is hidden too.
+            inputMethodManager.HideSoftInputFromWindow(Control.WindowToken, 0);
         }
     }
 }
