@@ -377,7 +377,9 @@ namespace SolveTro.Views
                             Type = PinType.Place,
                             Position = AppSettings.PositionStoreCurrent.GetValueOrDefault()
                         };
-                        // Each call adds one more pin to the map.
+                        // The page calls this on each appearing, so the store's pin replaces the
+                        // one an earlier appearing added.
+                        StoreMap.Pins.Clear();
                         StoreMap.Pins.Add(pin);
 
                         // The span is 0.001 degrees in each direction, which keeps the view zoomed
