@@ -92,8 +92,8 @@ namespace SolveTro.Views
             // Clearing the sort comparers, group descriptions and source releases the grid's hold
             // on the order list when the page goes away.
             dataGrid.SortComparers.Clear();
-            // Unsubscribing here means the handlers are attached only by the constructors, so a
-            // page instance shown again keeps its expanders unlinked.
+            // OnAppearing attaches the handlers and binds the source again, so a page instance
+            // shown again keeps its expanders linked and its orders listed.
             dataGrid.GroupColumnDescriptions.Clear();
             dataGrid.ItemsSource = null;
 

@@ -4,6 +4,7 @@ using SolveTro.Contracts.Data;
 using SolveTro.Utility.Logs;
 using FormsControls.Base;
 using NLog;
+using Syncfusion.SfDataGrid.XForms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms;
@@ -58,6 +59,13 @@ namespace SolveTro.Views
             try
             {
                 Application.isloading = false;
+                // OnDisappearing unhooks the expanders and clears the grid's source, so both are
+                // set again each time the page appears.
+                Expander1.ExpandedChanged -= OrderheaderExpander;
+                Expander1.ExpandedChanged += OrderheaderExpander;
+                Expander2.ExpandedChanged -= OrderItemExpander;
+                Expander2.ExpandedChanged += OrderItemExpander;
+                dataGrid.SetBinding(SfDataGrid.ItemsSourceProperty, "ListReceipts");
 
               
                 // The task is not awaited, so OnAppearing returns before the slide-in finishes and
