@@ -108,11 +108,6 @@ namespace Android.Views.InputMethods
             return true;
         }
 
-        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags)
-        {
-            IsShown = !IsShown;
-        }
-
         public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags)
         {
             bool wasShown = IsShown;
