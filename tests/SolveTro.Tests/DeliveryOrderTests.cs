@@ -49,6 +49,44 @@ namespace SolveTro.Tests
             }
         }
 
+        /// <summary>The transaction errors the servers hold for Jane at the store (what the Order Errors list shows).</summary>
+        public static string JanesTransactionErrors(Server server)
+        {
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                return client.GetStringAsync(server.StoreServiceAddress + "transactions/getByUserAndStoreID/jane@example.com/20201/5d1e7c2a-6b1f-4c1e-9a51-3f2f0d7a0001").Result;
+            }
+        }
+
+        [Fact]
+        public void FailedTicketUpdatesOfTheCardRecordStillCompleteThePaidOrder()
+        {
+            using (var server = Server.Failing("Merchant/UpdateTicketNumberTransactionDetail", "Merchant/UpdateTicketOrderTransactionDetail"))
+            using (var phone = DeliveryPayment(server, "Burgers", "Classic Burger", "Medium"))
+            {
+                TomorrowAtNoon(phone, "Ready to delivery");
+                PayByCard(phone, "4111111111111111");
+                phone.WaitFor("Thank you, your payment was successful");
+                phone.WaitUntil(() => server.Mails.Length > 0);
+                Assert.Matches(@"Subject: Harbor Grill - Ticket #\d+ confirmed", server.Mails.Single());
+                Assert.DoesNotContain("xxxx1111", JanesTransactionErrors(server));
+            }
+        }
+
+        [Fact]
+        public void AChargedOrderWhoseReceiptCannotBeFinishedIsReportedAndRecorded()
+        {
+            using (var server = Server.Failing("Receipt/updateReceipt"))
+            using (var phone = DeliveryPayment(server, "Burgers", "Classic Burger", "Medium"))
+            {
+                TomorrowAtNoon(phone, "Ready to delivery");
+                PayByCard(phone, "4111111111111111");
+                phone.WaitFor("Critical Error: Your payment was successful", 120);
+                phone.WaitUntil(() => JanesTransactionErrors(server).Contains("xxxx1111"));
+                Assert.Contains("xxxx1111", JanesTransactionErrors(server));
+            }
+        }
+
         [Fact]
         public void AZipOutsideTheDeliveryZoneIsRefused()
         {

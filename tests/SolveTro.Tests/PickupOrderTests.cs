@@ -289,6 +289,24 @@ namespace SolveTro.Tests
         }
 
         [Fact]
+        public void AChargedOrderThatGetsNoTicketIsReportedAndRecorded()
+        {
+            using (var server = Server.Failing("Receipt/newReceipt"))
+            using (var phone = PickupMenu(server))
+            {
+                Add(phone, "Burgers", "Classic Burger", "Medium");
+                phone.Tap("\"Pay\"");
+                phone.WaitFor("\"Ready to pickup");
+                TomorrowAtNoon(phone, "Ready to pickup");
+                OpenCardForm(phone);
+                PayByCard(phone, "4111111111111111", "415-555-0123");
+                phone.WaitFor("Critical Error: Your payment was successful", 120);
+                phone.WaitUntil(() => DeliveryOrderTests.JanesTransactionErrors(server).Contains("xxxx1111"));
+                Assert.Contains("xxxx1111", DeliveryOrderTests.JanesTransactionErrors(server));
+            }
+        }
+
+        [Fact]
         public void ADeclinedCardShowsTheReasonAndMakesNoReceipt()
         {
             using (var server = new Server())

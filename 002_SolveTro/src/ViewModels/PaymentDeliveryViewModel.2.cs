@@ -455,7 +455,7 @@ namespace SolveTro.ViewModels
                                                             var dsS = new DataSet();
                                                             this.InitDatasetForSumit(dsS);
                                                             string mailResult = ResultSubmit(dsS).Result;
-                                                            RootResultReceipt deserializeObjectMail =
+                                                            RootResultReceipt deserializeObjectMail = String.IsNullOrEmpty(mailResult) || mailResult == eConnection.ERROR.ToString() ? null :
                                                                JsonConvert.DeserializeObject<RootResultReceipt>(mailResult);
 
                                                             if (deserializeObjectMail != null &&
@@ -479,6 +479,7 @@ namespace SolveTro.ViewModels
                                                         {
                                                             this.IsBusy = false;
                                                             //transaction error status
+                                                            this.SaveTransactionError(transactionE);
                                                             this.ShowTransactionOrderError();
                                                             return;
                                                         }
@@ -489,7 +490,7 @@ namespace SolveTro.ViewModels
                                                         // receipt number before the receipt is finalized.
                                                         this.InitDataset_UpdateTicketNumber_TransactionDetail(dataSet, transactionE.ID, rootCurrent.saleReceipts.SaleReceiptNumber);
                                                         resultMessage = this.Task_UpdateTicketNumber_TransactionDetail(dataSet).Result;
-                                                        RootResultMerchant updateTicketOrderResult = JsonConvert.DeserializeObject<RootResultMerchant>(resultMessage);
+                                                        RootResultMerchant updateTicketOrderResult = String.IsNullOrEmpty(resultMessage) || resultMessage == eConnection.ERROR.ToString() ? null : JsonConvert.DeserializeObject<RootResultMerchant>(resultMessage);
 
                                                         // Update transaction for sale receipt String
 
@@ -512,7 +513,7 @@ namespace SolveTro.ViewModels
 
                                                             resultMessage = ResultPaymentUpdateReceipt(dataSet).Result;
 
-                                                            RootResultReceipt deserializeObject =
+                                                            RootResultReceipt deserializeObject = String.IsNullOrEmpty(resultMessage) || resultMessage == eConnection.ERROR.ToString() ? null :
                                                                 JsonConvert.DeserializeObject<RootResultReceipt>(resultMessage);
                                                             //"Success"
                                                             if (!String.IsNullOrEmpty(resultMessage) && resultMessage != eConnection.ERROR.ToString() && deserializeObject != null &&
@@ -540,7 +541,7 @@ namespace SolveTro.ViewModels
                                                                     // order, so both records match.
                                                                     this.InitDataset_UpdateTicketOrder_TransactionDetail(dataSet, transactionE.ID, rootCurrent.saleReceipts.SaleReceiptOrder);
                                                                     resultMessage = this.Task_UpdateTicketOrder_TransactionDetail(dataSet).Result;
-                                                                    updateTicketOrderResult = JsonConvert.DeserializeObject<RootResultMerchant>(resultMessage);
+                                                                    updateTicketOrderResult = String.IsNullOrEmpty(resultMessage) || resultMessage == eConnection.ERROR.ToString() ? null : JsonConvert.DeserializeObject<RootResultMerchant>(resultMessage);
 
                                                                     // Update info for popup success in payment
 
@@ -560,10 +561,9 @@ namespace SolveTro.ViewModels
                                                                 }
                                                             }
 
-                                                            // The error path runs when i equals RetryToSever -
-                                                            // 1. For example, with 3 retries it runs after the
-                                                            // second failed try.
-                                                            if (i == AppSettings.RetryToSever - 1)
+                                                            // The error path runs after the last failed try,
+                                                            // when i equals RetryToSever.
+                                                            if (i == AppSettings.RetryToSever)
                                                             {
                                                                 //save transaction data error
                                                                 this.SaveTransactionError(transactionE);
@@ -621,6 +621,10 @@ namespace SolveTro.ViewModels
                                     {   
                                         BraroLioQOderLogger.Error("Subscribe - AuthorizePayment - on PaymentDeliveryViewModel", ex);
                                         this.IsBusy = false;
+                                        if (this._paySuccess)
+                                        {
+                                            this.SaveTransactionError(transactionDetailCurrent);
+                                        }
                                         this.ShowTransactionOrderError();
                                     }
                                 }

@@ -283,6 +283,7 @@ namespace SolveTro.ViewModels
                             var listSaleReceiptsPhones = JsonConvert.DeserializeObject<List<SaleReceiptsPhone>>(resultSaveOrUpdate);
                             if (listSaleReceiptsPhones == null || listSaleReceiptsPhones.Count == 0)
                             {
+                                IsBusy = false;
                                 _dialogService.ShowDialog(constConnection.CheckInternet, "Error", "OK", eMessage.Error);
                                 return;
                             }
@@ -441,7 +442,8 @@ namespace SolveTro.ViewModels
                                             rootCurrent.saleReceipts.TransactionStatusID = eTransactionStatus.CLO;
                                             DataSet ds1 = new DataSet();
                                             InitDatasetForSumit(ds1);
-                                            RootResultReceipt rootResultReceipt = JsonConvert.DeserializeObject<RootResultReceipt>(ResultSubmit(ds1).Result);
+                                            strError = ResultSubmit(ds1).Result;
+                                            RootResultReceipt rootResultReceipt = string.IsNullOrEmpty(strError) || strError == eConnection.ERROR.ToString() ? null : JsonConvert.DeserializeObject<RootResultReceipt>(strError);
                                             if (rootResultReceipt != null)
                                             {
                                                 if (rootResultReceipt.ERROR_TABLE == null || rootResultReceipt.ERROR_TABLE.Count <= 0)
@@ -464,23 +466,23 @@ namespace SolveTro.ViewModels
                                             }
                                         }
                                         // A missing receipt number after all retries ends the flow
-                                        // here. The charge stays on record because the transaction
-                                        // detail was saved above.
+                                        // here, and the paid transaction is stored as an error.
                                         if (string.IsNullOrEmpty(rootCurrent.saleReceipts.SaleReceiptNumber))
                                         {
                                             IsBusy = false;
+                                            SaveTransactionError(transactionDetail);
                                             ShowTransactionOrderError();
                                             return;
                                         }
 
                                         #region Update rereceiptnumber for transactiondetail
                                         // Attaches the new receipt number to the saved transaction
-                                        // so the payment can be traced to the receipt. The reply
-                                        // is parsed but not checked.
+                                        // so the payment can be traced to the receipt. A failed
+                                        // reply does not stop the receipt from being finished.
                                         ds = new DataSet();
                                         InitDataset_UpdateTicketNumber_TransactionDetail(ds, transactionDetail.ID, rootCurrent.saleReceipts.SaleReceiptNumber);
                                         strError = Task_UpdateTicketNumber_TransactionDetail(ds).Result;
-                                        rootResultPaymentCreditCard_Merchant = JsonConvert.DeserializeObject<RootResultMerchant>(strError);
+                                        rootResultPaymentCreditCard_Merchant = string.IsNullOrEmpty(strError) || strError == eConnection.ERROR.ToString() ? null : JsonConvert.DeserializeObject<RootResultMerchant>(strError);
                                         #endregion
 
                                         //QPay
@@ -506,7 +508,7 @@ namespace SolveTro.ViewModels
                                             // transaction attached.
                                             InitDatasetForPayment(rootCurrent, ds, eStoreModule.STOREONLINE, eTransactionStatus.FIN, transactionDetail);
                                             strError = ResultPaymentUpdateReceipt(ds).Result;
-                                            rootResultReceipt = JsonConvert.DeserializeObject<RootResultReceipt>(strError);
+                                            rootResultReceipt = string.IsNullOrEmpty(strError) || strError == eConnection.ERROR.ToString() ? null : JsonConvert.DeserializeObject<RootResultReceipt>(strError);
                                             if (!string.IsNullOrEmpty(strError))
                                             {
                                                 if (strError != eConnection.ERROR.ToString())
@@ -542,7 +544,7 @@ namespace SolveTro.ViewModels
                                                                     // the receipt is finished.
                                                                     InitDataset_UpdateTicketOrder_TransactionDetail(ds, transactionDetail.ID, rootCurrent.saleReceipts.SaleReceiptOrder);
                                                                     strError = Task_UpdateTicketOrder_TransactionDetail(ds).Result;
-                                                                    rootResultPaymentCreditCard_Merchant = JsonConvert.DeserializeObject<RootResultMerchant>(strError);
+                                                                    rootResultPaymentCreditCard_Merchant = string.IsNullOrEmpty(strError) || strError == eConnection.ERROR.ToString() ? null : JsonConvert.DeserializeObject<RootResultMerchant>(strError);
                                                                     #endregion
                                                                     TitleInforError = "Successfully";
                                                                     DescriptionInforError = Total.ToString("C", CultureInfo.CurrentCulture);
@@ -630,9 +632,17 @@ namespace SolveTro.ViewModels
                             return;
                         });
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        BraroLioQOderLogger.Error("SavePayment_OrderOnlineAsync on PaymentDeliveryViewModel", ex);
                         IsBusy = false;
+                        // Once the card is charged, the paid transaction is stored as an error.
+                        if (_paySuccess)
+                        {
+                            SaveTransactionError(transactionDetailCurrent);
+                            ShowTransactionOrderError();
+                            return;
+                        }
                         _dialogService.ShowDialog(constConnection.CheckInternet, "ERROR", "OK", eMessage.Error);
                     }
                 });

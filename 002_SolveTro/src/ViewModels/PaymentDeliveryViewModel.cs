@@ -396,7 +396,7 @@ namespace SolveTro.ViewModels
                         case (int)ePaymentMethod.CASH:
                             saleReceiptPaymentDetail.PaymentMethodName = "Cash";
                             // A closed transaction records zero tendered, which also keeps the fee
-                            // block below charging nothing unless MaxAmountPhone is zero.
+                            // block below charging nothing.
                             saleReceiptPaymentDetail.AmountTendered = TransactionStatusID == eTransactionStatus.CLO  ? 0 : BlanceDueByCash;
                             saleReceiptPaymentDetail.CashDiscountAmount = TotalCashDiscount;
                             break;
@@ -427,10 +427,10 @@ namespace SolveTro.ViewModels
                     }
 
                     #region SVCFee
-                    // A limit of zero, or a tendered amount above the limit, zeroes every fee on
-                    // this payment line; fees apply only when 0 < AmountTendered <=
-                    // MaxAmountPhone.
-                    if(AppSettings.MaxAmountPhone == 0 || saleReceiptPaymentDetail.AmountTendered > AppSettings.MaxAmountPhone)
+                    // A limit of zero, nothing tendered, or a tendered amount above the limit,
+                    // zeroes every fee on this payment line; fees apply only when 0 <
+                    // AmountTendered <= MaxAmountPhone.
+                    if(AppSettings.MaxAmountPhone == 0 || saleReceiptPaymentDetail.AmountTendered <= 0 || saleReceiptPaymentDetail.AmountTendered > AppSettings.MaxAmountPhone)
                     {
                         saleReceiptPaymentDetail.SVCFeeAmount = 0;
 

@@ -362,7 +362,8 @@ namespace SolveTro.ViewModels
                             rootCurrent.saleReceipts.TransactionStatusID = eTransactionStatus.CLO;
                             DataSet ds1 = new DataSet();
                             InitDatasetForSumit(ds1);
-                            RootResultReceipt rootResultReceipt = JsonConvert.DeserializeObject<RootResultReceipt>(ResultSubmit(ds1).Result);
+                            strError = ResultSubmit(ds1).Result;
+                            RootResultReceipt rootResultReceipt = string.IsNullOrEmpty(strError) || strError == eConnection.ERROR.ToString() ? null : JsonConvert.DeserializeObject<RootResultReceipt>(strError);
                             if (rootResultReceipt != null && (rootResultReceipt.ERROR_TABLE == null || rootResultReceipt.ERROR_TABLE.Count <= 0) && rootResultReceipt.ID != null && rootResultReceipt.ID.Count > 0 && rootResultReceipt.ID[0].ReceiptNum != "-999")
                             {
                                 rootCurrent.saleReceipts.SaleReceiptID = rootResultReceipt.ID[0].saleID;
@@ -371,6 +372,7 @@ namespace SolveTro.ViewModels
                         }
                         if (string.IsNullOrEmpty(rootCurrent.saleReceipts.SaleReceiptNumber))
                         {
+                            SaveTransactionError(transactionDetail);
                             ShowTransactionOrderError();
                             return;
                         }
@@ -418,6 +420,13 @@ namespace SolveTro.ViewModels
                     catch (Exception ex)
                     {
                         BraroLioQOderLogger.Error("SavePayment_OrderOnlineAsync On PaymentViewModel", ex);
+                        // Once the card is charged, the paid transaction is stored as an error.
+                        if (_paySuccess)
+                        {
+                            SaveTransactionError(transactionDetailCurrent);
+                            ShowTransactionOrderError();
+                            return;
+                        }
                         _dialogService.ShowDialog(constConnection.CheckInternet, "ERROR", "OK", eMessage.Error);
                     }
                 });
@@ -804,10 +813,10 @@ namespace SolveTro.ViewModels
                             receiptPaymentDetail.CashDiscountAmount = this.TotalCashDiscount;
                             break;
                     }
-                    // A MaxAmountPhone of 0, or a tendered amount above that cap, zeroes all four
-                    // fee fields. Fees are charged only when a cap is set and the amount is within
-                    // it.
-                    if(AppSettings.MaxAmountPhone == 0 || (receiptPaymentDetail.AmountTendered > AppSettings.MaxAmountPhone))
+                    // A MaxAmountPhone of 0, nothing tendered, or a tendered amount above that cap,
+                    // zeroes all four fee fields. Fees are charged only when a cap is set and the
+                    // amount is above zero and within it.
+                    if(AppSettings.MaxAmountPhone == 0 || receiptPaymentDetail.AmountTendered <= 0 || (receiptPaymentDetail.AmountTendered > AppSettings.MaxAmountPhone))
                     {
                         receiptPaymentDetail.SVCFeeAmount = 0;
                         receiptPaymentDetail.SVCFeeForGratuity = 0;
