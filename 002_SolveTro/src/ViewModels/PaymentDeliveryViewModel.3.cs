@@ -59,7 +59,7 @@ namespace SolveTro.ViewModels
                 transactionDetailEntityTemp.CardNumber = (AppSettings._paymentGateway_Provider == 0) ?
                     $"xxxx{CardNumber.Substring(CardNumber.Length - 4, 4)}" : transactionDetail.CardNumber;
 
-                transactionDetailEntityTemp.CardType = (AppSettings._paymentGateway_Provider == 0) ? "M/C" : transactionDetail.CardType;
+                transactionDetailEntityTemp.CardType = transactionDetail.CardType;
 
                 transactionDetailEntityTemp.ExpDate = "XXXX";
                 transactionDetailEntityTemp.CCEntry = isVoid ? "Swiped" : "Keyed";
@@ -640,16 +640,16 @@ namespace SolveTro.ViewModels
                 HasErrorExpDate = string.IsNullOrEmpty(ExpDate) || ExpDate.Length != 4;
 
                 // The expiry is read as MMYY. A non-numeric value makes int.Parse throw, and the
-                // catch then returns false. Only the year is compared with the current two-digit
-                // year. For example "1230" passes while the current year is at or below 30, and
-                // month 13 fails.
+                // catch then returns false. The month must be 1 to 12 and, in the current
+                // two-digit year, not already past. For example "1230" passes while the current
+                // year is at or below 30, and month 13 fails.
                 if (!HasErrorExpDate && ExpDate.Length == 4)
                 {
                     int month = int.Parse(ExpDate.Substring(0, 2));
                     int year = int.Parse(ExpDate.Substring(2, 2));
 
                     int currentYear = int.Parse(DateTime.Today.ToString("yy"));
-                    HasErrorExpDate = month > 12 || year < currentYear;
+                    HasErrorExpDate = month < 1 || month > 12 || year < currentYear || (year == currentYear && month < DateTime.Today.Month);
                 }
 
                 //Phone

@@ -68,7 +68,7 @@ namespace SolveTro.ViewModels
                 // when CardNumber is null or shorter than 4 characters, and the catch then ends
                 // the method before any table is added.
                 transactionDetailEntity.CardNumber = AppSettings._paymentGateway_Provider == 0 ? string.Format("xxxx{0}", CardNumber.Substring(CardNumber.Length - 4, 4)) : transactionDetail.CardNumber;
-                transactionDetailEntity.CardType = AppSettings._paymentGateway_Provider == 0 ? "M/C" : transactionDetail.CardType;
+                transactionDetailEntity.CardType = transactionDetail.CardType;
                 transactionDetailEntity.ExpDate = "XXXX";
                 transactionDetailEntity.CCEntry = isVoid ? "Swiped" : "Keyed";
 
@@ -627,9 +627,9 @@ namespace SolveTro.ViewModels
                         var month = int.Parse(ExpDate.Substring(0, 2));
                         var year = int.Parse(ExpDate.Substring(2, 2));
                         // The year is compared as two digits. For example, 24 is rejected while
-                        // the current year is 25.
+                        // the current year is 25, and so is a month already past this year.
                         var currentYear = int.Parse(DateTime.Today.ToString("yy"));
-                        HasErrorExpDate = (month > 12 || year < currentYear);
+                        HasErrorExpDate = (month < 1 || month > 12 || year < currentYear || (year == currentYear && month < DateTime.Today.Month));
                     }
                 }
                 // The phone is validated in both modes, including when payment is taken on pickup.
