@@ -621,11 +621,15 @@ namespace SolveTro.ViewModels
                                     {   
                                         BraroLioQOderLogger.Error("Subscribe - AuthorizePayment - on PaymentDeliveryViewModel", ex);
                                         this.IsBusy = false;
+                                        // Only a charged card is reported as paid; before the
+                                        // charge the connection error is shown.
                                         if (this._paySuccess)
                                         {
                                             this.SaveTransactionError(transactionDetailCurrent);
+                                            this.ShowTransactionOrderError();
+                                            return;
                                         }
-                                        this.ShowTransactionOrderError();
+                                        _dialogService.ShowDialog(constConnection.CheckInternet, "Error", "OK", eMessage.Error);
                                     }
                                 }
                             }
