@@ -49,8 +49,8 @@ namespace SolveTro.Tests
             phone.WaitFor("== Page MenuFromTableView ==");
         }
 
-        /// <summary>T02's open ticket is locked by the Bar station; P01 holds two open tickets.</summary>
-        static string TicketsSeed()
+        /// <summary>T02's open ticket is locked by the Bar station; P01 holds two open tickets; the named POS calls fail.</summary>
+        static string TicketsSeed(params string[] failing)
         {
             JsonObject Ticket(string id, string table, string station) => new JsonObject
             {
@@ -67,6 +67,7 @@ namespace SolveTro.Tests
                 ["Extends"] = Path.Combine(Path.GetDirectoryName(Paths.Output("Server", "Server.dll")), "seed.json"),
                 ["SaleReceipts"] = new JsonArray(Ticket("R901", "T02", "Bar"), Ticket("R902", "P01", null), Ticket("R903", "P01", null)),
                 ["SaleReceiptDetails"] = new JsonArray(Line("R901"), Line("R902"), Line("R903")),
+                ["Failing"] = new JsonArray(failing.Select(f => (JsonNode)f).ToArray()),
             };
             string file = Path.Combine(Paths.NewFolder(), "tickets.json");
             File.WriteAllText(file, seed.ToJsonString());
@@ -171,6 +172,34 @@ namespace SolveTro.Tests
             {
                 Add(phone, "Burgers", "Veggie Burger");
                 Send(phone, "Send order", "Table is occupied.");
+            }
+        }
+
+        [Fact]
+        public void AFailedTableCheckLeavesSendOrderToTryAgain()
+        {
+            using (var server = Server.Failing("Receipt/checkExistTableByID"))
+            using (var phone = TableMenu(server, "T03"))
+            {
+                Add(phone, "Burgers", "Veggie Burger");
+                Send(phone, "Send order", "Unable to place an order now.");
+                Assert.Contains("\"Send order\"", phone.Screen);
+            }
+        }
+
+        [Fact]
+        public void AFailedTicketReloadIsReportedAndSendOrderStays()
+        {
+            using (var server = new Server(TicketsSeed("Receipt/findReceiptById")))
+            using (var phone = TableMenu(server, "T02"))
+            {
+                Add(phone, "Burgers", "Veggie Burger");
+                phone.Tap("\"Send order\"");
+                phone.WaitFor("changed from other workstation");
+                phone.Tap("OK");
+                phone.WaitFor("SYS0097");
+                phone.Tap("OK");
+                Assert.Contains("\"Send order\"", phone.WaitFor("== Page MenuFromTableView =="));
             }
         }
 

@@ -144,6 +144,7 @@ namespace SolveTro.ViewModels
                                 var resultObject = JsonConvert.DeserializeObject<List<SaleReceiptsPhone>>(resultSale);
                                 if (resultObject == null || resultObject.Count == 0)
                                 {
+                                    IsBusy = false;
                                     ButtonSendVisible = true;
                                     _dialogService.ShowDialog(constConnection.CheckInternet, "Error", "OK", eMessage.Error);
                                     return;
@@ -234,6 +235,7 @@ namespace SolveTro.ViewModels
                             if (result_1 == eConnection.ERROR.ToString())
                             {
                                 IsBusy = false;
+                                ButtonSendVisible = true;
                                 _dialogService.ShowDialog(constConnection.CheckServer, "Error", "OK", eMessage.Error);
                                 return;
                             }
@@ -519,9 +521,10 @@ namespace SolveTro.ViewModels
         }
 
         /// <summary>
-        /// The inner task sets the error flag when the reply is null or holds no receipts. In that
-        /// case the SYS0097 code is shown and the current ticket is kept. Only a successful load
-        /// replaces the recalled receipt and rebuilds the screen.
+        /// The inner task sets the error flag when the reply is the error marker, null or holds no
+        /// receipts. In that case the SYS0097 code is shown and the current ticket is kept with
+        /// its buttons set again. Only a successful load replaces the recalled receipt and
+        /// rebuilds the screen.
         /// </summary>
         private void GetAgainSaleReceipt(string SaleReceiptID)
         {
@@ -535,6 +538,11 @@ namespace SolveTro.ViewModels
                     {
                         ReceiptService receiptServ = new ReceiptService();
                         string resultSaleReceipt = receiptServ.GetSaleReceiptByID(SaleReceiptID);
+                        if (resultSaleReceipt == eConnection.ERROR.ToString())
+                        {
+                            _error = true;
+                            return;
+                        }
                         var resultSaleReceiptDe = Newtonsoft.Json.JsonConvert.DeserializeObject<RootFindReceipt>(resultSaleReceipt);
                         if (resultSaleReceiptDe != null)
                         {
@@ -559,6 +567,7 @@ namespace SolveTro.ViewModels
                         Device.BeginInvokeOnMainThread(() =>
                         {
                             IsBusy = false;
+                            SetVisibleButtonSend();
                             _dialogService.ShowDialog(eErrorCode.SYS0097.ToString(), constMessage.Common_Message_Title_Error, "OK", eMessage.Error);
                         });
                         IsBusy = false;
