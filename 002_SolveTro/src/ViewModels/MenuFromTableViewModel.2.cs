@@ -111,10 +111,10 @@ namespace SolveTro.ViewModels
                     // non-zero the sale-wide discount is zeroed so both are never applied to the
                     // same line.
                     detail.ItemDiscountValue = item.RegularPriceModify * item.Quantity * (item.ItemDiscountRate / 100);
-                    detail.TotalSaleDiscountPercent = 0;
 
                     if (detail.ItemDiscountValue > 0)
                     {
+                        detail.TotalSaleDiscountPercent = 0;
                         detail.TotalSaleDiscountAmount = 0;
                     }
                     else

@@ -36,7 +36,7 @@ namespace SolveTro.ViewModels
                 if (IsBusy) return;
                 IsBusy = true;
                 //kiểm tra xem store còn hoạt động hay không
-                var token = SolveTro.Utility.AppSettings.StoreCurrent.Token;
+                var token = SolveTro.Utility.AppSettings.StoreCurrent?.Token;
                 // Store data is refetched on every payment attempt, so licence changes are noticed
                 // before money is taken.
                 SolveTro.Utility.AppSettings.ListStores = StoreAPIService.GetByID(SolveTro.Utility.AppSettings.KeyStoreID);
@@ -77,9 +77,8 @@ namespace SolveTro.ViewModels
 
                 var receiptService = new ReceiptService();
                 // Reads the server's current copy of the recalled receipt before paying. If
-                // findReceiptFromRecall has no receipts, indexing [0] throws and the outer catch
-                // only logs it.
-                var result = JsonConvert.DeserializeObject<RootFindReceipt>(receiptService.CheckLockTicketPayment(findReceiptFromRecall?.SaleReceipts[0].SaleReceiptID));
+                // findReceiptFromRecall has no receipts, no ID is sent and nothing comes back.
+                var result = JsonConvert.DeserializeObject<RootFindReceipt>(receiptService.CheckLockTicketPayment(findReceiptFromRecall?.SaleReceipts?.FirstOrDefault()?.SaleReceiptID));
                 if (result != null && result.SaleReceipts != null && result.SaleReceipts.Count > 0)
                 {
                     var itemResult = result.SaleReceipts[0];

@@ -43,7 +43,7 @@ namespace SolveTro.ViewModels
                     ItemViewModel itemView;
                     #region SaleReceipts
 
-                    if (findReceiptFromRecall.SaleReceipts != null)
+                    if (findReceiptFromRecall.SaleReceipts != null && findReceiptFromRecall.SaleReceipts.Count > 0)
                     {
                         SaleReceipts saleReceiptsCurrent = findReceiptFromRecall.SaleReceipts[0];
                         if (saleReceiptsCurrent != null)
@@ -206,7 +206,7 @@ namespace SolveTro.ViewModels
                     #endregion
 
 
-                    if (findReceiptFromRecall.SaleReceipts.Count > 0)
+                    if (findReceiptFromRecall.SaleReceipts != null && findReceiptFromRecall.SaleReceipts.Count > 0)
                     {
                         var dt = ObjectStatic.QOrderDBStatic.ListAllTable?.FirstOrDefault(o =>
                             o.TableID == findReceiptFromRecall.SaleReceipts[0]

@@ -244,14 +244,14 @@ namespace SolveTro.ViewModels
                         // open at the current day and hour are listed.
                         ListCategory = QOrderDBStatic.ListAllCategoryViewModelForSelfOrder.Where(o => o.IsShowQRCodeOnPhoneApp.GetValueOrDefault() && o.CountItem > 0 && Utility_Common.CheckCategoryVisibleWithDayHour(o)).ToList();
                         // The table is matched without regard to case. An unknown table sends the
-                        // guest back.
+                        // guest back; an order opened without a table code (to go) stays.
                         var table = QOrderDBStatic.ListAllTable?.FirstOrDefault(o => o.TableID.ToLower() == TableID.ToLower());
                         if (table != null)
                         {
                             TableCurrent = new TableModel(table);
                             TicketName = table.TableName;
                         }
-                        else
+                        else if (!string.IsNullOrEmpty(TableID))
                         {
                             _dialogService.ShowDialog("Order from your table not exist.", "Error", "OK", eMessage.Error);
 
@@ -282,11 +282,13 @@ namespace SolveTro.ViewModels
                 {
                     try
                     {
-                        // Only a true value leaves the screen. A value that cannot be turned into
-                        // a bool is caught and logged.
+                        // Only a true value leaves the screen, and its subscriptions go with it. A
+                        // value that cannot be turned into a bool is caught and logged.
                         bool IsPayment = Convert.ToBoolean(value);
                         if (IsPayment)
                         {
+                            MessagingCenter.Unsubscribe<AutoSendMesssage>(this, "AutoGetMenu");
+                            MessagingCenter.Unsubscribe<object>(this, "PaymentOrdering");
                             _navigationService.PopToRootAsync();
                         }
                     }
