@@ -49,15 +49,6 @@ namespace SolveTro.Tests
             }
         }
 
-        /// <summary>The transaction errors the servers hold for Jane at the store (what the Order Errors list shows).</summary>
-        public static string JanesTransactionErrors(Server server)
-        {
-            using (var client = new System.Net.Http.HttpClient())
-            {
-                return client.GetStringAsync(server.StoreServiceAddress + "transactions/getByUserAndStoreID/jane@example.com/20201/5d1e7c2a-6b1f-4c1e-9a51-3f2f0d7a0001").Result;
-            }
-        }
-
         [Fact]
         public void FailedTicketUpdatesOfTheCardRecordStillCompleteThePaidOrder()
         {

@@ -21,6 +21,9 @@ namespace SolveTro.Tests
 
         public static string Output(string project, string dll) => Path.Combine(Root, "stubs", project, Relative, dll);
 
+        /// <summary>The server's own seed file, which a test's seed extends.</summary>
+        public static string Seed => Path.Combine(Path.GetDirectoryName(Output("Server", "Server.dll")), "seed.json");
+
         public static string NewFolder()
         {
             string dir = Path.Combine(Path.GetTempPath(), "solvetro-tests", Guid.NewGuid().ToString("N"));
@@ -95,7 +98,7 @@ namespace SolveTro.Tests
         public static Server Failing(params string[] calls)
         {
             string seed = Path.Combine(Paths.NewFolder(), "seed-failing.json");
-            File.WriteAllText(seed, System.Text.Json.JsonSerializer.Serialize(new { Extends = Path.Combine(Path.GetDirectoryName(Paths.Output("Server", "Server.dll")), "seed.json"), Failing = calls }));
+            File.WriteAllText(seed, System.Text.Json.JsonSerializer.Serialize(new { Extends = Paths.Seed, Failing = calls }));
             return new Server(seed);
         }
 
@@ -239,6 +242,15 @@ namespace SolveTro.Tests
             var phone = new Phone(server, null, "RememberMe=True", "User_Email=jane@example.com", "User_Password=Passw0rd!");
             phone.WaitFor("\"Log Out\"");
             return phone;
+        }
+
+        /// <summary>The transaction errors the servers hold for Jane at the store (what the Order Errors list shows).</summary>
+        public static string JanesTransactionErrors(Server server)
+        {
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                return client.GetStringAsync(server.StoreServiceAddress + "transactions/getByUserAndStoreID/jane@example.com/20201/5d1e7c2a-6b1f-4c1e-9a51-3f2f0d7a0001").Result;
+            }
         }
 
         /// <summary>Types into the entry under the label.</summary>

@@ -28,7 +28,7 @@ namespace SolveTro.Tests
                 Assert.True(File.Exists(Path.Combine(data, "QOderDB.db")));
             }
 
-            string seedFile = Path.Combine(Path.GetDirectoryName(Paths.Output("Server", "Server.dll")), "seed.json");
+            string seedFile = Paths.Seed;
             var seed = JsonNode.Parse(File.ReadAllText(seedFile)).AsObject();
             var changed = new JsonObject { ["Extends"] = seedFile };
             var categories = seed["Category"].DeepClone().AsArray();

@@ -315,8 +315,8 @@ namespace SolveTro.Tests
                 OpenCardForm(phone);
                 PayByCard(phone, "4111111111111111", "415-555-0123");
                 phone.WaitFor("Critical Error: Your payment was successful", 120);
-                phone.WaitUntil(() => DeliveryOrderTests.JanesTransactionErrors(server).Contains("xxxx1111"));
-                Assert.Contains("xxxx1111", DeliveryOrderTests.JanesTransactionErrors(server));
+                phone.WaitUntil(() => JanesTransactionErrors(server).Contains("xxxx1111"));
+                Assert.Contains("xxxx1111", JanesTransactionErrors(server));
             }
         }
 

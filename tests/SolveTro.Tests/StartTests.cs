@@ -24,7 +24,7 @@ namespace SolveTro.Tests
         [Fact]
         public void TheSelfOrderPinSetOnThePhoneSignsTheAppInAtTheStore()
         {
-            string seedFile = Path.Combine(Path.GetDirectoryName(Paths.Output("Server", "Server.dll")), "seed.json");
+            string seedFile = Paths.Seed;
             var employees = JsonNode.Parse(File.ReadAllText(seedFile))["Employee"].DeepClone().AsArray();
             employees.OfType<JsonObject>().First(e => e["FullName"].ToString() == "SelfOrder")["LoginPassword"] = "2468";
             string changedFile = Path.Combine(Paths.NewFolder(), "pin.json");

@@ -64,7 +64,7 @@ namespace SolveTro.Tests
             };
             var seed = new JsonObject
             {
-                ["Extends"] = Path.Combine(Path.GetDirectoryName(Paths.Output("Server", "Server.dll")), "seed.json"),
+                ["Extends"] = Paths.Seed,
                 ["SaleReceipts"] = new JsonArray(Ticket("R901", "T02", "Bar"), Ticket("R902", "P01", null), Ticket("R903", "P01", null)),
                 ["SaleReceiptDetails"] = new JsonArray(Line("R901"), Line("R902"), Line("R903")),
                 ["Failing"] = new JsonArray(failing.Select(f => (JsonNode)f).ToArray()),
